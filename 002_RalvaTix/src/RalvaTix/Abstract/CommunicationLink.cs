@@ -1,0 +1,675 @@
+using RalvaTix.Common.Enums;
+using RalvaTix.Interface;
+using RalvaTix.Model;
+using RalvaTix.Model.Setting;
+using System;
+using System.Collections.ObjectModel;
+
+namespace RalvaTix.Abstract
+{
+    /// <summary>
+    /// Base for every board link. It declares command builders that return a SendPack for one board
+    /// address, or a CANPack for the two CAN switch commands. It also declares the connect, send
+    /// and parse hooks each link overrides.
+    /// </summary>
+    public abstract class CommunicationLink : IBMS
+    {
+        /// <summary>
+        /// 通讯方式
+        /// </summary>
+        public CommunicationLinkType LinkType;
+        /// <summary>
+        /// 协议硬件版本
+        /// </summary>
+        public int ProtocolSerial;
+        /// <summary>
+        /// 协议软件版本
+        /// </summary>
+        public int ProtocolVersion;
+        /// <summary>
+        /// 客户版本
+        /// </summary>
+        public int CustomSerial;
+        /// <summary>
+        /// Modbus轮询
+        /// </summary>
+        /// <returns></returns>
+        public abstract int ModbusPolling();
+        /// <summary>
+        /// CAN轮询,id默认0
+        /// </summary>
+        /// <returns></returns>
+        public abstract int CANPolling(uint id);
+        /// <summary>
+        /// 参数设置/自定义参数设置/CAN通讯配置
+        /// </summary>
+        public abstract void SetParamSetting();
+        /// <summary>
+        /// 参数/自定义参数查看/CAN通讯配置获取
+        /// </summary>
+        public abstract void GetParamSetting();
+        /// <summary>
+        /// 关闭串口
+        /// </summary>
+        /// <returns></returns>
+        public abstract int DisConnect();
+        /// <summary>
+        /// 打开CAN
+        /// </summary>
+        /// <param name="canindex"></param>
+        /// <param name="baudrate"></param>
+        /// <returns></returns>
+        public abstract int Connect(int canindex, int baudrate);
+        /// <summary>
+        /// 打开串口
+        /// </summary>
+        /// <param name="serialport"></param>
+        /// <param name="baudrate"></param>
+        /// <returns></returns>
+        public abstract int Connect(string serialport, int baudrate);
+        /// <summary>
+        /// The serial subclasses return true only when the port object exists and reports IsOpen.
+        /// Their IsConnect field takes no part in this test.
+        /// </summary>
+        public abstract bool CheckConnect();
+        public abstract int SendMessage(byte[] message);
+        /// <summary>
+        /// 通讯信息处理
+        /// </summary>
+        /// <param name="rPack"></param>
+        public abstract void AnalyseData(RecivePack rPack);
+
+        /// <summary>
+        /// CAN overload of the parse hook. A CAN_OBJ holds at most 8 data bytes, and DataLen gives
+        /// how many of them carry data.
+        /// </summary>
+        public abstract void AnalyseData(CAN_OBJ rPack);
+        #region IBMS
+        /// <summary>
+        /// 采集模拟量数据
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <param name="command"></param>
+        /// <returns></returns>
+        public abstract SendPack GetPACKAnalog(byte adr, byte command = 1);
+        /// <summary>
+        /// 采集告警信息
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <param name="command"></param>
+        /// <returns></returns>
+        public abstract SendPack GetPACKAlarms(byte adr, byte command = 1);
+        /// <summary>
+        /// 获取电池串数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetPACKNum(byte adr);
+        /// <summary>
+        /// 管理系统命令集合包
+        /// </summary>
+        /// <param name="category"></param>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ControlCommand(ControlCategory category, byte adr);
+        /// <summary>
+        /// 充电MOS管控制
+        /// </summary>
+        /// <param name="mosctrl"></param>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ChargingMOSFETControl(bool mosctrl, byte adr);
+        /// <summary>
+        /// 放电MOS管控制
+        /// </summary>
+        /// <param name="mosctrl"></param>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack DisChargingMOSFETControl(bool mosctrl, byte adr);
+        /// <summary>
+        /// 设置进入硬件关机命令
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack Hibernate(byte adr);
+        /// <summary>
+        /// CAN充电MOS管控制
+        /// </summary>
+        /// <param name="mosctrl"></param>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract CANPack CANChargingMOSFETControl(bool mosctrl, byte adr);
+        /// <summary>
+        /// CAN放电MOS管控制
+        /// </summary>
+        /// <param name="mosctrl"></param>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract CANPack CANDisChargingMOSFETControl(bool mosctrl, byte adr);
+        /// <summary>
+        /// 生成修改参数包
+        /// </summary>
+        /// <returns></returns>
+        public abstract ObservableCollection<SystemSettingPack> GenSystemSettingPack();
+        /// <summary>
+        /// 生成修改参数包
+        /// </summary>
+        /// <returns></returns>
+        public abstract ObservableCollection<BMSSettingPack> GenSettingPack();
+
+        public abstract ObservableCollection<BMSFormConfig1> GenFormSetting1();
+        public abstract ObservableCollection<BMSFormConfig2> GenFormSetting2();
+
+        /// <summary>
+        /// 读单体参数记忆设置
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadSingleHibernateParameter(byte adr);
+        /// <summary>
+        /// 读单条历史记录
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <param name="No"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadHistoryRecord(byte adr, int No);
+        /// <summary>
+        /// 恢复出厂设置
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ResetDefault(byte adr);
+        /// <summary>
+        /// 设置容量百分比
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetCapacityReleasePercentage(BMS bms);
+        /// <summary>
+        /// 读BMS容量
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetPACKCapacityInfo(byte adr);
+        /// <summary>
+        /// 设置pack容量
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetPACKCapacityInfo(BMS bms);
+        /// <summary>
+        /// 设置单体参数记忆设置
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetSingleHibernateParameter(BMS bms);
+        /// <summary>
+        /// 基准电压矫正
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack CalibrationReferenceVoltage(BMS bms);
+        /// <summary>
+        /// 电流零点矫正
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack CurrentZeroCalibration(BMS bms);
+        /// <summary>
+        /// 放电电流矫正
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack CalibrationDisChargingCurrent(BMS bms);
+        /// <summary>
+        /// 充电电流矫正
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack CalibrationChargingCurrent(BMS bms);
+        /// <summary>
+        /// 总电压矫正
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack CalibrationTotalVoltage(BMS bms);
+        /// <summary>
+        /// 写全部参数及电池报警设置
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetFullParametersAndBatteryAlarm(BMS bms);
+        /// <summary>
+        /// 读全部参数及电池报警设置
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadFullParametersAndBatteryAlarm(byte adr);
+        /// <summary>
+        /// 读管理系统日期时间
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetBMSDateTime(byte adr);
+        /// <summary>
+        /// 设置管理系统日期时间
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <param name="dateTime"></param>
+        /// <returns></returns>
+        public abstract SendPack SetBMSDateTime(byte adr, DateTime dateTime);
+        /// <summary>
+        /// 清除单条历史记录
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ClearHistoryRecord(byte adr);
+        /// <summary>
+        /// 设置电池节数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetNumberOfBattery(BMS bms);
+        /// <summary>
+        /// 设置均衡参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetEqualizationParameters(BMS bms);
+        /// <summary>
+        /// 读均衡参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetEqualizationParameters(byte adr);
+        /// <summary>
+        /// 设置定时存储的周期/间隔
+        /// </summary>
+        /// <param name="interval"></param>
+        /// <returns></returns>
+        public abstract SendPack SetTimedStorageInterval(int interval);
+        /// <summary>
+        /// 读定时存储的周期/间隔
+        /// </summary>
+        /// <returns></returns>
+        public abstract SendPack GetTimedStorageInterval();
+        /// <summary>
+        /// 设置开始时间
+        /// </summary>
+        /// <param name="startTime"></param>
+        /// <returns></returns>
+        public abstract SendPack SetTimedStorageStartTime(DateTime startTime);
+        /// <summary>
+        /// 读开始时间
+        /// </summary>
+        /// <returns></returns>
+        public abstract SendPack GetTimedStorageStartTime();
+        /// <summary>
+        /// 设置结束时间
+        /// </summary>
+        /// <param name="endTime"></param>
+        /// <returns></returns>
+        public abstract SendPack SetTimedStorageEndTime(DateTime endTime);
+        /// <summary>
+        /// 读结束时间
+        /// </summary>
+        /// <returns></returns>
+        public abstract SendPack GetTimedStorageEndTime();
+        /// <summary>
+        /// 设置涓流充电时间
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetNumberOfCharges(BMS bms);
+        /// <summary>
+        /// 读取主板软件版本相关信息
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetSoftwareVersionInformation(byte adr);
+        /// <summary>
+        /// 读取PACE软件版本相关信息
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetPaceSoftwareVersionInformation(byte adr);
+        /// <summary>
+        /// 读产品信息
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetProductInformation(byte adr);
+        /// <summary>
+        /// 设置BMS产品信息
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetBMSProductInformation(BMS bms);
+        /// <summary>
+        /// 设置PACK产品信息
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetPACKProductInformation(BMS bms);
+        /// <summary>
+        /// 设置单体充电电压保护参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetSingleOverChargeParameters(BMS bms);
+        /// <summary>
+        /// 读单体充电电压保护参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadSingleOverChargeParameters(byte adr);
+        /// <summary>
+        /// 设置单体放电电压保护参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetSingleOverDisChargeParameters(BMS bms);
+        /// <summary>
+        /// 读单体放电电压保护参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadSingleOverDisChargeParameters(byte adr);
+        /// <summary>
+        /// 设置总体充电电压保护参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetTotalOverChargeParameters(BMS bms);
+        /// <summary>
+        /// 读总体充电电压保护参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadTotalOverChargeParameters(byte adr);
+        /// <summary>
+        /// 设置总体放电电压保护参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetTotalOverDisChargeParameters(BMS bms);
+        /// <summary>
+        /// 读总体放电电压保护参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadTotalOverDisChargeParameters(byte adr);
+        /// <summary>
+        /// 设置充电过流保护参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetChargeOverCurrentParameters(BMS bms);
+        /// <summary>
+        /// 读充电过流保护参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadChargeOverCurrentParameters(byte adr);
+        /// <summary>
+        /// 设置放电过流保护1参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetDisChargeOverCurrent1Parameters(BMS bms);
+        /// <summary>
+        /// 读放电过流保护1参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadDisChargeOverCurrent1Parameters(byte adr);
+        /// <summary>
+        /// 设置电池高温保护参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetBatteryHighTemperatureParameters(BMS bms);
+        /// <summary>
+        /// 读电池高温保护参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadBatteryHighTemperatureParameters(byte adr);
+        /// <summary>
+        /// 设置电池低温保护参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetBatteryLowTemperatureParameters(BMS bms);
+        /// <summary>
+        /// 读电池低温保护参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadBatteryLowTemperatureParameters(byte adr);
+        /// <summary>
+        /// 设置MOSFET温度保护参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetMOSFETHighTemperatureParameters(BMS bms);
+        /// <summary>
+        /// 读MOSFET温度保护参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadMOSFETHighTemperatureParameters(byte adr);
+        /// <summary>
+        /// 设置放电过流2参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetDisChargeOverCurrent2Parameters(BMS bms);
+        /// <summary>
+        /// 读放电过流2参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadDisChargeOverCurrent2Parameters(byte adr);
+        /// <summary>
+        /// 设置短路保护延时参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetShortCircuitDelayParameters(BMS bms);
+        /// <summary>
+        /// 读短路保护延时参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadShortCircuitDelayParameters(byte adr);
+        /// <summary>
+        /// 设置环境温度参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetAmbientTemperatureParameters(BMS bms);
+        /// <summary>
+        /// 读环境温度参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadAmbientTemperatureParameters(byte adr);
+        /// <summary>
+        /// 设置限流值参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetCurrentLimitParameters(BMS bms);
+        /// <summary>
+        /// 读限流值参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadCurrentLimitParameters(byte adr);
+        /// <summary>
+        /// 设置逆变器协议
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetInverterProtocal(BMS bms);
+        /// <summary>
+        /// 读逆变器协议
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack ReadInverterProtocal(byte adr);
+        /// <summary>
+        /// 测试模式
+        /// </summary>
+        /// <param name="code"></param>
+        /// <returns></returns>
+        public abstract SendPack TestMode(ModeCode code);
+        /// <summary>
+        /// 初始化采集数据
+        /// </summary>
+        /// <returns></returns>
+        public abstract void InitMonitoringData();
+        /// <summary>
+        /// 读取配置文件中的协议
+        /// </summary>
+        /// <returns></returns>
+        public abstract SendPack GetProtocolSerials(byte adr);
+        /// <summary>
+        /// 获取隔离配置状态
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetSoldershtsStatus(byte adr);
+        /// <summary>
+        /// 隔离配置
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetSoldershtsStatus(BMS bms);
+        /// <summary>
+        /// 读取标定参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetCalibrationParameters(byte adr);
+        /// <summary>
+        /// 设置标定参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetCalibrationParameters(BMS bms);
+        /// <summary>
+        /// 设置电池低压断开参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetLowBatteryCutOffParameters(BMS bms);
+        /// <summary>
+        /// 读取电池低压断开参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetLowBatteryCutOffParameters(byte adr);
+        /// <summary>
+        /// 设置电池高压断开参数
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetHighBatteryCutOffParameters(BMS bms);
+        /// <summary>
+        /// 读取电池高压断开参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetHighBatteryCutOffParameters(byte adr);
+        /// <summary>
+        /// 设置IP
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetIPParameter(BMS bms);
+        /// <summary>
+        /// 获取IP参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetIPParameter(byte adr);
+        /// <summary>
+        /// 设置板子发送频率
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetSendIntervalOfBoard(BMS bms);
+        /// <summary>
+        /// 获取板子发送频率
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetSendIntervalOfBoard(byte adr);
+        /// <summary>
+        /// 获取板子卫星数量
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetSatelliteNumOfBoard(byte adr);
+        /// <summary>
+        /// 设置里程
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetMileage(BMS bms);
+        /// <summary>
+        /// 获取里程
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetMileage(byte adr);
+        /// <summary>
+        /// 设置云平台秘钥
+        /// </summary>
+        /// <param name="bms"></param>
+        /// <returns></returns>
+        public abstract SendPack SetCloudKey(BMS bms);
+        /// <summary>
+        /// 获取云平台秘钥
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetCloudKey(byte adr);
+        /// <summary>
+        /// 极小电流标定
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetCalibrateSmallCurrent(byte adr);
+        /// <summary>
+        /// 获取特殊参数
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetSpecialPara(byte adr);
+        /// <summary>
+        /// 获取协议版本
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetMCUInfo(byte adr);
+        /// <summary>
+        /// 获取主机所支持的所有协议
+        /// </summary>
+        /// <param name="adr"></param>
+        /// <returns></returns>
+        public abstract SendPack GetProtocolNames(LanguageTypeEnum language, ProtocolTypeEnum protocolType, byte adr, int start, int end);
+        #endregion
+
+        /// <summary>
+        /// 在线更新CAN通讯解析程序使用
+        /// </summary>
+        public ObservableCollection<ProtocolCode> CANProtocolCodes = new ObservableCollection<ProtocolCode>();
+        /// <summary>
+        /// 在线更新485通讯解析程序使用
+        /// </summary>
+        public ObservableCollection<ProtocolCode> RS485ProtocolCodes = new ObservableCollection<ProtocolCode>();
+    }
+}

@@ -1,0 +1,85 @@
+namespace RalvaTix.Interface
+{
+    /// <summary>
+    /// 控制类别枚举
+    /// </summary>
+    public enum ControlCategory
+    {
+        /// <summary>
+        /// 关闭系统锁
+        /// </summary>
+        SystemLockDisable = 4,
+        /// <summary>
+        /// 打开系统锁
+        /// </summary>
+        SystemLockEable = 5,
+        /// <summary>
+        /// 告警灯打开
+        /// </summary>
+        LEDAlarmEnable = 6,
+        /// <summary>
+        /// 告警灯关闭
+        /// </summary>
+        LEDAlarmDisable = 7,
+        /// <summary>
+        /// 选定高限挡位
+        /// </summary>
+        SelectHighLimitGears = 8,
+        /// <summary>
+        /// 选定低限挡位
+        /// </summary>
+        SelectLowLimitGears = 9,
+        /// <summary>
+        /// 设定开断模式
+        /// </summary>
+        LimitEnable = 10,
+        /// <summary>
+        /// 取消开断模式
+        /// </summary>
+        LimitDisable = 11,
+        /// <summary>
+        /// 蜂鸣器报警打开
+        /// </summary>
+        BeepAlarmEnable = 12,
+        /// <summary>
+        /// 蜂鸣器报警关闭
+        /// </summary>
+        BeepAlarmDisable = 13,
+        /// <summary>
+        /// PACE协议
+        /// </summary>
+        CAN_Protocal_PACE = 14,
+        /// <summary>
+        /// PYLON协议
+        /// </summary>
+        CAN_Protocal_PYLON = 15,
+        /// <summary>
+        /// GROWATT协议
+        /// </summary>
+        CAN_Protocal_GROWATT = 16,
+        /// <summary>
+        /// HOZNIE协议
+        /// </summary>
+        CAN_Protocal_HOZNIE = 17,
+        /// <summary>
+        /// SOFAR协议
+        /// </summary>
+        CAN_Protocal_SOFAR = 18,
+        /// <summary>
+        /// 通讯锁_打开
+        /// </summary>
+        CommLock_Enable = 19,
+        /// <summary>
+        /// 通讯锁_关闭
+        /// </summary>
+        CommLock_Disable = 20,
+        /// <summary>
+        /// 隔离配置_配置
+        /// </summary>
+        Soldershts2_Enable = 21,
+        /// <summary>
+        /// 隔离配置_不配置
+        /// </summary>
+        Soldershts2_Disable = 22,
+    }
+}

@@ -1,0 +1,27 @@
+using RalvaTix.Protocals.Manager;
+
+namespace RalvaTix.Interface.PACKData
+{
+    /// <summary>
+    /// 告警状态枚举
+    /// </summary>
+    public enum AlarmEnum
+    {
+        /// <summary>
+        /// 正常
+        /// </summary>
+        Nomal = 0,
+        /// <summary>
+        /// 低限
+        /// </summary>
+        LowerLimit = 1,
+        /// <summary>
+        /// 高限
+        /// </summary>
+        HigherLimit = 2,
+        /// <summary>
+        /// 其他错误
+        /// </summary>
+        OtherErr = 0xf0,
+    }
+}

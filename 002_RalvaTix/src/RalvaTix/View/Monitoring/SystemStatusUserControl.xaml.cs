@@ -1,0 +1,18 @@
+using System.Windows.Controls;
+
+namespace RalvaTix.View.Monitoring
+{
+    /// <summary>
+    /// SystemStatusUserControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class SystemStatusUserControl : UserControl
+    {
+        /// <summary>
+        /// Code-behind only loads the XAML; the panel has no logic of its own.
+        /// </summary>
+        public SystemStatusUserControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

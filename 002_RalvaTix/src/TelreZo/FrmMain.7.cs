@@ -1,0 +1,1071 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using ZenriRen;
+using telreZo.Common;
+using System.Threading;
+using System.Data.OleDb;
+using NPOI.SS.UserModel;
+using NPOI.HSSF.Util;
+using System.Drawing;
+using NPOI.HSSF.UserModel;
+using ewoipeo;
+using System.Text;
+using Aspose.Cells;
+using System.Linq;
+using System.Xml;
+
+namespace telreZo
+{
+    public partial class FrmMain : Form
+    {
+        public void DataToExcel(DataGridView mDataView, bool isStorageData=false)
+        {
+            string sheetName;
+            string FileName;
+            // The default file name uses the text after the first '-' in the version label plus
+            // the tab title with spaces and dots removed. It stays empty when the label has no
+            // '-'.
+            string[] ver = lblVersion.Text.Split('-');
+            string strDataName = "";
+            if (ver.Length > 1)
+            { strDataName = ver[1].Trim() + tabPage2.Text.Replace(" ", "").Replace(".", ""); }
+
+            SaveFileDialog saveFileDialog = new SaveFileDialog
+            {
+                Title = LanguagePack.GetLanguageText(37, "保存EXECL文件"),
+                Filter = LanguagePack.GetLanguageText(38, "EXECL文件") + @"(*.xls) |*.xls",
+                FilterIndex = 1,
+                FileName = strDataName
+            };
+            DialogResult result = saveFileDialog.ShowDialog();
+            if (result != DialogResult.OK) { return; }
+
+            FileName = saveFileDialog.FileName;
+            // The old file is deleted first because File.OpenWrite does not truncate. Without
+            // this, a shorter new workbook would leave stale bytes at the end of the file.
+            if (File.Exists(FileName)) File.Delete(FileName);
+            // The sheet name is the file name without its folder and ".xls" extension.
+            sheetName = FileName.Substring(FileName.LastIndexOf("\\") + 1).Replace(".xls", "");
+
+            // The export runs on its own thread and reads the grid from there, so the grid should
+            // not change while the export is running.
+            Thread th = new Thread(delegate (object _)
+            {
+                string waitingShow = LanguagePack.GetLanguageText(592, "正在执行中，请稍候...");
+                WaitingShow(EnumObj.ImgType.Loading, waitingShow);
+                Thread.Sleep(500);
+                IWorkbook workbook = new HSSFWorkbook();
+                ICellStyle cellStyleHC = workbook.CreateCellStyle();
+                cellStyleHC.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
+                cellStyleHC.VerticalAlignment = VerticalAlignment.Center;
+
+                IFont fontHC = workbook.CreateFont();
+                fontHC.Boldweight = (short)FontBoldWeight.Bold;
+                cellStyleHC.SetFont(fontHC);
+
+                ISheet sheet = workbook.CreateSheet(sheetName);
+
+                for (int i = 0; i < mDataView.Columns.Count; i++)
+                {
+                    float iTitle = LanguagePack.LanguageName.Contains("中文") ? 2 : 1.5f;
+                    string columnName = mDataView.Columns[i].HeaderText ?? "";
+                    // Encoding.ASCII turns each non-ASCII character into a single '?' byte. A
+                    // Chinese header is therefore counted as one unit per character, and the
+                    // larger factor on the line above makes up for that.
+                    int length = Encoding.ASCII.GetBytes(columnName).Length;
+                    length = length > 5 ? length : 5;
+                    // NPOI widths are in 1/256 of a character. For example, a 7-byte header in the
+                    // Chinese UI gives 290 × 7 × 2 = 4060. Headers shorter than 5 bytes are sized
+                    // as if they were 5.
+                    sheet.SetColumnWidth(i, (int)(290 * length * iTitle));
+
+                }
+
+                IRow headerRow = sheet.CreateRow(0);
+
+                for (int j = 0; j < mDataView.Columns.Count; ++j)
+                {
+                    string columnName = mDataView.Columns[j].HeaderText ?? "";
+                    ICell headerCell = headerRow.CreateCell(j);
+                    headerCell.SetCellValue(columnName);
+                    headerCell.CellStyle = cellStyleHC;
+                }
+
+                sheet.CreateFreezePane(0, 1, 0, 1);
+
+                ICellStyle cellStyleNormal = workbook.CreateCellStyle();
+                cellStyleNormal.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
+                cellStyleNormal.VerticalAlignment = VerticalAlignment.Center;
+
+                IFont fontNormal = workbook.CreateFont();
+                fontNormal.Color = HSSFColor.BLACK.index;
+                cellStyleNormal.SetFont(fontNormal);
+
+                ICellStyle cellStyleAlert = workbook.CreateCellStyle();
+                cellStyleAlert.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
+                cellStyleAlert.VerticalAlignment = VerticalAlignment.Center;
+
+                IFont fontAlert = workbook.CreateFont();
+                fontAlert.Color = HSSFColor.RED.index;
+                cellStyleAlert.SetFont(fontAlert);
+
+                for (int i = 0; i < mDataView.Rows.Count; ++i)
+                {
+                    // The header sits at row 0, so LastRowNum + 1 always gives the next free row,
+                    // starting at 1.
+                    int count = sheet.LastRowNum;
+                    int rowIndex = count + 1;
+                    IRow dataRow = sheet.CreateRow(rowIndex);
+                    bool onValueAlert = false;
+                    for (int j = 0; j < mDataView.Columns.Count; j++)
+                    {
+                        string cellText = mDataView.Rows[i].Cells[j].Value + "";
+                        object tag = mDataView.Columns[j].Tag;
+                        // A column whose Tag is 128, 130 or 131 turns the whole row red when its
+                        // cell is not empty. The Tag must be a boxed double, otherwise the cast
+                        // throws.
+                        if (tag != null && !string.IsNullOrEmpty(cellText) && ((double)tag == 128 || (double)tag == 130 || (double)tag == 131))
+                        {
+                            onValueAlert = true;
+                        }
+                    }
+                    for (int j = 0; j < mDataView.Columns.Count; j++)
+                    {
+                        object obj = mDataView.Rows[i].Cells[j].Value;
+                        ICell newCell = dataRow.CreateCell(j);
+                        newCell.CellStyle = onValueAlert ? cellStyleAlert : cellStyleNormal;
+                        float iTitle = (LanguagePack.LanguageName.Contains("中文") && j > 6 && j < 10) ? 2.5f : 1;
+                        int length = Encoding.ASCII.GetBytes(obj + "").Length;
+                        length = length > 5 ? length : 5;
+                        // The time-like column is column 0 in monitor exports and column 1 in
+                        // storage exports. It gets 10 extra width units.
+                        bool is30127columnIndex = !isStorageData && j == 0 || isStorageData && j == 1;
+                        if (is30127columnIndex)
+                        {
+                            length += 10;
+                        }
+                        int newColumnWidth = (int)(290 * length * iTitle);
+                        int columnWidth = sheet.GetColumnWidth(j);
+                        // Column widths only ever grow to fit the widest cell seen so far. The
+                        // exception is storage column 0, which is reset on every row and so ends
+                        // up sized to the last row.
+                        if (newColumnWidth > columnWidth || (isStorageData && j == 0))
+                        { sheet.SetColumnWidth(j, newColumnWidth); }
+
+                        double doubleResult;
+                        // Column 0 is always written as text, even when it looks numeric. Other
+                        // columns become numbers whenever they parse as a double.
+                        if (j > 0 && double.TryParse(obj + "", out doubleResult))
+                        {
+                            newCell.SetCellType(CellType.Numeric);
+                            dataRow.Cells[j].SetCellValue(doubleResult);
+                        }
+                        else
+                        {
+                            newCell.SetCellType(CellType.String);
+                            dataRow.Cells[j].SetCellValue(obj + "");
+                        }
+                    }
+                }
+
+                FileStream stream = File.OpenWrite(FileName);
+                workbook.Write(stream);
+                stream.Close();
+                stream.Dispose();
+
+                string okMessage = LanguagePack.GetLanguageText(39.1, "保存EXCEL成功");
+                WaitingShow(EnumObj.ImgType.Ok, okMessage);
+                WaitingClose(500);
+            });
+            th.Start();
+        }
+
+        #region 关于BMS系统参数
+        /// <summary>
+        /// Builds the combo-box and label pairs in the order the export writes them. Entries after
+        /// parameterText_53 are added only when _hasMosTemp is set.
+        /// </summary>
+        private List<telreZo.Common.SystemParams> InitSystemParams()
+        {
+            List<SystemParams> result = new List<SystemParams>();
+            result.Clear();
+            SystemParams controlOne = new SystemParams();
+            controlOne.ComboBox = parameterText_1;
+            controlOne.Label = label93;
+            result.Add(controlOne);
+
+            SystemParams controlTwo = new SystemParams();
+            controlTwo.ComboBox = parameterText_2;
+            controlTwo.Label = label94;
+            result.Add(controlTwo);
+
+            SystemParams controlThree = new SystemParams();
+            controlThree.ComboBox = parameterText_3;
+            controlThree.Label = label95;
+            result.Add(controlThree);
+
+            SystemParams controlFour = new SystemParams();
+            controlFour.ComboBox = parameterText_4;
+            controlFour.Label = label187;
+            result.Add(controlFour);
+
+            SystemParams controlFive = new SystemParams();
+            controlFive.ComboBox = parameterText_5;
+            controlFive.Label = label189;
+            result.Add(controlFive);
+
+            SystemParams controlSix = new SystemParams();
+            controlSix.ComboBox = parameterText_6;
+            controlSix.Label = label190;
+            result.Add(controlSix);
+
+            SystemParams controlSeven = new SystemParams();
+            controlSeven.ComboBox = parameterText_7;
+            controlSeven.Label = label191;
+            result.Add(controlSeven);
+
+            SystemParams controlEight = new SystemParams();
+            controlEight.ComboBox = parameterText_8;
+            controlEight.Label = label188;
+            result.Add(controlEight);
+
+            SystemParams controlNine = new SystemParams();
+            controlNine.ComboBox = parameterText_9;
+            controlNine.Label = label193;
+            result.Add(controlNine);
+
+            SystemParams controlTen = new SystemParams();
+            controlTen.ComboBox = parameterText_10;
+            controlTen.Label = label194;
+            result.Add(controlTen);
+
+            SystemParams controlEleven = new SystemParams();
+            controlEleven.ComboBox = parameterText_11;
+            controlEleven.Label = label195;
+            result.Add(controlEleven);
+
+            SystemParams controlTwelve = new SystemParams();
+            controlTwelve.ComboBox = parameterText_12;
+            controlTwelve.Label = label192;
+            result.Add(controlTwelve);
+
+            SystemParams controlThirteen = new SystemParams();
+            controlThirteen.ComboBox = parameterText_13;
+            controlThirteen.Label = label197;
+            result.Add(controlThirteen);
+
+            SystemParams controlFourteen = new SystemParams();
+            controlFourteen.ComboBox = parameterText_14;
+            controlFourteen.Label = label198;
+            result.Add(controlFourteen);
+
+            SystemParams controlFifteen = new SystemParams();
+            controlFifteen.ComboBox = parameterText_15;
+            controlFifteen.Label = label199;
+            result.Add(controlFifteen);
+
+            SystemParams controlSixteen = new SystemParams();
+            controlSixteen.ComboBox = parameterText_16;
+            controlSixteen.Label = label196;
+            result.Add(controlSixteen);
+
+            SystemParams controlSeventeen = new SystemParams();
+            controlSeventeen.ComboBox = parameterText_17;
+            controlSeventeen.Label = label109;
+            result.Add(controlSeventeen);
+
+            SystemParams controlEighteen = new SystemParams();
+            controlEighteen.ComboBox = parameterText_18;
+            controlEighteen.Label = label110;
+            result.Add(controlEighteen);
+
+            SystemParams controlNineteem = new SystemParams();
+            controlNineteem.ComboBox = parameterText_19;
+            controlNineteem.Label = label111;
+            result.Add(controlNineteem);
+
+            SystemParams controlTwenty = new SystemParams();
+            controlTwenty.ComboBox = parameterText_20;
+            controlTwenty.Label = label105;
+            result.Add(controlTwenty);
+
+            SystemParams controlTwentyOne = new SystemParams();
+            controlTwentyOne.ComboBox = parameterText_21;
+            controlTwentyOne.Label = label106;
+            result.Add(controlTwentyOne);
+
+            SystemParams controlTwentyTwo = new SystemParams();
+            controlTwentyTwo.ComboBox = parameterText_22;
+            controlTwentyTwo.Label = label107;
+            result.Add(controlTwentyTwo);
+
+            SystemParams controlTwentyThree = new SystemParams();
+            controlTwentyThree.ComboBox = parameterText_23;
+            controlTwentyThree.Label = label104;
+            result.Add(controlTwentyThree);
+
+
+            SystemParams controlTwentyFour = new SystemParams();
+            controlTwentyFour.ComboBox = parameterText_24;
+            controlTwentyFour.Label = label96;
+            result.Add(controlTwentyFour);
+
+            SystemParams controlTwentyFive = new SystemParams();
+            controlTwentyFive.ComboBox = parameterText_25;
+            controlTwentyFive.Label = label97;
+            result.Add(controlTwentyFive);
+
+            SystemParams controlTwentyEight = new SystemParams();
+            controlTwentyEight.ComboBox = parameterText_32;
+            controlTwentyEight.Label = label108;
+            result.Add(controlTwentyEight);
+
+            SystemParams controlTwentyNine = new SystemParams();
+            controlTwentyNine.ComboBox = parameterText_33;
+            controlTwentyNine.Label = label112;
+            result.Add(controlTwentyNine);
+
+            SystemParams controlThirty = new SystemParams();
+            controlThirty.ComboBox = parameterText_34;
+            controlThirty.Label = label113;
+            result.Add(controlThirty);
+
+            SystemParams controlThirtyOne = new SystemParams();
+            controlThirtyOne.ComboBox = parameterText_35;
+            controlThirtyOne.Label = label114;
+            result.Add(controlThirtyOne);
+
+            SystemParams controlThirtyTwo = new SystemParams();
+            controlThirtyTwo.ComboBox = parameterText_36;
+            controlThirtyTwo.Label = label115;
+            result.Add(controlThirtyTwo);
+
+            SystemParams controlThirtyThree = new SystemParams();
+            controlThirtyThree.ComboBox = parameterText_37;
+            controlThirtyThree.Label = label116;
+            result.Add(controlThirtyThree);
+
+            SystemParams controlThirtyFour = new SystemParams();
+            controlThirtyFour.ComboBox = parameterText_26;
+            controlThirtyFour.Label = label99;
+            result.Add(controlThirtyFour);
+
+            SystemParams controlThirtyFive = new SystemParams();
+            controlThirtyFive.ComboBox = parameterText_27;
+            controlThirtyFive.Label = label98;
+            result.Add(controlThirtyFive);
+
+            SystemParams controlThirtySix = new SystemParams();
+            controlThirtySix.ComboBox = parameterText_28;
+            controlThirtySix.Label = label101;
+            result.Add(controlThirtySix);
+
+            SystemParams controlThirtySeven = new SystemParams();
+            controlThirtySeven.ComboBox = parameterText_29;
+            controlThirtySeven.Label = label100;
+            result.Add(controlThirtySeven);
+
+            SystemParams controlThirtyEight = new SystemParams();
+            controlThirtyEight.ComboBox = parameterText_38;
+            controlThirtyEight.Label = label120;
+            result.Add(controlThirtyEight);
+
+            SystemParams controlThirtyNine = new SystemParams();
+            controlThirtyNine.ComboBox = parameterText_39;
+            controlThirtyNine.Label = label121;
+            result.Add(controlThirtyNine);
+
+            SystemParams controlForty = new SystemParams();
+            controlForty.ComboBox = parameterText_40;
+            controlForty.Label = label122;
+            result.Add(controlForty);
+
+            SystemParams controlFortyOne = new SystemParams();
+            controlFortyOne.ComboBox = parameterText_41;
+            controlFortyOne.Label = label117;
+            result.Add(controlFortyOne);
+
+            SystemParams controlFortyTwo = new SystemParams();
+            controlFortyTwo.ComboBox = parameterText_42;
+            controlFortyTwo.Label = label118;
+            result.Add(controlFortyTwo);
+
+            SystemParams controlFortyThree = new SystemParams();
+            controlFortyThree.ComboBox = parameterText_43;
+            controlFortyThree.Label = label119;
+            result.Add(controlFortyThree);
+
+            SystemParams controlThirtyEleven = new SystemParams();
+            controlThirtyEleven.ComboBox = parameterText_30;
+            controlThirtyEleven.Label = label103;
+            result.Add(controlThirtyEleven);
+
+            SystemParams controlThirtyTwelve = new SystemParams();
+            controlThirtyTwelve.ComboBox = parameterText_31;
+            controlThirtyTwelve.Label = label102;
+            result.Add(controlThirtyTwelve);
+            SystemParams controlThirtyThirteen = new SystemParams();
+            controlThirtyThirteen.ComboBox = parameterText_53;
+            controlThirtyThirteen.Label = label214;
+            result.Add(controlThirtyThirteen);
+            if (!_hasMosTemp) return result;
+
+            SystemParams controlFortyFour = new SystemParams();
+            controlFortyFour.ComboBox = parameterText_44;
+            controlFortyFour.Label = label206;
+            result.Add(controlFortyFour);
+            SystemParams controlFortyFive = new SystemParams();
+            controlFortyFive.ComboBox = parameterText_45;
+            controlFortyFive.Label = label207;
+            result.Add(controlFortyFive);
+            SystemParams controlFortySix = new SystemParams();
+            controlFortySix.ComboBox = parameterText_46;
+            controlFortySix.Label = label208;
+            result.Add(controlFortySix);
+
+            SystemParams controlFortySeven = new SystemParams();
+            controlFortySeven.ComboBox = parameterText_47;
+            controlFortySeven.Label = label137;
+            result.Add(controlFortySeven);
+
+            SystemParams controlFortyEight = new SystemParams();
+            controlFortyEight.ComboBox = parameterText_48;
+            controlFortyEight.Label = label138;
+            result.Add(controlFortyEight);
+
+            SystemParams controlFortyNine = new SystemParams();
+            controlFortyNine.ComboBox = parameterText_49;
+            controlFortyNine.Label = label139;
+            result.Add(controlFortyNine);
+
+            SystemParams controlFifty = new SystemParams();
+            controlFifty.ComboBox = parameterText_50;
+            controlFifty.Label = label135;
+            result.Add(controlFifty);
+
+            SystemParams controlFiftyone = new SystemParams();
+            controlFiftyone.ComboBox = parameterText_51;
+            controlFiftyone.Label = label136;
+            result.Add(controlFiftyone);
+
+            SystemParams controlFiftytwo = new SystemParams();
+            controlFiftytwo.ComboBox = parameterText_52;
+            controlFiftytwo.Label = label141;
+            result.Add(controlFiftytwo);
+
+            SystemParams controlFiftyThree = new SystemParams();
+            controlFiftyThree.ComboBox = cmbxStartCurrent;
+            controlFiftyThree.Label = lblStartCurrent;
+            controlFiftyThree.ControlFrom = EnumObj.ParamsType.SystemParams;
+            result.Add(controlFiftyThree);
+
+            return result;
+        }
+
+        /// <summary>
+        /// 导出系统参数文件
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnParamsExport_Click(object sender, EventArgs e)
+        {
+            // Nothing is exported while any field is out of range, so a saved file only holds
+            // values that passed the check.
+            if (!IsRangePass())
+            {
+                string warningText = "(*)" + LanguagePack.GetLanguageText(504.1, "输入有误");
+                WaitingShowThenClose(EnumObj.ImgType.Warning, warningText, 1000);
+                return;
+            }
+            SaveFileDialog sfd = new SaveFileDialog()
+            {
+                Title = LanguagePack.GetLanguageText(137, "保存xml文件"),
+                Filter = LanguagePack.GetLanguageText(138, "xml文件") + @"(*.xml) |*.xml ",
+                FilterIndex = 1,
+                FileName = tabpgParamsSetting.Text + "(" + DateTime.Now.ToString("yyyy-MM-dd HHmmss") + ")"
+            };
+
+            DialogResult result = sfd.ShowDialog(this);
+            if (result != DialogResult.OK) return;
+
+            // The control list is built on the UI thread before the worker is queued, because the
+            // worker only reads from it.
+            List<SystemParams> paramsControlList = InitSystemParams();
+            ThreadPool.QueueUserWorkItem(delegate (object _)
+            {
+                try
+                {
+
+                    WaitingShow(EnumObj.ImgType.Loading, LanguagePack.GetLanguageText(592, "正在执行中，请..."));
+                    Thread.Sleep(500);
+
+                    string inputPath = sfd.FileName;
+
+                    XmlDocument xmlDoc = new XmlDocument();
+                    XmlDeclaration xmldecl;
+                    xmldecl = xmlDoc.CreateXmlDeclaration("1.0", null, null);
+                    xmlDoc.AppendChild(xmldecl);
+
+                    XmlElement parameters = xmlDoc.CreateElement("", "DocumentElement", "");
+                    xmlDoc.AppendChild(parameters);
+                    foreach (SystemParams sp in paramsControlList)
+                    {
+                        // Only entries marked as SystemParams, whose combo box passes the
+                        // GetControlBool check, are written out.
+                        if (sp.ControlFrom != EnumObj.ParamsType.SystemParams || !UiMethod.GetControlBool(sp.ComboBox, 1))
+                        { continue; }
+
+                        XmlNode node = xmlDoc.CreateNode(XmlNodeType.Element, "Param", "");
+                        node.InnerText = UiMethod.GetComboxSelectedItem(sp.ComboBox);
+                        parameters.AppendChild(node);
+
+                        XmlAttribute positionAttr = xmlDoc.CreateAttribute("Index");
+                        // Index holds the control name without its "parameterText_" prefix. Import
+                        // adds the prefix back to find the control, so the two must stay in step.
+                        positionAttr.Value = sp.ComboBox.Name.Replace("parameterText_", "");
+                        if (node.Attributes == null) continue;
+                        node.Attributes.Append(positionAttr);
+
+
+                        XmlAttribute nameAttr = xmlDoc.CreateAttribute("Name");
+                        nameAttr.Value = UiMethod.GetControlText(sp.Label);
+                        node.Attributes.Append(nameAttr);
+                    }
+                    xmlDoc.Save(inputPath);
+
+                    WaitingShow(EnumObj.ImgType.Ok, LanguagePack.GetLanguageText(593, "全部完成"));
+
+                }
+                catch
+                {
+                    WaitingShow(EnumObj.ImgType.Warning, LanguagePack.GetLanguageText(65, "操作失败"));
+                }
+                finally
+                {
+                    WaitingClose(1000);
+                }
+            });
+            Thread.Sleep(1);
+        }
+
+        /// <summary>
+        /// 导入BMS系统参数文件
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnParamsImport_Click(object sender, EventArgs e)
+        {
+
+            OpenFileDialog openFileDialog = new OpenFileDialog
+            {
+                InitialDirectory = Environment.CurrentDirectory,
+                Filter = LanguagePack.GetLanguageText(138, "xml文件") + @"(*.xml)|*.xml",
+                RestoreDirectory = true,
+                FilterIndex = 1
+            };
+            DialogResult result = openFileDialog.ShowDialog(this);
+            if (result != DialogResult.OK) return;
+            Thread th = new Thread(delegate (object _)
+            {
+
+                try
+                {
+                    WaitingShow(EnumObj.ImgType.Loading, LanguagePack.GetLanguageText(592, "正在执行中，请..."));
+                    XmlDocument xmlDoc = new XmlDocument();
+                    xmlDoc.Load(openFileDialog.FileName);
+                    XmlElement nodes = xmlDoc.DocumentElement;
+
+                    if (nodes != null)
+                    {
+                        XmlNodeList nodeList = nodes.SelectNodes("//Param");
+                        if (nodeList != null)
+                            foreach (XmlNode node in nodeList)
+                            {
+                                if (node.Attributes == null) continue;
+                                // Controls are found by name anywhere under tbpnlParamsAll. An
+                                // Index with no matching control is skipped, and a Param without
+                                // an Index attribute throws and ends the import.
+                                string controlName = "parameterText_" + node.Attributes["Index"].Value;
+                                string text = node.InnerText;
+                                Control[] cbx = tbpnlParamsAll.Controls.Find(controlName, true);
+                                if (cbx.Length > 0)
+                                {
+                                    // Values are applied in file order, so a repeated Index ends
+                                    // up with the last value in the file.
+                                    SetParamComboBox(cbx[0] as ComboBox, text);
+                                }
+                            }
+                    }
+                    Thread.Sleep(800);
+                    WaitingShow(EnumObj.ImgType.Ok, LanguagePack.GetLanguageText(593, "全部完成"));
+                }
+                catch
+                {
+                }
+                finally
+                {
+                    WaitingClose(500);
+                }
+            });
+            th.Start();
+
+
+        }
+
+        #endregion
+
+        /// <summary>
+        /// 操作串口
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnOpenCloseSerialPort_Click(object sender, EventArgs e)
+        {
+            // The port state is read from the localized button caption, so that caption must match
+            // text 2 exactly.
+            if (btnOpenOrClose.Text == LanguagePack.GetLanguageText(2, "关闭串口"))
+            {
+                OpenOrClosePort(false, true);
+                return;
+            }
+            if (cmbPort.SelectedIndex < 0)
+            {
+                frmDialog = UiMethod.MessageBox(this, LanguagePack.GetLanguageText(7, "没有串口..."));
+                return;
+            }
+            // Listening only starts once the port has actually opened, and it runs off the UI
+            // thread.
+            if (!OpenOrClosePort(true, true)) return;
+            ThreadPool.QueueUserWorkItem(delegate (object _) { StartOrStopListen(true); });
+        }
+
+
+        private bool OpenOrClosePort(bool toOpen, bool isShowMsg)
+        {
+            // Calls from worker threads are sent to the UI thread with Invoke, and the result is
+            // passed back to the caller.
+            if (btnOpenOrClose.InvokeRequired)
+            {
+                OpenOrClosePortCallBack callback = OpenOrClosePort;
+                return (bool)Invoke(callback, toOpen, isShowMsg);
+            }
+            // Both counters are reset on every open and close, so a new session starts counting
+            // from zero.
+            UiRefreshNum = 0;
+            _bmsWriteTimeNum = 0;
+            if (!toOpen)
+            {
+                MonitorStop(false);
+                SerialPortClose();
+                LanguagePack.GetLanguageText(1, "打开串口", btnOpenOrClose);
+                btnOpenOrClose.BackColor = Color.OrangeRed;
+                cmbPort.Enabled = true;
+                cmbBaudRate.Enabled = true;
+                IsPortOpen = false;
+                LanguagePack.GetLanguageText(2.1, "串口已关闭", prBar);
+                return true;
+            }
+            string strInfo = "";
+            if (SerialPortOpen(ref strInfo))
+            {
+                LanguagePack.GetLanguageText(2, "关闭串口", btnOpenOrClose);
+                btnOpenOrClose.BackColor = Color.Green;
+                cmbPort.Enabled = false;
+                cmbBaudRate.Enabled = false;
+                IsPortOpen = true;
+                LanguagePack.GetLanguageText(1.1, "串口已打开", prBar);
+                return true;
+            }
+            if (isShowMsg)
+            {
+                string operationFailed = LanguagePack.GetLanguageText(65, "操作失败");
+                WaitingShowThenClose(EnumObj.ImgType.Warning, operationFailed + "\r\n" + strInfo, 1500);
+            }
+            return false;
+        }
+
+        #region 手动发送命令操作
+
+        private void button9_Click(object sender, EventArgs e)
+        {
+            // All manual commands are ignored while an earlier manual request is still in
+            // progress.
+            if (_isManualRequesting) return;
+            byte[] infoBytes = new byte[1];
+            infoBytes[0] = 1;
+            FrameInfo fmInfo = new FrameInfo()
+            {
+                OperationType = EnumObj.OperationType.Manual,
+                PurposeType = EnumObj.PurposeType.Write,
+                InfoBytes = infoBytes,
+                Adr = 0,
+                Cmd = 255
+            };
+            Thread th = new Thread(delegate (object _)
+            {
+                ManualSendCmd((Button)sender, fmInfo);
+            });
+            th.Start();
+            Thread.Sleep(1);
+        }
+
+        private void btnCharMos_Click(object sender, EventArgs e)
+        {
+            // A Tag of "120" sends 0 and any other Tag sends 1, so the button's Tag has to reflect
+            // the current output state.
+            if (btnCharMos.Tag + "" == "120")
+            {
+                byte[] data = new byte[1];
+                ThreadPool.QueueUserWorkItem(delegate (object _)
+                {
+                    ControlerSendCmd(154, 0, data, null);
+                });
+                Thread.Sleep(1);
+            }
+            else
+            {
+                byte[] data = new byte[1];
+                data[0] = 1;
+                ThreadPool.QueueUserWorkItem(delegate (object _)
+                {
+                    ControlerSendCmd(154, 0, data, null);
+                });
+                Thread.Sleep(1);
+            }
+        }
+        private void btnDisCharMos_Click(object sender, EventArgs e)
+        {
+            // Here the Tag only needs to start with "120". The charge button instead needs an
+            // exact match.
+            if ((btnDisCharMos.Tag + "").StartsWith("120"))
+            {
+                byte[] data = new byte[1];
+                data[0] = 0;
+                ThreadPool.QueueUserWorkItem(delegate (object _)
+                {
+                    ControlerSendCmd(155, 0, data, null);
+                });
+                Thread.Sleep(1);
+            }
+            else
+            {
+                byte[] data = new byte[1];
+                data[0] = 1;
+                ThreadPool.QueueUserWorkItem(delegate (object _)
+                {
+                    ControlerSendCmd(155, 0, data, null);
+                });
+            }
+        }
+        private void btnAudioAlarm_Click(object sender, EventArgs e)
+        {
+            // Alarm, limit and light buttons all use command 153. Only the data byte picks the
+            // output and the on or off state.
+            if ((btnAudioAlarm.Tag + "").StartsWith("120"))
+            {
+                byte[] data = new byte[1];
+                data[0] = 13;
+                ThreadPool.QueueUserWorkItem(delegate (object _)
+                {
+                    ControlerSendCmd(153, 0, data, null);
+                });
+                Thread.Sleep(1);
+            }
+            else
+            {
+                byte[] data = new byte[1];
+                data[0] = 12;
+                ThreadPool.QueueUserWorkItem(delegate (object _)
+                {
+                    ControlerSendCmd(153, 0, data, null);
+                });
+                Thread.Sleep(1);
+            }
+        }
+        private void btnLimit_Click(object sender, EventArgs e)
+        {
+            if (btnLimit.Tag + "" == "120")
+            {
+                byte[] data = new byte[1];
+                data[0] = 10;
+                ThreadPool.QueueUserWorkItem(delegate (object _)
+                {
+                    ControlerSendCmd(153, 0, data, null);
+                });
+                Thread.Sleep(1);
+            }
+            else
+            {
+                byte[] data = new byte[1];
+                data[0] = 11;
+                ThreadPool.QueueUserWorkItem(delegate (object _)
+                {
+                    ControlerSendCmd(153, 0, data, null);
+                });
+                Thread.Sleep(1);
+            }
+        }
+        private void btnLightAlarm_Click(object sender, EventArgs e)
+        {
+            if ((btnLightAlarm.Tag + "").StartsWith("120"))
+            {
+                byte[] data = new byte[1];
+                data[0] = 6;
+                ThreadPool.QueueUserWorkItem(delegate (object _)
+                {
+                    ControlerSendCmd(153, 0, data, null);
+                });
+                Thread.Sleep(1);
+            }
+            else
+            {
+                byte[] data = new byte[1];
+                data[0] = 7;
+                ThreadPool.QueueUserWorkItem(delegate (object _)
+                {
+                    ControlerSendCmd(153, 0, data, null);
+                });
+                Thread.Sleep(1);
+            }
+        }
+        private void btnSleep_Click(object sender, EventArgs e)
+        {
+            byte[] data = new byte[1];
+            data[0] = 1;
+            ThreadPool.QueueUserWorkItem(delegate (object _)
+            {
+                ControlerSendCmd(156, 0, data, null);
+            });
+            Thread.Sleep(1);
+        }
+
+        #endregion
+
+        #region 批量zip读取
+
+        /// <summary>
+        /// 暂停或继续储存数据
+        /// </summary>
+        private void StorageReadPauseOrContinue()
+        {
+            // When paused, the first branch resumes: it pauses monitoring, sets the read flag and
+            // then releases the waiting reader through the event.
+            if (IsStorageReadPaused)
+            {
+                MonitorPause();
+                SetGroupBox15Enabled(false);
+                _isStoreReading = true;
+                Event_StorageReadPause.Set();
+                IsStorageReadPaused = false;
+                LanguagePack.GetLanguageText(596, "暂停", btnStorePause);
+            }
+            else
+            {
+                // The event is reset before the flags change, so the reader blocks at its next
+                // wait. The short sleep gives it time to reach that point before the controls are
+                // enabled again.
+                Event_StorageReadPause.Reset();
+                IsStorageReadPaused = true;
+                _isStoreReading = false;
+                Thread.Sleep(50);
+                SetGroupBox15Enabled(true);
+                LanguagePack.GetLanguageText(597, "继续", btnStorePause);
+                UiMethod.SetControlEnabled(btnStorePause, true);
+                LanguagePack.GetLanguageText(596, "暂停", lblStoreMsg);
+                UiMethod.SetControlForeColor(lblStoreMsg, System.Drawing.Color.Red);
+                // Monitoring is resumed only after the storage read has been paused.
+                MonitorContinue();
+
+            }
+        }
+
+        private void btnStorePause_Click(object sender, EventArgs e)
+        {
+            StorageReadPauseOrContinue();
+        }
+        #endregion
+
+        #region 读取储存数据
+
+
+        private void btnBMStimeRead_Click(object sender, EventArgs e)
+        {
+            if (_isManualRequesting) return;
+            FrameInfo fmInfo = new FrameInfo
+            {
+                OperationType = EnumObj.OperationType.Manual,
+                PurposeType = EnumObj.PurposeType.Read,
+                InfoBytes = null,
+                Adr = 0,
+                Cmd = 177
+            };
+
+            Thread th = new Thread(delegate (object _)
+            {
+                ManualSendCmd((Button)sender, fmInfo);
+            });
+            th.Start();
+            Thread.Sleep(1);
+        }
+
+        private void btnBMStimeWrite_Click(object sender, EventArgs e)
+        {
+            if (_isManualRequesting) return;
+            byte[] setTime = new byte[6];
+            DateTime now = DateTime.Now;
+            // The year is sent as an offset from 2000 in one byte, so only years 2000 to 2255 can
+            // be written. CmdTime carries the same instant as the bytes.
+            setTime[0] = (byte)(now.Year - 2000);
+            setTime[1] = (byte)now.Month;
+            setTime[2] = (byte)now.Day;
+            setTime[3] = (byte)now.Hour;
+            setTime[4] = (byte)now.Minute;
+            setTime[5] = (byte)now.Second;
+            FrameInfo fmInfo = new FrameInfo
+            {
+                OperationType = EnumObj.OperationType.Manual,
+                PurposeType = EnumObj.PurposeType.Write,
+                InfoBytes = setTime,
+                Adr = 0,
+                Cmd = 178,
+                CmdTime = now
+            };
+
+            Thread th = new Thread(delegate (object _)
+            {
+                ManualSendCmd((Button)sender, fmInfo);
+            });
+            th.Start();
+            Thread.Sleep(1);
+        }
+
+        private void button10_Click(object sender, EventArgs e)
+        {
+            if (_isManualRequesting) return;
+            if (comboBox4.SelectedItem == null)
+            {
+                WaitingShowThenClose(EnumObj.ImgType.Warning, LanguagePack.GetLanguageText(140, "请选择串数"), 500);
+                return;
+            }
+            byte[] infoBytes = new byte[1];
+            // Convert.ToByte throws when the selected string count is above 255 or is not a
+            // number.
+            infoBytes[0] = Convert.ToByte(comboBox4.SelectedItem);
+            FrameInfo fmInfo = new FrameInfo()
+            {
+                OperationType = EnumObj.OperationType.Manual,
+                PurposeType = EnumObj.PurposeType.Write,
+                InfoBytes = infoBytes,
+                Adr = 0,
+                Cmd = 180
+            };
+            Thread th = new Thread(delegate (object _)
+            {
+                ManualSendCmd((Button)sender, fmInfo);
+            });
+            th.Start();
+            Thread.Sleep(1);
+
+        }
+        #endregion
+
+        #region 电池了容量
+
+        private void btn_ReadBatteryCapacity_Click(object sender, EventArgs e)
+        {
+            if (_isManualRequesting) return;
+            FrameInfo fmInfo = new FrameInfo
+            {
+                OperationType = EnumObj.OperationType.Manual,
+                PurposeType = EnumObj.PurposeType.Read,
+                InfoBytes = null,
+                Cmd = 166
+            };
+
+            Thread th = new Thread(delegate (object _)
+            {
+                ManualSendCmd((Button)sender, fmInfo);
+            });
+            th.Start();
+            Thread.Sleep(1);
+        }
+        //修改密码
+        private void btn_ModifyPwd_Click(object sender, EventArgs e)
+        {
+            UpdatePwdForm frm = new UpdatePwdForm(_encryptKey)
+            {
+                Owner = this
+            };
+            frm.ShowDialog();
+            // The password field is cleared only when the dialog reports a change, which forces a
+            // fresh login.
+            if (frm.PwdChanged)
+            {
+                txt_AdminPwd.Text = "";
+                txt_AdminPwd.Focus();
+                WaitingShowThenClose(EnumObj.ImgType.Ok, LanguagePack.GetLanguageText(59, "操作成功。"), 500);
+            }
+        }
+
+        private void txt_AdminPwd_TextChanged(object sender, EventArgs e)
+        {
+            string sUserPwd = txt_AdminPwd.Text.ToLower();
+            Mm adminMm = new Mm();
+            IsTemPwd = false;
+            // The check runs on every keystroke. Login state is recomputed from scratch each time,
+            // so deleting characters logs the user out again.
+            IsLogin = Encryption.Instance.IsOK(txt_AdminPwd.Text.ToLower(), _encryptKey, out adminMm);
+            // This text is always refused here, even when the stored-password check accepted it.
+            if (sUserPwd == "syrivio")
+            {
+                IsLogin = false;
+            }
+            EnumObj.UserType userType = EnumObj.UserType.None;//当前登录用户类型
+            if (IsLogin)
+            {
+                // Any stored user type other than User1 is treated as User3.
+                userType = adminMm.UserType == EnumObj.UserType.User1.ToString() ? EnumObj.UserType.User1 : EnumObj.UserType.User3;
+            }
+            else
+            {
+                // Temporary codes are only tried for input of five characters or more, since each
+                // candidate is five characters long.
+                if (!string.IsNullOrEmpty(sUserPwd) && sUserPwd.Length >= 5)
+                {
+                    // The temporary password is the first five characters of the DES-encrypted
+                    // local time. In .NET format strings "mm" means minutes, so "ddmmHH" is day,
+                    // minute, hour: at 14:07 on the 5th the plain text is "050714".
+                    string strPwd1 = Encryption.Instance.EncryptDES(DateTime.Now.ToString("ddmmHH"), _encryptKey).Substring(0, 5);
+
+                    // The same code is rebuilt for each of the three previous minutes. A code
+                    // therefore stays valid for the minute it was made plus three more, and still
+                    // works when the tool's clock is up to three minutes ahead of where the code
+                    // was generated.
+                    string strPwd2 = Encryption.Instance.EncryptDES(DateTime.Now.AddMinutes(-1).ToString("ddmmHH"), _encryptKey).Substring(0, 5);
+
+                    string strPwd3 = Encryption.Instance.EncryptDES(DateTime.Now.AddMinutes(-2).ToString("ddmmHH"), _encryptKey).Substring(0, 5);
+
+                    string strPwd4 = Encryption.Instance.EncryptDES(DateTime.Now.AddMinutes(-3).ToString("ddmmHH"), _encryptKey).Substring(0, 5);
+
+                    string[] strPwdList = { strPwd1, strPwd2, strPwd3, strPwd4 };
+                    // Both sides are lower-cased, so the temporary code is matched without regard
+                    // to case.
+                    if (strPwdList.Any(p => p.ToLower() == sUserPwd))
+                    {
+                        IsLogin = true;
+                        IsTemPwd = true;
+                        // A temporary login always gets User1 rights, and TemPwdTimeLeng is reset
+                        // to zero at every successful match.
+                        TemPwdTimeLeng = 0;
+                        userType = EnumObj.UserType.User1;
+                    }
+                }
+            }
+            SetAdminStatus(userType);
+            txt_AdminPwd.Focus();
+        }
+        #endregion
+    }
+}
