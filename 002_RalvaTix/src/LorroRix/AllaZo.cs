@@ -5,7 +5,7 @@ using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Windows.Forms;
-using ZenriRen.EnumObj;
+using static ZenriRen.EnumObj;
 
 namespace LorroRix
 {
@@ -13,7 +13,7 @@ namespace LorroRix
     {
         SQLiteConnection m_dbConnection;
 
-        readonly string _dataBasePath = AppDomain.CurrentDomain.BaseDirectory + @"Config\Data\BMS.db";
+        readonly string _dataBasePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "Data", "BMS.db");
 
         readonly string _realTableName = "";
         private const string bmsSnRecordTbName = "BMS_SN_Record";

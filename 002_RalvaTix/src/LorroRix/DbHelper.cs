@@ -29,7 +29,7 @@ namespace LorroRix
 
                 // Any base type other than UpperSetting leaves the path null and OpenDatabase
                 // throws.
-                _dataBasePath = AppDomain.CurrentDomain.BaseDirectory + "Config\\UpperDB\\Upper.db";
+                _dataBasePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Config", "UpperDB", "Upper.db");
             }
 
             OpenDatabase();

@@ -15,7 +15,7 @@ using TalraRex.Protocol;
 using ModelEntities = TelreZo;
 
 using TalraRex3;
-using ZenriRen.EnumObj;
+using static ZenriRen.EnumObj;
 
 namespace TelreZo
 {

@@ -1,7 +1,7 @@
 using Aspose.Cells;
 using ldjdsga;
 using ZenriRen;
-using ZenriRen.EnumObj;
+using static ZenriRen.EnumObj;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -4,7 +4,7 @@ using NPOI.HPSF;
 using NPOI.HSSF.OpenXmlFormats;
 using NPOI.HSSF.UserModel;
 using ZenriRen;
-using ZenriRen.EnumObj;
+using static ZenriRen.EnumObj;
 using paceMCP;
 using paceUARTprotocol;
 using System;

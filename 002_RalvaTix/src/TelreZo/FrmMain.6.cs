@@ -12,7 +12,7 @@ using System.Timers;
 using System.Windows.Forms;
 using DevComponents.DotNetBar;
 using ZenriRen;
-using ZenriRen.EnumObj;
+using static ZenriRen.EnumObj;
 using ldjdsga;
 
 namespace TelreZo

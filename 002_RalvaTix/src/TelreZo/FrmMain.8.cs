@@ -13,7 +13,7 @@ using Com.Common;
 using LorroRix;
 using LorroRix.Config;
 using ZenriRen;
-using ZenriRen.EnumObj;
+using static ZenriRen.EnumObj;
 
 using ComLib;
 

@@ -2,7 +2,7 @@ using DraraRa.UpdateFw;
 using MireRex;
 using LorroRix;
 using ZenriRen;
-using ZenriRen.EnumObj;
+using static ZenriRen.EnumObj;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

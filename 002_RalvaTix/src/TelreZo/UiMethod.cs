@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using TelreZo.Language;
-using ZenriRen.EnumObj;
+using static ZenriRen.EnumObj;
 using LorroRix;
 using System.Collections.Generic;
 using ZenriRen;
