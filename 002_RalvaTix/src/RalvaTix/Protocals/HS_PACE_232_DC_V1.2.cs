@@ -13,9 +13,8 @@ namespace RalvaTix.Protocals
     /// protocol pair is the exception: Set is 0xEC and Read is 0xEB. GenCommand wraps the payload
     /// with the address and command code.
     /// </summary>
-    public class HS_PACE_232_DC_V1 : RS232Protocal
+    public partial class HS_PACE_232_DC_V1 : RS232Protocal
     {
-        private byte PACKCOMMAND;
         /// <summary>
         /// Payload is 8 bytes: enable flag, then warning, protect and recovery voltages as
         /// big-endian 16-bit millivolts, then the delay in 100 ms steps. Every field goes through

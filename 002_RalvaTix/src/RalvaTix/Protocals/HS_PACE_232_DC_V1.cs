@@ -387,7 +387,7 @@ namespace RalvaTix.Protocals
             /*根据PACK数修改 */
             this.PACKCOMMAND = command;
             byte VER_CID2 = 0x42;
-            byte[] buffer = GenCommand(new byte[] { this.PACKCOMMAND }, Adr: adr, CID2: VER_CID2);
+            byte[] buffer = GenCommand(new byte[] { this.PACKCOMMAND }, adr, VER_CID2);
             result.command = buffer;
             result.cmd = VER_CID2;
             //轮询
@@ -405,7 +405,7 @@ namespace RalvaTix.Protocals
             SendPack result = new SendPack();
             this.PACKCOMMAND = command;
             byte VER_CID2 = 0x44;
-            byte[] buffer = GenCommand(new byte[] { this.PACKCOMMAND }, Adr: adr, CID2: VER_CID2);
+            byte[] buffer = GenCommand(new byte[] { this.PACKCOMMAND }, adr, VER_CID2);
             result.command = buffer;
             result.cmd = VER_CID2;
             result.PACKCOMMAND = new byte[] { this.PACKCOMMAND };
@@ -422,7 +422,7 @@ namespace RalvaTix.Protocals
         {
             SendPack result = new SendPack();
             byte VER_CID2 = 0x90;
-            byte[] buffer = GenCommand(new byte[] { }, Adr: adr, CID2: VER_CID2);
+            byte[] buffer = GenCommand(new byte[] { }, adr, VER_CID2);
             result.command = buffer;
             result.cmd = VER_CID2;
             return result;

@@ -14,9 +14,8 @@ namespace RalvaTix.Protocals
     /// frame goes through GenCommand with the unit address, so the same builders serve any unit on
     /// the bus.
     /// </summary>
-    public class HS_PACE_232_DC_V1FFFF :  RS232Protocal
+    public partial class HS_PACE_232_DC_V1FFFF :  RS232Protocal
     {
-        private byte PACKCOMMAND;
         public override SendPack SetSingleOverChargeParameters(BMS Instance)
         {
             SendPack pack = new SendPack();

@@ -113,7 +113,7 @@ namespace RalvaTix.Protocals
                                         BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                         for (var i = 0; i < analogData.packs[index].BatteryNum; i++)
                                         {
-                                            BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, analogData.packs[index].SingleBatteryVoltages[i], i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.Normal, i < isbalances.Count() ? isbalances[i] : false));
+                                            BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, analogData.packs[index].SingleBatteryVoltages[i], i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.Nomal, i < isbalances.Count() ? isbalances[i] : false));
                                         }
                                     }
                                     else
@@ -165,15 +165,15 @@ namespace RalvaTix.Protocals
                                             // 25.0 °C and 2630 becomes -10.0 °C.
                                             if (i < analogData.packs[index].TemperatureNum - 2)
                                             {
-                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("TemperatureHeader") + (i + 1), Math.Round((analogData.packs[index].Temperatures[i] - 2730) * 0.10, 1), i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.Normal));
+                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("TemperatureHeader") + (i + 1), Math.Round((analogData.packs[index].Temperatures[i] - 2730) * 0.10, 1), i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.Nomal));
                                             }
                                             else if (i == analogData.packs[index].TemperatureNum - 2)
                                             {
-                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("MOSTemperatureHeader"), Math.Round((analogData.packs[index].Temperatures[i] - 2730) * 0.10, 1), i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.Normal));
+                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("MOSTemperatureHeader"), Math.Round((analogData.packs[index].Temperatures[i] - 2730) * 0.10, 1), i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.Nomal));
                                             }
                                             else if (i == analogData.packs[index].TemperatureNum - 1)
                                             {
-                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("ENVTemperatureHeader"), Math.Round((analogData.packs[index].Temperatures[i] - 2730) * 0.10, 1), i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.Normal));
+                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("ENVTemperatureHeader"), Math.Round((analogData.packs[index].Temperatures[i] - 2730) * 0.10, 1), i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.Nomal));
                                             }
                                         }
                                     }

@@ -14,7 +14,7 @@ namespace RalvaTix.Protocals
     /// <summary>
     /// 协议
     /// </summary>
-    public class HS_PACE_232_DC_V1FFFF : RS232Protocal
+    public partial class HS_PACE_232_DC_V1FFFF : RS232Protocal
     {
         private bool isFF=false;
 

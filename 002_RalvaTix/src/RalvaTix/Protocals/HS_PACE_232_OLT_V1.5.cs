@@ -46,20 +46,20 @@ namespace RalvaTix.Protocals
                 if (bms.IsConnect)
                 {
                     // The exchange runs off the UI thread, because StopPolling and ContinuePolling
-                    // are called with wait: true and would otherwise block the interface.
+                    // sleep 300 ms each and would otherwise block the interface.
                     Task.Factory.StartNew(() =>
                     {
                         // Polling is stopped and waited out before the calibration pack is queued,
                         // so that the request does not interleave with poll traffic on the serial
                         // link. It is always resumed afterwards. If a call in between throws,
                         // polling stays stopped, because no try/finally restores it.
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         // The calibration pack is built from the current bms state.
                         // Transfer_Enqueue only queues it, so the calibration is not yet confirmed
                         // when polling resumes.
                         var pack = communicationLink.CalibrationReferenceVoltage(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
 
                 }
@@ -77,10 +77,10 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         var pack = communicationLink.CalibrationTotalVoltage(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
 
                 }
@@ -102,10 +102,10 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         var pack = communicationLink.CalibrationChargingCurrent(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -123,7 +123,7 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         // Index [1].[0] is ChargeCurrent, the first config of the current group
                         // (group 1). Forcing its SetValue to 0 and then sending the normal
                         // charge-current calibration is what makes this a zeroing. The value must
@@ -132,7 +132,7 @@ namespace RalvaTix.Protocals
                         bms.SystemCfgs[1].Configs[0].SetValue = 0;
                         var pack = communicationLink.CalibrationChargingCurrent(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -153,10 +153,10 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         var pack = communicationLink.CurrentZeroCalibration(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -173,10 +173,10 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         var pack = communicationLink.CalibrationDisChargingCurrent(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -192,7 +192,7 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         // Index [1].[2] is DisChargeCurrent, the third config of the current
                         // group, after ChargeCurrent and CalCurrentZeroInfo. It is zeroed before
                         // the discharge calibration pack is built, for the same reason as the
@@ -200,7 +200,7 @@ namespace RalvaTix.Protocals
                         bms.SystemCfgs[1].Configs[2].SetValue = 0;
                         var pack = communicationLink.CalibrationDisChargingCurrent(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -226,10 +226,10 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         var pack = communicationLink.SetNumberOfBattery(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -255,13 +255,13 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         // Write and Read for the trickle current use the current-limit parameter
                         // commands. The write takes the whole bms, while the read addresses only
                         // the selected pack.
                         var pack = communicationLink.SetCurrentLimitParameters(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -276,10 +276,10 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         var pack = communicationLink.ReadCurrentLimitParameters(bms.SelectPack);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -300,14 +300,14 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         // Index [3].[1] is islimitgear, the second config of the trickle group
                         // (group 3). Its checkbox state picks the command: checked sends Unlock
                         // and unchecked sends Lock. This goes out as a control command to the
                         // selected pack, not as a parameter write.
                         var pack = communicationLink.ControlCommand(bms.SystemCfgs[3].Configs[1].BValue ? ControlCategory.Unlock : ControlCategory.Lock, bms.SelectPack);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -334,10 +334,10 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         var pack = communicationLink.SetCapacityReleasePercentage(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -382,10 +382,10 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         var pack = communicationLink.SetPACKCapacityInfo(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -399,10 +399,10 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         var pack = communicationLink.GetPACKCapacityInfo(bms.SelectPack);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -436,10 +436,10 @@ namespace RalvaTix.Protocals
                     {
                         Task.Factory.StartNew(() =>
                         {
-                            taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                            taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                             var pack = communicationLink.SetNumberOfCharges(bms);
                             taskManager.Transfer_Enqueue(pack);
-                            taskManager.ContinuePolling(wait: true);
+                            taskManager.ContinuePolling(ShowEx: true);
                         });
                     }
                 }
@@ -464,10 +464,10 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         var pack = communicationLink.SetBMSProductInformation(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });
@@ -483,10 +483,10 @@ namespace RalvaTix.Protocals
                 {
                     Task.Factory.StartNew(() =>
                     {
-                        taskManager.StopPolling(wait: true);//停止轮询,等待结束
+                        taskManager.StopPolling(ShowEx: true);//停止轮询,等待结束
                         var pack = communicationLink.SetPACKProductInformation(bms);
                         taskManager.Transfer_Enqueue(pack);
-                        taskManager.ContinuePolling(wait: true);
+                        taskManager.ContinuePolling(ShowEx: true);
                     });
                 }
             });

@@ -14,7 +14,7 @@ namespace RalvaTix.Protocals
     /// <summary>
     /// HS 协议 厂家分支版本 V1
     /// </summary>
-    public class HS_PACE_232_OLT_V1 : RS232Protocal
+    public partial class HS_PACE_232_OLT_V1 : RS232Protocal
     {
         #region 私有成员
 

@@ -11,7 +11,7 @@ using RalvaTix.Model;
 
 namespace RalvaTix.Protocals
 {
-    public class HS_PACE_232_RD_V1 : Abstract.RS232Protocal
+    public partial class HS_PACE_232_RD_V1 : Abstract.RS232Protocal
     {
         bool isFF = false;
         BMS BMSInstance;

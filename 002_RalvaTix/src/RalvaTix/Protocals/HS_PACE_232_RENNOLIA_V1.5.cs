@@ -35,7 +35,7 @@ namespace RalvaTix.Protocals
 
                 {
                     //基准电压设置
-                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_BaseVoltage"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_BaseVoltage"), 0.0, BMSInstance);
                     cfg.IsTextBox = true;
                     cfg.CanCalibration = true;
                     // Every action below follows the same steps. It resolves the BMS, config
@@ -74,7 +74,7 @@ namespace RalvaTix.Protocals
                 }
                 {
                     //总压校准
-                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_TotalVoltage"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_TotalVoltage"), 0.0, BMSInstance);
                     cfg.IsTextBox = true;
                     cfg.CanCalibration = true;
                     cfg.Calibration = new RelayCommand(() =>
@@ -107,7 +107,7 @@ namespace RalvaTix.Protocals
                 pack.Title = ResourceManager.Current.GetStringResourceByKey("SysConfig_Current");
                 {
                     //充电电流校准
-                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_ChargeCurrent"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_ChargeCurrent"), 0.0, BMSInstance);
                     cfg.CanCalibration = true;
                     cfg.IsTextBox = true;
                     // Item 0 of group 1. The reset handler below zeroes this item by that index.
@@ -161,7 +161,7 @@ namespace RalvaTix.Protocals
                 }
                 {
                     //零点校准
-                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_ZeroCurrent"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_ZeroCurrent"), 0.0, BMSInstance);
                     cfg.IsTextBox = true;
                     cfg.CanCalibration = true;
                     // Item 1 of group 1, which has no reset. The discharge item's index therefore
@@ -190,7 +190,7 @@ namespace RalvaTix.Protocals
                 }
                 {
                     //放电校准
-                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_DisChargeCurrent"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_DisChargeCurrent"), 0.0, BMSInstance);
                     cfg.CanCalibration = true;
                     cfg.IsTextBox = true;
                     cfg.Calibration = new RelayCommand(() =>
@@ -249,7 +249,7 @@ namespace RalvaTix.Protocals
                 pack.Title = ResourceManager.Current.GetStringResourceByKey("SysConfig_BMS_NUM_Setting");
 
                 //Battery_NUM_Setting=电池个数
-                SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_Battery_NUM_Setting"), BMSInstance);
+                SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_Battery_NUM_Setting"), 0.0, BMSInstance);
                 cfg.IsTextBox = true;
                 cfg.CanWrite = true;
                 // Only a write is offered. The cell count is not read back from this page.
@@ -281,7 +281,7 @@ namespace RalvaTix.Protocals
 
 
                 //启动充电电流
-                SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_StartUpCurrent"), BMSInstance);
+                SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_StartUpCurrent"), 0.0, BMSInstance);
                 // The item source is given 1, 1 and 230. The write handler below does no range
                 // check of its own.
                 cfg.SetItemSource(1, 1, 230);
@@ -334,7 +334,7 @@ namespace RalvaTix.Protocals
 
 
                 //充电电流限制档位
-                cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_LimitGear"), BMSInstance);
+                cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_LimitGear"), 0.0, BMSInstance);
                 // This item is shown as a check box, so the write uses its BValue rather than a
                 // number.
                 cfg.SetItemSource(5, 1, 100);
@@ -372,7 +372,7 @@ namespace RalvaTix.Protocals
                 SystemSettingPack pack = new SystemSettingPack(BMSInstance);
                 pack.Title = ResourceManager.Current.GetStringResourceByKey("SysConfig_IntermitentChargeSetting");
                 //间歇充电阈值
-                SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_IntermitentChargeLimit"), BMSInstance);
+                SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_IntermitentChargeLimit"), 0.0, BMSInstance);
                 // The item source is given 75, 1 and 96. This item is not flagged as a text box,
                 // unlike most others on the page.
                 cfg.SetItemSource(75, 1, 96);
@@ -405,17 +405,17 @@ namespace RalvaTix.Protocals
 
                 //剩余容量
                 {
-                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_RemainingCapacity"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_RemainingCapacity"), 0.0, BMSInstance);
                     cfg.IsTextBox = true;
                     pack.Configs.Add(cfg);
                 }
                 {
-                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_FullyCapacity"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_FullyCapacity"), 0.0, BMSInstance);
                     cfg.IsTextBox = true;
                     pack.Configs.Add(cfg);
                 }
                 {
-                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_DesignCapacity"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_DesignCapacity"), 0.0, BMSInstance);
                     cfg.IsTextBox = true;
                     pack.Configs.Add(cfg);
                 }
@@ -471,7 +471,7 @@ namespace RalvaTix.Protocals
                 pack.Title = ResourceManager.Current.GetStringResourceByKey("SysConfig_Circle");
                 {
                     //已循环次数
-                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_CircleTimes"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_CircleTimes"), 0.0, BMSInstance);
                     // The item source runs from 0 up to UInt16.MaxValue, i.e. 65535, the largest
                     // count a 16-bit field can hold.
                     cfg.SetItemSource(0, 1, UInt16.MaxValue);
@@ -515,7 +515,7 @@ namespace RalvaTix.Protocals
                 pack.Title = ResourceManager.Current.GetStringResourceByKey("SysConfig_ProductInfo");
 
                 //BMS生产厂家
-                SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_BMS_ProductInfo"), BMSInstance);
+                SystemConfig cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_BMS_ProductInfo"), 0.0, BMSInstance);
                 // IsText marks this as a text value rather than a number, for the product
                 // information written below.
                 cfg.IsText = true;
@@ -542,7 +542,7 @@ namespace RalvaTix.Protocals
                 pack.Configs.Add(cfg);
 
                 //PACE生产厂家
-                cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_PACE_ProductInfo"), BMSInstance);
+                cfg = new SystemConfig(ResourceManager.Current.GetStringResourceByKey("SysConfig_PACE_ProductInfo"), 0.0, BMSInstance);
                 // Same text entry as the BMS item, but it is written through a separate command
                 // for the pack's product information.
                 cfg.IsText = true;
@@ -581,27 +581,27 @@ namespace RalvaTix.Protocals
                     // The temperature ranges are fixed in the label text and are not localised.
                     // Only the word for cycle count comes from resources. These five items stay in
                     // the order of the ranges, from coldest to hottest.
-                    SystemConfig cfg = new SystemConfig("-20℃-0℃" + ResourceManager.Current.GetStringResourceByKey("SysConfig_CircleTimes"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig("-20℃-0℃" + ResourceManager.Current.GetStringResourceByKey("SysConfig_CircleTimes"), 0.0, BMSInstance);
                     cfg.IsTextBox = true;
                     pack.Configs.Add(cfg);
                 }
                 {
-                    SystemConfig cfg = new SystemConfig("0℃-15℃" + ResourceManager.Current.GetStringResourceByKey("SysConfig_CircleTimes"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig("0℃-15℃" + ResourceManager.Current.GetStringResourceByKey("SysConfig_CircleTimes"), 0.0, BMSInstance);
                     cfg.IsTextBox = true;
                     pack.Configs.Add(cfg);
                 }
                 {
-                    SystemConfig cfg = new SystemConfig("15℃-35℃" + ResourceManager.Current.GetStringResourceByKey("SysConfig_CircleTimes"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig("15℃-35℃" + ResourceManager.Current.GetStringResourceByKey("SysConfig_CircleTimes"), 0.0, BMSInstance);
                     cfg.IsTextBox = true;
                     pack.Configs.Add(cfg);
                 }
                 {
-                    SystemConfig cfg = new SystemConfig("35℃-50℃" + ResourceManager.Current.GetStringResourceByKey("SysConfig_CircleTimes"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig("35℃-50℃" + ResourceManager.Current.GetStringResourceByKey("SysConfig_CircleTimes"), 0.0, BMSInstance);
                     cfg.IsTextBox = true;
                     pack.Configs.Add(cfg);
                 }
                 {
-                    SystemConfig cfg = new SystemConfig("50℃-60℃" + ResourceManager.Current.GetStringResourceByKey("SysConfig_CircleTimes"), BMSInstance);
+                    SystemConfig cfg = new SystemConfig("50℃-60℃" + ResourceManager.Current.GetStringResourceByKey("SysConfig_CircleTimes"), 0.0, BMSInstance);
                     cfg.IsTextBox = true;
                     pack.Configs.Add(cfg);
                 }

@@ -153,9 +153,9 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
             byte cmd = 0x61;
 
-            // Only CAN2_0B and _485 with a positive num build a request. Any other type, or num of
+            // Only CAN and _485 with a positive num build a request. Any other type, or num of
             // zero or less, returns an empty SendPack with no command set.
-            if (protocolType == ProtocolTypeEnum.CAN2_0B && num > 0)
+            if (protocolType == ProtocolTypeEnum.CAN && num > 0)
             {
                 List<ProtocolItem> list = new List<ProtocolItem>();
 

@@ -9,7 +9,7 @@ using RalvaTix.Model;
 
 namespace RalvaTix.Protocals
 {
-    public class HS_PACE_232_RENNOLIA_V11 : RS232Protocal
+    public partial class HS_PACE_232_RENNOLIA_V11 : RS232Protocal
     {
         bool isFF;
         RalvaTix.Model.BMS BMSInstance;

@@ -110,14 +110,14 @@ namespace RalvaTix.Protocals
 
         /// <summary>
         /// Builds a request for the names of the protocols in one list, taking num entries from
-        /// index start. Only RF and _485 with num greater than zero produce a command; any other
+        /// index start. Only CAN and _485 with num greater than zero produce a command; any other
         /// case returns a SendPack with nothing set.
         /// </summary>
         public override SendPack GetProtocolNames(LanguageTypeEnum language, ProtocolTypeEnum protocolType, byte adr, int start, int num)
         {
             SendPack result = new SendPack();
             byte cmd = 0x61;
-            if (protocolType == ProtocolTypeEnum.RF && num > 0)
+            if (protocolType == ProtocolTypeEnum.CAN && num > 0)
             {
                 // Layout is language flag, list type, count, then one serial per entry. For
                 // example, num = 3 gives a 6-byte payload.

@@ -11,7 +11,7 @@ namespace RalvaTix.Protocals
     /// <summary>
     /// 协议V1
     /// </summary>
-    public class HS_PACE_232_XY_V1 : RS232Protocal
+    public partial class HS_PACE_232_XY_V1 : RS232Protocal
     {
         public byte[] _surplusByte = new byte[1024];
 

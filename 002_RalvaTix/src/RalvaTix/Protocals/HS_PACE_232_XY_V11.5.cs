@@ -12,9 +12,8 @@ namespace RalvaTix.Protocals
     /// pack's Configs, so inserting, removing or reordering entries here changes which value those
     /// commands read or clear.
     /// </summary>
-    public class HS_PACE_232_XY_V11 : RS232Protocal
+    public partial class HS_PACE_232_XY_V11 : RS232Protocal
     {
-        private Model.BMS BMSInstance;
         /// <summary>
         /// Returns a new collection on every call. Pack positions are 0 voltage, 1 current, 2
         /// battery count, 3 start-up current, 4 intermittent charge, 5 capacity, 6 cycle count, 7

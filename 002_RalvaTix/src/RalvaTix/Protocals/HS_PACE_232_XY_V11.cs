@@ -18,7 +18,7 @@ namespace RalvaTix.Protocals
     /// 物理接口：RS-232C通信接口<br/>
     /// 信息帧格式：起始标志（0x7E）+VER+ADR地址+CID1+CID2+LENGTH+INFO+CHKSUM（校验码）+结束标志（0x0D）<br/>
     /// </remarks>
-    public class HS_PACE_232_XY_V11 : RS232Protocal
+    public partial class HS_PACE_232_XY_V11 : RS232Protocal
     {
         private bool isFF;
         private BMS BMSInstance;

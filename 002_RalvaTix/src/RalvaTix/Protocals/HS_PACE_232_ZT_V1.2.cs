@@ -32,7 +32,7 @@ namespace RalvaTix.Protocals
             byte cmd = 0xC4;
             // This reads the second entry of the eighth system settings group. Both indexes depend
             // on the order in which that collection is built.
-            string ProductInfomation = (Instance.SystemCfgs[7].Configs[1] as BMSConfig).SetStrValue;
+            string ProductInfomation = Instance.SystemCfgs[7].Configs[1].SetStrValue;
             byte[] Buff = new byte[20];
             // Encoding.ASCII turns every non-ASCII character into '?', so the device only ever
             // receives 7-bit text.

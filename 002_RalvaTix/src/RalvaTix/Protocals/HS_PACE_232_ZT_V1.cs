@@ -13,7 +13,7 @@ namespace RalvaTix.Protocals
     /// <summary>
     /// 232/485通讯管理类---废弃不再更新该协议
     /// </summary>
-    public class HS_PACE_232_ZT_V1 : RS232Protocal
+    public partial class HS_PACE_232_ZT_V1 : RS232Protocal
     {
         public byte[] _surplusByte = new byte[1024];
 

@@ -51,7 +51,7 @@ namespace RalvaTix.Protocals
 
                         // The reply is for a single device when the first PACKCOMMAND byte is
                         // 0xff.
-                        PACKAnalog packAnalog = new PACKAnalog(_rpack.Bytes, isSingleDevice: _rpack.PACKCOMMAND[0] == 0xff, adr: _rpack.adr, infoLen: _rpack.InfoLen);
+                        PACKAnalog packAnalog = new PACKAnalog(_rpack.Bytes, _isFF: _rpack.PACKCOMMAND[0] == 0xff, adr: _rpack.adr, infoLen: _rpack.InfoLen);
 
                         if (packAnalog != null && packAnalog.packs[0] != null)
                         {
@@ -226,7 +226,7 @@ namespace RalvaTix.Protocals
                         {
                             // Any exception while parsing 0x44 is logged and counted as a failure,
                             // the same as a null parse.
-                            PACKAlarms packAlarm = new PACKAlarms(_rpack.Bytes, isSingleDevice: _rpack.PACKCOMMAND[0] == 0xff, adr: _rpack.adr, infoLen: _rpack.InfoLen);
+                            PACKAlarms packAlarm = new PACKAlarms(_rpack.Bytes, _isFF: _rpack.PACKCOMMAND[0] == 0xff, adr: _rpack.adr, infoLen: _rpack.InfoLen);
                             if (packAlarm == null || packAlarm.packs[0] == null)
                             {
                                 if (SimpleIoc.Default.GetInstance<ConfigManager>().SysConfig.Log)

@@ -12,7 +12,7 @@ namespace RalvaTix.Protocals
     /// <summary>
     /// RS485 协议 版本V01 非验证
     /// </summary>
-    public class HS_PACE_RS485_BP_DORDAREL_V01 : RS485Protocal
+    public partial class HS_PACE_RS485_BP_DORDAREL_V01 : RS485Protocal
     {
         private bool isFF = false;
         private BMS BMSInstance;

@@ -416,8 +416,8 @@ namespace RalvaTix.Protocals
             {
                 // CanProtocol and RS485Protocol are used as indexes into the code tables. They
                 // must be valid positions there, or the lookup throws before any command is built.
-                data[0] = Constant.CANProtocolCodes[Instance.ProtocolSetting.CanProtocol].Code;
-                data[1] = Constant.RS485ProtocolCodes[Instance.ProtocolSetting.RS485Protocol].Code;
+                data[0] = CANProtocolCodes[Instance.ProtocolSetting.CanProtocol].Code;
+                data[1] = RS485ProtocolCodes[Instance.ProtocolSetting.RS485Protocol].Code;
                 data[2] = (byte)Instance.ProtocolSetting.Mode;
             }
             else

@@ -13,7 +13,7 @@ using System.Collections.ObjectModel;
 
 namespace RalvaTix.Protocals
 {
-    public class HS_PC_232_BP_YY_V11 : RS232Protocal
+    public partial class HS_PC_232_BP_YY_V11 : RS232Protocal
     {
         /// <summary>
         /// Builds the settings page as ordered groups of configs. Several commands below reach back

@@ -13,7 +13,7 @@ namespace RalvaTix.Protocals
     /// <summary>
     /// 232-储能-通讯协议-V1.1
     /// </summary>
-    public class HS_PC_232_BP_YY_V11 : RS232Protocal
+    public partial class HS_PC_232_BP_YY_V11 : RS232Protocal
     {
 
         #region **********变量

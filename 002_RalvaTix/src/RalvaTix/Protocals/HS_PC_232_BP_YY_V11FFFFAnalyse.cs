@@ -154,18 +154,18 @@ namespace RalvaTix.Protocals
                                                 // example, (2980 − 2730) × 0.1 = 25.0 °C. Alarms are
                                                 // kept only for indices the previous list held, and
                                                 // new channels start as Normal.
-                                                BMSInstance.MonitoringData[BMSInstance.SelectPack-1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("TemperatureHeader") + (i + 1).ToString(), Math.Round((packAnalog.packs[index].Temperatures[i] - 2730) * 0.1, 1), i < alarms.Count ? alarms[i] : PACKData.AlarmEnum.Normal));
+                                                BMSInstance.MonitoringData[BMSInstance.SelectPack-1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("TemperatureHeader") + (i + 1).ToString(), Math.Round((packAnalog.packs[index].Temperatures[i] - 2730) * 0.1, 1), i < alarms.Count ? alarms[i] : PACKData.AlarmEnum.Nomal));
                                             }
                                             else if (i == packAnalog.packs[index].TemperatureNum - 2)
                                             {
                                                 //功率管温度
-                                                BMSInstance.MonitoringData[BMSInstance.SelectPack-1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("MOSTemperatureHeader"), Math.Round((packAnalog.packs[index].Temperatures[i] - 2730) * 0.1, 1), i < alarms.Count ? alarms[i] : PACKData.AlarmEnum.Normal));
+                                                BMSInstance.MonitoringData[BMSInstance.SelectPack-1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("MOSTemperatureHeader"), Math.Round((packAnalog.packs[index].Temperatures[i] - 2730) * 0.1, 1), i < alarms.Count ? alarms[i] : PACKData.AlarmEnum.Nomal));
 
                                             }
                                             else if (i == packAnalog.packs[index].TemperatureNum - 1)
                                             {
                                                 //环境温度
-                                                BMSInstance.MonitoringData[BMSInstance.SelectPack-1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("ENVTemperatureHeader"), Math.Round((packAnalog.packs[index].Temperatures[i] - 2730) * 0.1, 1), i < alarms.Count ? alarms[i] : PACKData.AlarmEnum.Normal));
+                                                BMSInstance.MonitoringData[BMSInstance.SelectPack-1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("ENVTemperatureHeader"), Math.Round((packAnalog.packs[index].Temperatures[i] - 2730) * 0.1, 1), i < alarms.Count ? alarms[i] : PACKData.AlarmEnum.Nomal));
 
                                             }
                                         }

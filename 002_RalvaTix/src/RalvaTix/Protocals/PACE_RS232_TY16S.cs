@@ -2132,7 +2132,7 @@ namespace RalvaTix.Protocals
                                             BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                             for (int i = 0; i < analogs.packs[0].BatteryNum; i++)
                                             {
-                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, analogs.packs[0].SingleBatteryVoltages[i], i < alarms.Count ? alarms[i] : PACKData.AlarmEnum.正常, i < states.Count ? states[i] : false));
+                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, analogs.packs[0].SingleBatteryVoltages[i], i < alarms.Count ? alarms[i] : PACKData.AlarmEnum.Nomal, i < states.Count ? states[i] : false));
                                             }
 
                                         }
@@ -2177,19 +2177,19 @@ namespace RalvaTix.Protocals
                                                 if (i < analogs.packs[0].TemperatureNum - 2)
                                                 {
                                                     BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("TemperatureHeader") + (i + 1).ToString(),
-                                                    Math.Round((analogs.packs[0].Temperatures[i] - 2730) * 0.1, 1), i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.正常));
+                                                    Math.Round((analogs.packs[0].Temperatures[i] - 2730) * 0.1, 1), i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.Nomal));
                                                 }
                                                 //MOS温度
                                                 else if (i == analogs.packs[0].TemperatureNum - 2)
                                                 {
                                                     BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("MOSTemperatureHeader"),
-                                                    Math.Round((analogs.packs[0].Temperatures[i] - 2730) * 0.1, 1), i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.正常));
+                                                    Math.Round((analogs.packs[0].Temperatures[i] - 2730) * 0.1, 1), i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.Nomal));
                                                 }
                                                 //环境温度
                                                 else if (i == analogs.packs[0].TemperatureNum - 1)
                                                 {
                                                     BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Temperatures.Add(new TemperatureInfo(ResourceManager.Current.GetStringResourceByKey("ENVTemperatureHeader"),
-                                                    Math.Round((analogs.packs[0].Temperatures[i] - 2730) * 0.1, 1), i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.正常));
+                                                    Math.Round((analogs.packs[0].Temperatures[i] - 2730) * 0.1, 1), i < alarms.Count() ? alarms[i] : PACKData.AlarmEnum.Nomal));
                                                 }
                                             }
 

@@ -487,7 +487,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
             this.PACKCOMMAND = command;
             byte cmd = 0x42;//PACK模拟量信息码
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { PACKCOMMAND }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { PACKCOMMAND }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             sendPack.IsPolling = true;
@@ -504,7 +504,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
             this.PACKCOMMAND = command;
             byte cmd = 0x44;//PACK警告信息码
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { PACKCOMMAND }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { PACKCOMMAND }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             sendPack.PACKCOMMAND = new byte[] { PACKCOMMAND };
@@ -521,7 +521,7 @@ namespace RalvaTix.Protocals
         {
             SendPack sendPack = new SendPack();
             byte cmd = 0x90;//PACK个数
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -536,7 +536,7 @@ namespace RalvaTix.Protocals
         SendPack sendPack = new SendPack();
         this.PACKCOMMAND = (byte)category;
         byte cmd = 0x99;//控制命令
-        byte[] packSend = RS485Protocal.GenCommand(new byte[] { PACKCOMMAND }, adr, cmd);
+        byte[] packSend = GenCommand(new byte[] { PACKCOMMAND }, adr, cmd);
         sendPack.command = packSend;
         sendPack.cmd = cmd;
         sendPack.PACKCOMMAND = new byte[] { PACKCOMMAND };
@@ -550,7 +550,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
             byte cmd = 0x9A;//充电MOS控制
             PACKCOMMAND = (byte)(MOSCtrl ? 0 : 1);
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { PACKCOMMAND }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { PACKCOMMAND }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -563,7 +563,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
             byte cmd = 0x9B;//放电MOS控制
             PACKCOMMAND = (byte)(MOSCtrl ? 0 : 1);
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { PACKCOMMAND }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { PACKCOMMAND }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -574,7 +574,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0x9C;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -585,7 +585,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xA0;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -602,7 +602,7 @@ namespace RalvaTix.Protocals
             byte cmd = 0xA1;
 
             byte[] datas = new byte[2] { (byte)(No >> 8), (byte)(No) };
-            byte[] packSend = RS485Protocal.GenCommand(datas, adr, cmd);
+            byte[] packSend = GenCommand(datas, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -613,7 +613,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xA4;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -638,7 +638,7 @@ namespace RalvaTix.Protocals
             datas[2] = (byte)((int)(double.Parse(Instance.BmsCfgs[3].Configs[3].NewValue)) >> 8);
             datas[3] = (byte)((int)double.Parse(Instance.BmsCfgs[3].Configs[3].NewValue));
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
 
             sendPack.command = packSend;
             sendPack.cmd = cmd;
@@ -655,7 +655,7 @@ namespace RalvaTix.Protocals
             byte[] datas = new byte[2] { (byte)((int)Instance.SystemCfgs[0].Configs[0].SetValue >> 8), (byte)((int)Instance.SystemCfgs[0].Configs[0].SetValue) };
 
             byte cmd = 0xA9;
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -670,7 +670,7 @@ namespace RalvaTix.Protocals
             byte[] datas = new byte[2] { (byte)((int)Instance.SystemCfgs[0].Configs[1].SetValue >> 8), (byte)((int)Instance.SystemCfgs[0].Configs[1].SetValue) };
 
             byte cmd = 0xAD;
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -686,7 +686,7 @@ namespace RalvaTix.Protocals
             byte[] datas = new byte[2] { (byte)((int)Instance.SystemCfgs[1].Configs[0].SetValue / 10 >> 8), (byte)((int)Instance.SystemCfgs[1].Configs[0].SetValue / 10) };
 
             byte cmd = 0xAC;
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -702,7 +702,7 @@ namespace RalvaTix.Protocals
             byte[] datas = new byte[2] { (byte)((int)Instance.SystemCfgs[1].Configs[1].SetValue / 10 >> 8), (byte)((int)Instance.SystemCfgs[1].Configs[1].SetValue / 10) };
 
             byte cmd = 0xAA;
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -717,7 +717,7 @@ namespace RalvaTix.Protocals
             byte[] datas = new byte[2] { (byte)((int)Instance.SystemCfgs[1].Configs[2].SetValue / 10 >> 8), (byte)((int)Instance.SystemCfgs[1].Configs[2].SetValue / 10) };
 
             byte cmd = 0xAB;
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -732,7 +732,7 @@ namespace RalvaTix.Protocals
             byte[] datas = new byte[1] { (byte)((int)Instance.SystemCfgs[2].Configs[0].SetValue) };
 
             byte cmd = 0xB4;
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -747,7 +747,7 @@ namespace RalvaTix.Protocals
             byte[] datas = new byte[2] { (byte)((int)Instance.SystemCfgs[3].Configs[0].SetValue >> 8), (byte)((int)Instance.SystemCfgs[3].Configs[0].SetValue) };
 
             byte cmd = 0xEE;
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -762,7 +762,7 @@ namespace RalvaTix.Protocals
             byte[] datas = new byte[1] { (byte)(int)Instance.SystemCfgs[4].Configs[0].SetValue };
 
             byte cmd = 0xA5;
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -787,7 +787,7 @@ namespace RalvaTix.Protocals
             datas[5] = (byte)((int)Instance.SystemCfgs[5].Configs[2].SetValue / 10);
 
             byte cmd = 0xA7;
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -797,7 +797,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xA6;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -813,7 +813,7 @@ namespace RalvaTix.Protocals
             byte[] sendBytes = new byte[2] { (byte)((int)Instance.SystemCfgs[6].Configs[0].SetValue >> 8), (byte)((int)Instance.SystemCfgs[6].Configs[0].SetValue) };
 
             byte cmd = 0xBD;
-            byte[] packSend = RS485Protocal.GenCommand(sendBytes, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(sendBytes, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -824,7 +824,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xED;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -852,7 +852,7 @@ namespace RalvaTix.Protocals
 
             datas[4] = (byte)((int)double.Parse(Instance.BmsCfgs[1].Configs[2].NewValue));
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
 
 
             sendPack.command = packSend;
@@ -869,7 +869,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xAF;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             sendPack.IsPolling = true;
@@ -881,7 +881,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xB1;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -903,7 +903,7 @@ namespace RalvaTix.Protocals
             sendBytes[5] = (byte)(dateTime.Second);
 
             byte cmd = 0xB2;
-            byte[] packSend = RS485Protocal.GenCommand(sendBytes, adr, cmd);
+            byte[] packSend = GenCommand(sendBytes, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
 
@@ -915,7 +915,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xB3;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -939,7 +939,7 @@ namespace RalvaTix.Protocals
             datas[2] = (byte)((int)(double.Parse(Instance.BmsCfgs[3].Configs[1].NewValue)) >> 8);
             datas[3] = (byte)((int)double.Parse(Instance.BmsCfgs[3].Configs[1].NewValue));
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
 
             sendPack.command = packSend;
             sendPack.cmd = cmd;
@@ -953,7 +953,7 @@ namespace RalvaTix.Protocals
             byte cmd = 0xB6;
             byte[] datas = new byte[] { };
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, adr, cmd);
+            byte[] packSend = GenCommand(datas, adr, cmd);
 
             sendPack.command = packSend;
             sendPack.cmd = cmd;
@@ -965,7 +965,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xC1;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             sendPack.IsPolling = true;
@@ -977,7 +977,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xC2;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             sendPack.IsPolling = true;
@@ -999,7 +999,7 @@ namespace RalvaTix.Protocals
             // Characters outside ASCII are encoded by Encoding.ASCII as '?'.
             Array.Copy(Encoding.ASCII.GetBytes(setValue), 0, sendBytes, 0, Math.Min(Encoding.ASCII.GetBytes(setValue).Length, sendBytes.Length));
 
-            byte[] packSend = RS485Protocal.GenCommand(sendBytes, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(sendBytes, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1020,7 +1020,7 @@ namespace RalvaTix.Protocals
 
             Array.Copy(Encoding.ASCII.GetBytes(setValue), 0, sendBytes, 0, Math.Min(Encoding.ASCII.GetBytes(setValue).Length, sendBytes.Length));
 
-            byte[] packSend = RS485Protocal.GenCommand(sendBytes, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(sendBytes, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1056,7 +1056,7 @@ namespace RalvaTix.Protocals
             // multiplies by 100 again.
             datas[7] = (byte)(int)(double.Parse(Instance.FormCfg1[0].ProtectionDelayValue) / 100);
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             sendPack.PACKCOMMAND = datas;
@@ -1068,7 +1068,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xD1;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1098,7 +1098,7 @@ namespace RalvaTix.Protocals
 
             datas[7] = (byte)(int)(double.Parse(Instance.FormCfg1[1].ProtectionDelayValue) / 100);
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             sendPack.PACKCOMMAND = datas;
@@ -1110,7 +1110,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xD3;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1141,7 +1141,7 @@ namespace RalvaTix.Protocals
 
             datas[7] = (byte)(int)(double.Parse(Instance.FormCfg1[2].ProtectionDelayValue) / 100);
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
 
@@ -1154,7 +1154,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xD5;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1184,7 +1184,7 @@ namespace RalvaTix.Protocals
 
             datas[7] = (byte)(int)(double.Parse(Instance.FormCfg1[3].ProtectionDelayValue) / 100);
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
 
@@ -1196,7 +1196,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xD7;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1225,7 +1225,7 @@ namespace RalvaTix.Protocals
             // Example: a 1000 ms delay is sent as 10.
             datas[5] = (byte)(int)(double.Parse(Instance.BmsCfgs[0].Configs[2].NewValue) / 100);
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
 
@@ -1237,7 +1237,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xD9;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1264,7 +1264,7 @@ namespace RalvaTix.Protocals
 
             datas[5] = (byte)(int)(double.Parse(Instance.BmsCfgs[2].Configs[2].NewValue) / 100);
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
 
@@ -1275,7 +1275,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xDB;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1322,7 +1322,7 @@ namespace RalvaTix.Protocals
             datas[11] = (byte)((int)(recoveryValue1) >> 8);
             datas[12] = (byte)((int)(recoveryValue1));
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             sendPack.PACKCOMMAND = datas;
@@ -1333,7 +1333,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xDD;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1377,7 +1377,7 @@ namespace RalvaTix.Protocals
             datas[11] = (byte)((int)(recoveryValue1) >> 8);
             datas[12] = (byte)((int)(recoveryValue1));
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             sendPack.PACKCOMMAND = datas;
@@ -1389,7 +1389,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xdf;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1418,7 +1418,7 @@ namespace RalvaTix.Protocals
             datas[5] = (byte)((int)(recoveryValue) >> 8);
             datas[6] = (byte)((int)(recoveryValue));
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1429,7 +1429,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xE1;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1451,7 +1451,7 @@ namespace RalvaTix.Protocals
 
             datas[2] = (byte)(int)(double.Parse(Instance.BmsCfgs[2].Configs[4].NewValue) / 25);
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1461,7 +1461,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xE3;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1478,7 +1478,7 @@ namespace RalvaTix.Protocals
 
             byte[] datas = new byte[1] { (byte)(int)(double.Parse(Instance.BmsCfgs[2].Configs[5].NewValue) / 25) };
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1489,7 +1489,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xE5;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1532,7 +1532,7 @@ namespace RalvaTix.Protocals
             datas[11] = (byte)((int)(recoveryValue1) >> 8);
             datas[12] = (byte)((int)(recoveryValue1));
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
 
@@ -1544,7 +1544,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xE7;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1575,7 +1575,7 @@ namespace RalvaTix.Protocals
             }
 
 
-            byte[] packSend = RS485Protocal.GenCommand(datas, Instance.Adr, cmd);
+            byte[] packSend = GenCommand(datas, Instance.Adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -1586,7 +1586,7 @@ namespace RalvaTix.Protocals
             SendPack sendPack = new SendPack();
 
             byte cmd = 0xeb;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -4318,7 +4318,7 @@ namespace RalvaTix.Protocals
 
             SendPack sendPack = new SendPack();
             byte cmd = 0x00;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
@@ -4328,7 +4328,7 @@ namespace RalvaTix.Protocals
         {
             SendPack sendPack = new SendPack();
             byte cmd = 0x00;
-            byte[] packSend = RS485Protocal.GenCommand(new byte[] { }, adr, cmd);
+            byte[] packSend = GenCommand(new byte[] { }, adr, cmd);
             sendPack.command = packSend;
             sendPack.cmd = cmd;
             return sendPack;
