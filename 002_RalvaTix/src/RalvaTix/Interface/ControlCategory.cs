@@ -81,5 +81,34 @@ namespace RalvaTix.Interface
         /// 隔离配置_不配置
         /// </summary>
         Soldershts2_Disable = 22,
+        // Protocols part 2: the start-up current-limit toggle under the names each protocol
+        // uses. HS protocols send 8 (on) / 9 (off), as HS_PACE_232_DC_V1 writes (ControlCategory)(on ? 8 : 9);
+        // PACE protocols send 10 / 11, as PACE_RS485_V10 uses LimitEnable / LimitDisable.
+        Unlock = 8,
+        Lock = 9,
+        LIMIT_ON = 8,
+        LIMIT_OFF = 9,
+        OpenLimitingCommand = 8,
+        CloseLimitingCommand = 9,
+        OpenFunction = 8,
+        CloseFunction = 9,
+        FUNC1ON = 8,
+        FUNC1OFF = 9,
+        StartupLimitingCurrent = 8,
+        StopLimitingCurrent = 9,
+        LimitChargingCurrent = 8,
+        LimitCancel = 9,
+        EnableCurrentLimiting = 8,
+        DisableCurrentLimiting = 9,
+        StartLamp = 8,
+        EndLamp = 9,
+        ControlBack = 8,
+        ControlCharge = 9,
+        启机 = 8,
+        关机 = 9,
+        限流开启 = 10,
+        限流关闭 = 11,
+        OpenCurLimit = 10,
+        H_Close = 11,
     }
 }
