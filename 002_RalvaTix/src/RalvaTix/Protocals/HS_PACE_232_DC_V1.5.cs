@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using log4net;
 using Panuon.UI.Silver;
-using System.Windows.Forms;
 using RalvaTix.Abstract;
 using RalvaTix.Interface;
 using RalvaTix.Model;
@@ -11,10 +10,8 @@ using RalvaTix.Model.Setting;
 using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
-using RalvaTix.Tools;
 using System.Threading.Tasks;
 using Aspose.Cells;
-using RalvaTix.Extend;
 using System.Data.SQLite;
 
 

@@ -1,14 +1,10 @@
 using RalvaTix.Abstract;
 using RalvaTix.Common;
 using RalvaTix.Common.Enums;
-using RalvaTix.Common.Extensions;
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using RalvaTix.Model.BmsHistoryProperties;
-using RalvaTix.Model.Config;
 using GalaSoft.MvvmLight.Ioc;
 using RalvaTix.Model.Setting;
-using RalvaTix.Common.SocExtensions;
 
 namespace RalvaTix.Protocals
 {

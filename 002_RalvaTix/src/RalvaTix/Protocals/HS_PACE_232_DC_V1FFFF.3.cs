@@ -1,8 +1,6 @@
 using RalvaTix.Abstract;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
-using RalvaTix.Util;
-using RalvaTix.Util.Extended;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Windows;

@@ -4,15 +4,12 @@ namespace RalvaTix.Protocals
     using RalvaTix.Abstract;
     using RalvaTix.Interface;
     using RalvaTix.Common;
-    using RalvaTix.Services;
     using System;
     using System.Collections.ObjectModel;
     using System.Text;
     using System.Windows.Controls;
-    using static RalvaTix.Common.Operation;
     using Panuon.UI.Silver.Core;
     using System.Windows;
-    using RalvaTix.Common.Language;
     using System.Xml.Serialization;
     using RalvaTix.Model.Monitoring;
     using RalvaTix.Model.Setting;

@@ -1,7 +1,6 @@
 using Panuon.UI.Silver;
 using RalvaTix.Abstract;
 using RalvaTix.Common;
-using RalvaTix.Common.ProtocolFormat;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
 using System;

@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
 using RalvaTix.Abstract;
 using RalvaTix.Common;
-using RalvaTix.Common.CRC;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Monitoring;

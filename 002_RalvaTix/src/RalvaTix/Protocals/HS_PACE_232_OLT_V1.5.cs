@@ -6,7 +6,6 @@ using RalvaTix.Abstract;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
-using RalvaTix.UI.ViewModel;
 using System.CodeDom;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;

@@ -1,7 +1,5 @@
 using RalvaTix.Abstract;
 using RalvaTix.Common.Enums;
-using RalvaTix.Common.Uitls;
-using RalvaTix.Event;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;

@@ -1,6 +1,5 @@
 using RalvaTix.Abstract;
 using RalvaTix.Common;
-using RalvaTix.Devices;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
 using System.Collections;

@@ -11,7 +11,6 @@ using RalvaTix.Abstract;
 using RalvaTix.Model.Monitoring;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Threading;
-using RalvaTix.Extensions;
 using Panuon.UI.Silver.Core;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight;

@@ -5,8 +5,6 @@ using log4net;
 using Newtonsoft.Json;
 using RalvaTix.Abstract;
 using RalvaTix.Common;
-using RalvaTix.DAL;
-using RalvaTix.Events;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
@@ -17,7 +15,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
-using static System.Windows.Forms.AxHost;
 
 namespace RalvaTix.Protocals
 {

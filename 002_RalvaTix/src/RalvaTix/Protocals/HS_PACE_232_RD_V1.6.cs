@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using RalvaTix.Common;
-using RalvaTix.Common.Definitions;
 using RalvaTix.Common.Enums;
 using RalvaTix.Abstract;
 using RalvaTix.Interface;
@@ -10,7 +9,6 @@ using RalvaTix.Model.Setting;
 using System.Windows;
 using System.Timers;
 using GalaSoft.MvvmLight.Ioc;
-using RalvaTix.Task;
 using System.Collections.Concurrent;
 
 namespace RalvaTix.Protocals

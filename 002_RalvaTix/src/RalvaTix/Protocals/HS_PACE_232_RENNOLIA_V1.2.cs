@@ -6,16 +6,11 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using RalvaTix.Abstract;
-using RalvaTix.Core.MessageBox;
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using RalvaTix.Model.Data;
 using RalvaTix.Model.Monitoring;
 using RalvaTix.Model.Setting;
-using RalvaTix.Pages.Protocal;
-using RalvaTix.ViewModels.Page.Protocal;
 using Panuon.UI.Silver;
-using CaloriesOption = RalvaTix.Pages.Parameters.CaloriesOption;
 
 namespace RalvaTix.Protocals
 {

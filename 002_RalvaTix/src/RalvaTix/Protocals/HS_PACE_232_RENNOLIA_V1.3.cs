@@ -5,7 +5,6 @@ using RalvaTix.Model.Setting;
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
-using static RalvaTix.DataMng;
 
 namespace RalvaTix.Protocals
 {

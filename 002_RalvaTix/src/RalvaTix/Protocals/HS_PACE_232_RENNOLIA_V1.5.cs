@@ -1,11 +1,9 @@
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using RalvaTix.Abstract;
-using RalvaTix.EventAggregator;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
-using RalvaTix.Protocals.Utils;
 using System;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;

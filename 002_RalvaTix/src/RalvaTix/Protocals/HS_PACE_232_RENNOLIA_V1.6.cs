@@ -1,7 +1,6 @@
 using Panuon.UI.Silver;
 using RalvaTix.Abstract;
 using RalvaTix.Common.Enums;
-using RalvaTix.Common.Helpers;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;

@@ -1,11 +1,8 @@
 using RalvaTix.Abstract;
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using RalvaTix.Model.HistoryRec;
 using RalvaTix.Model.Setting;
 using RalvaTix.View.Setting;
-using RalvaTix.ViewModel.Main;
-using RalvaTix.ViewModel.Setting;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Windows;

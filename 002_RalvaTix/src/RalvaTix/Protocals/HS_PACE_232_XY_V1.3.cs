@@ -1,8 +1,6 @@
 using RalvaTix.Abstract;
-using RalvaTix.Helper;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
-using RalvaTix.Resources.Lang;
 using RalvaTix.ViewModel;
 using System.Collections.ObjectModel;
 using Panuon.UI.Silver;

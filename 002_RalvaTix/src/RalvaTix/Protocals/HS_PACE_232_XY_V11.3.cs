@@ -2,10 +2,8 @@ using RalvaTix.Abstract;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Windows;
-using RalvaTix.Util;
 using RalvaTix.Model;
 using Panuon.UI.Silver;
-using static RalvaTix.Util.Common;
 using Aspose.Cells;
 using RalvaTix.Model.Setting;
 

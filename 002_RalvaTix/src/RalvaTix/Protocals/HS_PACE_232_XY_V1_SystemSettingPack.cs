@@ -5,11 +5,8 @@ using RalvaTix.Model;
 using RalvaTix.Model.Setting;
 using RalvaTix.Interface;
 using GalaSoft.MvvmLight.Command;
-using System.Windows.Forms;
 using System.Collections.ObjectModel;
-using RalvaTix.Common.AsposeExcel;
 using RalvaTix.Common;
-using RalvaTix.Model.Query;
 namespace RalvaTix.Protocals
 {
     public partial class HS_PACE_232_XY_V1 : RS232Protocal

@@ -5,11 +5,9 @@ using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Monitoring;
 using RalvaTix.Model.Setting;
-using RalvaTix.Properties;
 using System;
 using System.Collections.ObjectModel;
 using System.Text;
-using Converter = RalvaTix.Common.Converter;
 
 namespace RalvaTix.Protocals
 {

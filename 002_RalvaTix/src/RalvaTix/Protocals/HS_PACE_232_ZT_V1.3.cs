@@ -1,14 +1,8 @@
 using Aspose.Cells;
 using GalaSoft.MvvmLight.Ioc;
 using RalvaTix.Abstract;
-using RalvaTix.CompareTool;
-using RalvaTix.Device;
-using RalvaTix.Func.BMS;
-using RalvaTix.Func.General;
 using RalvaTix.Model;
-using RalvaTix.Model.Alarm;
 using RalvaTix.Model.Setting;
-using RalvaTix.UserCtrl;
 using System.Collections;
 using System.Collections.ObjectModel;
 

@@ -1,12 +1,10 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 using RalvaTix.Model.Setting;
-using static RalvaTix.Interface.Delegates;
 using RalvaTix.Model;
 using RalvaTix.Interface;
 using System.Windows;
 using System.Collections.ObjectModel;
-using RalvaTix.Model.PackInfo;
 
 namespace RalvaTix.Protocals
 {

@@ -1,8 +1,6 @@
 using GalaSoft.MvvmLight.Ioc;
 using RalvaTix.Abstract;
 using RalvaTix.Common.Enums;
-using RalvaTix.Common.Log;
-using RalvaTix.Common.Utils;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;

@@ -5,7 +5,6 @@ using System.Text;
 using System.IO.Ports;
 using RalvaTix.Abstract;
 using RalvaTix.Model;
-using RalvaTix.Helper;
 using RalvaTix.Interface;
 
 namespace RalvaTix.Protocals

@@ -9,7 +9,6 @@ using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
 using RalvaTix.Abstract;
 using RalvaTix.Common;
-using RalvaTix.DLL;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Monitoring;

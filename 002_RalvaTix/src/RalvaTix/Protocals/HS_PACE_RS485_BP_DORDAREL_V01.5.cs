@@ -4,7 +4,6 @@ using GalaSoft.MvvmLight.Ioc;
 using RalvaTix.Abstract;
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using RalvaTix.Model.Log;
 using RalvaTix.Model.Setting;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;

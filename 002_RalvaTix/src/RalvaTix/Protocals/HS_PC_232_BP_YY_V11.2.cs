@@ -5,14 +5,9 @@ using RalvaTix.ViewModel;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
 using RalvaTix.Model.Monitoring;
-using RalvaTix.Helper;
 using RalvaTix.Interface;
 
-using RalvaTix.Model.Business;
-using static RalvaTix.Model.Constant.DataBaseConstant;
 using Panuon.UI.Silver.Core;
-using LogHelper = RalvaTix.Helper.LogHelper;
-using static RalvaTix.Model.Constant;
 
 namespace RalvaTix.Protocals
 {

@@ -1,13 +1,9 @@
 using CommonServiceLocator;
 using GalaSoft.MvvmLight.Ioc;
 using RalvaTix.Abstract;
-using RalvaTix.Database.SQLite;
-using RalvaTix.DataConvert;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
-using RalvaTix.RS232;
-using RalvaTix.Tools;
 using RalvaTix.ViewModel;
 using System.Collections.ObjectModel;
 

@@ -3,7 +3,6 @@ using RalvaTix.Common.Enums;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
-using RalvaTix.Model.SystemLog;
 using System.Windows;
 
 namespace RalvaTix.Protocals

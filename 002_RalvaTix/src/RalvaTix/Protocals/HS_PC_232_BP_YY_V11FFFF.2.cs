@@ -6,14 +6,7 @@ using Aspose.Cells;
 using Panuon.UI.Silver;
 
 using RalvaTix.Abstract;
-using RalvaTix.Core.Tools.Protocol;
-using RalvaTix.Core.Tools.RS232;
-using RalvaTix.Core.Tools.ReportTool;
-using RalvaTix.Helpers;
-using RalvaTix.Helpers.Miscellaneous;
-using RalvaTix.Model.MessageModel;
 using RalvaTix.Model.Setting;
-using RalvaTix.Views;
 
 
 namespace RalvaTix.Protocals

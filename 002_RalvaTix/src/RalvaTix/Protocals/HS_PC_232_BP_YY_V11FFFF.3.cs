@@ -9,7 +9,6 @@ using RalvaTix.Model.Setting;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
-using RalvaTix.Core;
 using Aspose.Cells;
 using CommonServiceLocator;
 

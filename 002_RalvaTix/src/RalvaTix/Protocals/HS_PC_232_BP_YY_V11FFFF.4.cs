@@ -4,7 +4,6 @@ using System.IO.Ports;
 using System.Windows;
 using RalvaTix.Common.Enums;
 using RalvaTix.Abstract;
-using RalvaTix.CustomEx;
 using RalvaTix.Interface;
 
 namespace RalvaTix.Protocals

@@ -5,7 +5,6 @@ using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Monitoring;
 using RalvaTix.Model.Setting;
-using RalvaTix.ViewModel.Pages;
 using GalaSoft.MvvmLight.Ioc;
 using CommonServiceLocator;
 using System;
