@@ -34,12 +34,18 @@ namespace RalvaTix.Abstract
         /// Modbus轮询
         /// </summary>
         /// <returns></returns>
-        public abstract int ModbusPolling();
+        public virtual int ModbusPolling()
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// CAN轮询,id默认0
         /// </summary>
         /// <returns></returns>
-        public abstract int CANPolling(uint id);
+        public virtual int CANPolling(uint id)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 参数设置/自定义参数设置/CAN通讯配置
         /// </summary>
@@ -59,7 +65,10 @@ namespace RalvaTix.Abstract
         /// <param name="canindex"></param>
         /// <param name="baudrate"></param>
         /// <returns></returns>
-        public abstract int Connect(int canindex, int baudrate);
+        public virtual int Connect(int canindex, int baudrate)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 打开串口
         /// </summary>
@@ -83,7 +92,10 @@ namespace RalvaTix.Abstract
         /// CAN overload of the parse hook. A CAN_OBJ holds at most 8 data bytes, and DataLen gives
         /// how many of them carry data.
         /// </summary>
-        public abstract void AnalyseData(CAN_OBJ rPack);
+        public virtual void AnalyseData(CAN_OBJ rPack)
+        {
+            throw new NotImplementedException();
+        }
         #region IBMS
         /// <summary>
         /// 采集模拟量数据
@@ -138,14 +150,20 @@ namespace RalvaTix.Abstract
         /// <param name="mosctrl"></param>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract CANPack CANChargingMOSFETControl(bool mosctrl, byte adr);
+        public virtual CANPack CANChargingMOSFETControl(bool mosctrl, byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// CAN放电MOS管控制
         /// </summary>
         /// <param name="mosctrl"></param>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract CANPack CANDisChargingMOSFETControl(bool mosctrl, byte adr);
+        public virtual CANPack CANDisChargingMOSFETControl(bool mosctrl, byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 生成修改参数包
         /// </summary>
@@ -287,34 +305,52 @@ namespace RalvaTix.Abstract
         /// </summary>
         /// <param name="interval"></param>
         /// <returns></returns>
-        public abstract SendPack SetTimedStorageInterval(int interval);
+        public virtual SendPack SetTimedStorageInterval(int interval)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读定时存储的周期/间隔
         /// </summary>
         /// <returns></returns>
-        public abstract SendPack GetTimedStorageInterval();
+        public virtual SendPack GetTimedStorageInterval()
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置开始时间
         /// </summary>
         /// <param name="startTime"></param>
         /// <returns></returns>
-        public abstract SendPack SetTimedStorageStartTime(DateTime startTime);
+        public virtual SendPack SetTimedStorageStartTime(DateTime startTime)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读开始时间
         /// </summary>
         /// <returns></returns>
-        public abstract SendPack GetTimedStorageStartTime();
+        public virtual SendPack GetTimedStorageStartTime()
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置结束时间
         /// </summary>
         /// <param name="endTime"></param>
         /// <returns></returns>
-        public abstract SendPack SetTimedStorageEndTime(DateTime endTime);
+        public virtual SendPack SetTimedStorageEndTime(DateTime endTime)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读结束时间
         /// </summary>
         /// <returns></returns>
-        public abstract SendPack GetTimedStorageEndTime();
+        public virtual SendPack GetTimedStorageEndTime()
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置涓流充电时间
         /// </summary>
@@ -524,7 +560,10 @@ namespace RalvaTix.Abstract
         /// </summary>
         /// <param name="code"></param>
         /// <returns></returns>
-        public abstract SendPack TestMode(ModeCode code);
+        public virtual SendPack TestMode(ModeCode code)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 初始化采集数据
         /// </summary>
@@ -540,121 +579,181 @@ namespace RalvaTix.Abstract
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetSoldershtsStatus(byte adr);
+        public virtual SendPack GetSoldershtsStatus(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 隔离配置
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetSoldershtsStatus(BMS bms);
+        public virtual SendPack SetSoldershtsStatus(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读取标定参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetCalibrationParameters(byte adr);
+        public virtual SendPack GetCalibrationParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置标定参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetCalibrationParameters(BMS bms);
+        public virtual SendPack SetCalibrationParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置电池低压断开参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetLowBatteryCutOffParameters(BMS bms);
+        public virtual SendPack SetLowBatteryCutOffParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读取电池低压断开参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetLowBatteryCutOffParameters(byte adr);
+        public virtual SendPack GetLowBatteryCutOffParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置电池高压断开参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetHighBatteryCutOffParameters(BMS bms);
+        public virtual SendPack SetHighBatteryCutOffParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读取电池高压断开参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetHighBatteryCutOffParameters(byte adr);
+        public virtual SendPack GetHighBatteryCutOffParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置IP
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetIPParameter(BMS bms);
+        public virtual SendPack SetIPParameter(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 获取IP参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetIPParameter(byte adr);
+        public virtual SendPack GetIPParameter(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置板子发送频率
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetSendIntervalOfBoard(BMS bms);
+        public virtual SendPack SetSendIntervalOfBoard(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 获取板子发送频率
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetSendIntervalOfBoard(byte adr);
+        public virtual SendPack GetSendIntervalOfBoard(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 获取板子卫星数量
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetSatelliteNumOfBoard(byte adr);
+        public virtual SendPack GetSatelliteNumOfBoard(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置里程
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetMileage(BMS bms);
+        public virtual SendPack SetMileage(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 获取里程
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetMileage(byte adr);
+        public virtual SendPack GetMileage(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置云平台秘钥
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetCloudKey(BMS bms);
+        public virtual SendPack SetCloudKey(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 获取云平台秘钥
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetCloudKey(byte adr);
+        public virtual SendPack GetCloudKey(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 极小电流标定
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetCalibrateSmallCurrent(byte adr);
+        public virtual SendPack GetCalibrateSmallCurrent(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 获取特殊参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetSpecialPara(byte adr);
+        public virtual SendPack GetSpecialPara(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 获取协议版本
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetMCUInfo(byte adr);
+        public virtual SendPack GetMCUInfo(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 获取主机所支持的所有协议
         /// </summary>

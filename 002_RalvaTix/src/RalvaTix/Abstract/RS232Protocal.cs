@@ -1,5 +1,4 @@
 using RalvaTix.Common.Enums;
-using RalvaTix.Helper;
 using RalvaTix.Protocals;
 using System;
 using System.Net.Sockets;

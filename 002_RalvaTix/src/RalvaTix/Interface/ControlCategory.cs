@@ -81,5 +81,23 @@ namespace RalvaTix.Interface
         /// 隔离配置_不配置
         /// </summary>
         Soldershts2_Disable = 22,
+        // The switch panel's commands (SwitchControlViewModel). Where an English member above means
+        // the same, the value is the same; the others have no given value and take the next ones.
+        开启灯光告警 = LEDAlarmEnable,
+        关闭灯光告警 = LEDAlarmDisable,
+        开启蜂鸣告警 = BeepAlarmEnable,
+        关闭蜂鸣告警 = BeepAlarmDisable,
+        开启限功率 = LimitEnable,
+        关闭限功率 = LimitDisable,
+        开启SOLDERSHTS2加热 = Soldershts2_Enable,
+        关闭SOLDERSHTS2加热 = Soldershts2_Disable,
+        开启SOLDERSHTS1加热 = 23,
+        关闭SOLDERSHTS1加热 = 24,
+        开启预热 = 25,
+        关闭预热 = 26,
+        开启压差均衡 = 27,
+        关闭压差均衡 = 28,
+        开启气溶胶灭火 = 29,
+        复位气溶胶 = 30,
     }
 }

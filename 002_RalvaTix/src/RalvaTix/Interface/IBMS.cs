@@ -2,7 +2,6 @@ using RalvaTix.Abstract;
 using RalvaTix.Common.Enums;
 using RalvaTix.Interface.PACKData;
 using RalvaTix.Model;
-using RalvaTix.Model.APPData;
 using RalvaTix.Model.Setting;
 using System;
 

@@ -1,10 +1,10 @@
+global using PACKData = RalvaTix.Interface.PACKData;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Windows.Media;
 using RalvaTix.Common;
 using RalvaTix.Interface;
-using RalvaTix.Messenger;
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Ioc;
 using GalaSoft.MvvmLight.Messaging;

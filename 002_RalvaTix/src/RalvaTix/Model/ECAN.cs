@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight;
 using RalvaTix.Abstract;
 using RalvaTix.Common;
 using RalvaTix.Common.Enums;
-using RalvaTix.View.Windows;
 using System;
 using System.Net.NetworkInformation;
 using System.Windows;

@@ -1,5 +1,4 @@
 using RalvaTix.Abstract;
-using RalvaTix.Analyzer.HS_PACE_232_BP_V22;
 
 namespace RalvaTix.Model
 {

@@ -1,4 +1,3 @@
-using RalvaTix.Helper;
 
 namespace RalvaTix.Model
 {

@@ -1,4 +1,3 @@
-using RalvaTix.Helper;
 using System.ComponentModel;
 
 namespace RalvaTix.Protocals

@@ -7,6 +7,7 @@ using System.Windows;
 using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Command;
 using System.Data;
+using DataTable = System.Data.DataTable;
 using Aspose.Cells;
 using Panuon.UI.Silver.Core;
 using Microsoft.Win32;

@@ -12,6 +12,7 @@ using RalvaTix.Model;
 using System;
 using System.Collections.ObjectModel;
 using System.Data;
+using DataTable = System.Data.DataTable;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
@@ -651,7 +652,7 @@ namespace RalvaTix.ViewModel
                         ResourceManager.Current.GetStringResourceByKey("Warning"),
                         App.Current.MainWindow,
                         MessageBoxButton.YesNo,
-                        configs: new MessageBoxXConfigurations
+                        configurations: new MessageBoxXConfigurations
                         {
                             MessageBoxIcon = MessageBoxIcon.Error,
                             ButtonBrush = ("#F1C825").ToColor().ToBrush(),

@@ -1,4 +1,3 @@
-using RalvaTix.Protocals.Manager;
 
 namespace RalvaTix.Interface.PACKData
 {

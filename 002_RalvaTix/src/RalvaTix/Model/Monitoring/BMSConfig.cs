@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight;
-using RalvaTix.UI;
 using System;
 using System.Linq;
 

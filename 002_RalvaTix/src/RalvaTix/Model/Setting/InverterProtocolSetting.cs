@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight;
-using RalvaTix.UI;
 using RalvaTix.View.Setting;
 
 namespace RalvaTix.Model.Setting

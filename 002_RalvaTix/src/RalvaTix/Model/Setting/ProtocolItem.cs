@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight;
-using RalvaTix.UI;
 
 namespace RalvaTix.Model.Setting
 {

@@ -1,9 +1,6 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Threading;
-using RalvaTix.MsgBox;
-using RalvaTix.UI;
-using RalvaTix.Util;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

@@ -143,7 +143,7 @@ namespace RalvaTix.ViewModel.Monitoring
             Task task = Task.Factory.StartNew(() =>
             {
                 taskManager.StopPolling(true);
-                SendPack sendPack = ServiceLocator.Current.GetInstance<CommunicationLink>(configManager.SelectedProtocalName).ControlCommand(obj ? ControlCategory.开启SOLDERSHTS1加热 : ControlCategory.关闭SOLDERSHTS1加热, BMSInstance.Adr);
+                SendPack sendPack = ServiceLocator.Current.GetInstance<CommunicationLink>(configManager.SelectedProtocalName).ControlCommand(obj ? ControlCategory.CommLock_Enable : ControlCategory.CommLock_Disable, BMSInstance.Adr);
                 taskManager.Transfer_Enqueue(sendPack);
                 taskManager.ContinuePolling(true);
             });
@@ -227,7 +227,7 @@ namespace RalvaTix.ViewModel.Monitoring
             Task task = Task.Factory.StartNew(() =>
             {
                 taskManager.StopPolling(true);
-                SendPack sendPack = ServiceLocator.Current.GetInstance<CommunicationLink>(configManager.SelectedProtocalName).ControlCommand(obj ? ControlCategory.复位气溶胶 : ControlCategory.开启气溶胶灭火, BMSInstance.Adr);
+                SendPack sendPack = ServiceLocator.Current.GetInstance<CommunicationLink>(configManager.SelectedProtocalName).ControlCommand(obj ? ControlCategory.SystemLockEable : ControlCategory.SystemLockDisable, BMSInstance.Adr);
                 taskManager.Transfer_Enqueue(sendPack);
                 taskManager.ContinuePolling(true);
             });
