@@ -519,8 +519,9 @@ namespace RalvaTix.ViewModel
         #endregion
         #region 切换通讯方式
         /// <summary>
-        /// The protocol list follows the link type. Link types without a case keep the previous
-        /// list.
+        /// The protocol list follows the link type, and the protocol name moves to the link's first
+        /// protocol, so UpdateProtocalName maps indices within the new link's enum. Link types
+        /// without a case keep the previous list.
         /// </summary>
         private void SwitchCommunicationLink(CommunicationLinkType obj)
         {
@@ -528,15 +529,19 @@ namespace RalvaTix.ViewModel
             {
                 case CommunicationLinkType.RS232:
                     ProtocalTypes = _232Types;
+                    configManager.SelectedProtocalName = System.Enum.GetName(typeof(_232ProtocalTypeEnum), 0);
                     break;
                 case CommunicationLinkType.RS485:
                     ProtocalTypes = _485Types;
+                    configManager.SelectedProtocalName = System.Enum.GetName(typeof(_485ProtocalTypeEnum), 0);
                     break;
                 case CommunicationLinkType.CAN:
                     ProtocalTypes = _CANTypes;
+                    configManager.SelectedProtocalName = System.Enum.GetName(typeof(CANProtocalTypeEnum), 0);
                     break;
                 case CommunicationLinkType.Modbus:
                     ProtocalTypes = _ModbusTypes;
+                    configManager.SelectedProtocalName = System.Enum.GetName(typeof(ModbusProtocalTypeEnum), 0);
                     break;
                 default:
                     break;
