@@ -44,25 +44,25 @@ namespace RalvaTix.Protocals
             SendPack FullParametersAndBatteryAlarm = SetFullParametersAndBatteryAlarm(BMSInstance);
             taskManager.Transfer_Enqueue(FullParametersAndBatteryAlarm);
 
-            SendPack SetBatteryHighTemperatureParameters = SetBatteryHighTemperatureParameters(BMSInstance);
+            SendPack SetBatteryHighTemperatureParameters = this.SetBatteryHighTemperatureParameters(BMSInstance);
             taskManager.Transfer_Enqueue(SetBatteryHighTemperatureParameters);
 
-            SendPack SetBatteryLowTemperatureParameters = SetBatteryLowTemperatureParameters(BMSInstance);
+            SendPack SetBatteryLowTemperatureParameters = this.SetBatteryLowTemperatureParameters(BMSInstance);
             taskManager.Transfer_Enqueue(SetBatteryLowTemperatureParameters);
 
-            SendPack SetShortCircuitDelayParameters = SetShortCircuitDelayParameters(BMSInstance);
+            SendPack SetShortCircuitDelayParameters = this.SetShortCircuitDelayParameters(BMSInstance);
             taskManager.Transfer_Enqueue(SetShortCircuitDelayParameters);
 
-            SendPack SetEqualizationParameters = SetEqualizationParameters(BMSInstance);
+            SendPack SetEqualizationParameters = this.SetEqualizationParameters(BMSInstance);
             taskManager.Transfer_Enqueue(SetEqualizationParameters);
 
             SendPack SetSingleHibernateParameters = SetSingleHibernateParameter(BMSInstance);
             taskManager.Transfer_Enqueue(SetSingleHibernateParameters);
 
-            SendPack SetMOSFETHighTemperatureParameters = SetMOSFETHighTemperatureParameters(BMSInstance);
+            SendPack SetMOSFETHighTemperatureParameters = this.SetMOSFETHighTemperatureParameters(BMSInstance);
             taskManager.Transfer_Enqueue(SetMOSFETHighTemperatureParameters);
 
-            SendPack SetAmbientTemperatureParameters = SetAmbientTemperatureParameters(BMSInstance);
+            SendPack SetAmbientTemperatureParameters = this.SetAmbientTemperatureParameters(BMSInstance);
             taskManager.Transfer_Enqueue(SetAmbientTemperatureParameters);
 
         }
@@ -108,18 +108,18 @@ namespace RalvaTix.Protocals
             SendPack GetShortCircuitDelayParameters = ReadShortCircuitDelayParameters(BMSInstance.Adr);
             taskManager.Transfer_Enqueue(GetShortCircuitDelayParameters);
 
-            SendPack GetEqualizationParameters = GetEqualizationParameters(BMSInstance.Adr);
+            SendPack GetEqualizationParameters = this.GetEqualizationParameters(BMSInstance.Adr);
             taskManager.Transfer_Enqueue(GetEqualizationParameters);
 
 
             SendPack ReadSingleHibernateParameters = ReadSingleHibernateParameter(BMSInstance.Adr);
             taskManager.Transfer_Enqueue(ReadSingleHibernateParameters);
 
-            SendPack ReadMOSFETHighTemperatureParameters = ReadMOSFETHighTemperatureParameters(BMSInstance.Adr);
+            SendPack ReadMOSFETHighTemperatureParameters = this.ReadMOSFETHighTemperatureParameters(BMSInstance.Adr);
             taskManager.Transfer_Enqueue(ReadMOSFETHighTemperatureParameters);
 
 
-            SendPack ReadAmbientTemperatureParameters = ReadAmbientTemperatureParameters(BMSInstance.Adr);
+            SendPack ReadAmbientTemperatureParameters = this.ReadAmbientTemperatureParameters(BMSInstance.Adr);
             taskManager.Transfer_Enqueue(ReadAmbientTemperatureParameters);
 
         }

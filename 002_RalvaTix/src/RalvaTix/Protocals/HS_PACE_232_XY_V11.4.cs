@@ -1437,7 +1437,7 @@ namespace RalvaTix.Protocals
 							break;
 						}
 						byte canCount = bytes[index++];
-						BMSInstance.CANProtocolNumber = (int)canCount;
+						BMSInstance.CANProtocolNumber = (byte)canCount;
 						// Both loops stop at the end of the buffer even if the announced count is
 						// larger. The counts are still stored as sent. The lists are appended to,
 						// not cleared.
@@ -1452,7 +1452,7 @@ namespace RalvaTix.Protocals
 							break;
 						}
 						byte rs485Count = bytes[index++];
-						BMSInstance.RS485ProtocolNumber = (int)rs485Count;
+						BMSInstance.RS485ProtocolNumber = (byte)rs485Count;
 						for (int m = 0; m < (int)rs485Count && index < bytes.Length; m++)
 						{
 							BMSInstance.RS485ProtocolList.Add(new ProtocolItem(bytes[index++]));

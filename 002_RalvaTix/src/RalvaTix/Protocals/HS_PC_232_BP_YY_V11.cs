@@ -372,7 +372,7 @@ namespace RalvaTix.Protocals
                 }
                 
                 byte cs = 0;
-                cs = RS232Protocal.ChkResponseData(_surplusByte);
+                cs = Convert.ToByte(RS232Protocal.ChkResponseData(_surplusByte));
 
                 byte[] temp1 = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, temp1, 0, _surplusByte.Length);
