@@ -1,0 +1,75 @@
+using RalvaTix.Abstract;
+using System;
+using System.Text;
+using Xunit;
+
+namespace RalvaTix.Tests
+{
+    /// <summary>
+    /// The frames the serial links send and check: 0x7E, ver, address, "46", command, length,
+    /// info as hex text, checksum, 0x0D. GenCommand reads no instance state, so it is called
+    /// through a delegate without a link instance.
+    /// </summary>
+    public class FrameTests
+    {
+        private static Func<byte[], byte, byte, byte[]> GenCommand(Type link)
+        {
+            return (Func<byte[], byte, byte, byte[]>)Delegate.CreateDelegate(typeof(Func<byte[], byte, byte, byte[]>), null, link.GetMethod("GenCommand"));
+        }
+
+        [Theory]
+        [InlineData(typeof(RS232Protocal))]
+        [InlineData(typeof(RS485Protocal))]
+        public void GenCommandBuildsTheFrameItsOwnCheckAccepts(Type link)
+        {
+            byte[] frame = GenCommand(link)(new byte[] { 0x01 }, 1, 0x42);
+
+            Assert.Equal("~25014642E00201FD30\r", Encoding.ASCII.GetString(frame));
+            bool ok = link == typeof(RS232Protocal) ? RS232Protocal.ChkResponseData(frame) : RS485Protocal.ChkResponseData(frame);
+            Assert.True(ok);
+        }
+
+        [Fact]
+        public void EmptyInfoSendsLengthZero()
+        {
+            byte[] frame = GenCommand(typeof(RS485Protocal))(null, 2, 0x4F);
+
+            Assert.Equal("2502464F" + "0000", Encoding.ASCII.GetString(frame, 1, 12));
+            Assert.True(RS485Protocal.ChkResponseData(frame));
+        }
+
+        [Fact]
+        public void Rs232PadsALengthWithAZeroCheckNibbleToFourDigits()
+        {
+            // 68 bytes are 0x88 characters; 8 + 8 leaves a check nibble of 0.
+            byte[] frame = GenCommand(typeof(RS232Protocal))(new byte[68], 1, 0x47);
+
+            Assert.Equal("0088", Encoding.ASCII.GetString(frame, 9, 4));
+            Assert.True(RS232Protocal.ChkResponseData(frame));
+        }
+
+        [Fact]
+        public void ChkSumIsTheTwosComplementOfTheByteSum()
+        {
+            byte[] chk = RS485Protocal.ChkSum(Encoding.ASCII.GetBytes("25014642E00201"), 0, 14);
+
+            Assert.Equal("FD30", Encoding.ASCII.GetString(chk));
+            Assert.Equal(chk, RS232Protocal.ChkSum(Encoding.ASCII.GetBytes("25014642E00201"), 0, 14));
+        }
+
+        [Fact]
+        public void ReplyChecks()
+        {
+            byte[] lower = Encoding.ASCII.GetBytes("~25014642E00201fd30\r");
+            byte[] changed = Encoding.ASCII.GetBytes("~25014642E00202FD30\r");
+            byte[] notHex = Encoding.ASCII.GetBytes("~25014642E00201FDZ0\r");
+
+            // Both sides are compared as numbers, so case does not matter.
+            Assert.True(RS232Protocal.ChkResponseData(lower));
+            Assert.True(RS485Protocal.ChkResponseData(lower));
+            Assert.False(RS232Protocal.ChkResponseData(changed));
+            Assert.False(RS485Protocal.ChkResponseData(changed));
+            Assert.Throws<FormatException>(() => RS232Protocal.ChkResponseData(notHex));
+        }
+    }
+}
