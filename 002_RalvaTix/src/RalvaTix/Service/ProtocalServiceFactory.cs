@@ -9,7 +9,9 @@ namespace RalvaTix.Service
     /// <summary>
     /// Registers every protocol class as a CommunicationLink keyed by its member name in
     /// _232ProtocalTypeEnum, _485ProtocalTypeEnum, CANProtocalTypeEnum or ModbusProtocalTypeEnum;
-    /// the view models resolve links through ServiceLocator by that name. One line per class.
+    /// the view models resolve links through ServiceLocator by that name. One line per class, e.g.
+    /// Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V22, bms => new HS_PACE_232_BP_V22(bms)); classes
+    /// in Protocals.CANProtocal / Protocals.ModbusProtocal are named with that prefix.
     /// </summary>
     public class ProtocalServiceFactory
     {

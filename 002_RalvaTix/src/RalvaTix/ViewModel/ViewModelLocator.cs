@@ -21,9 +21,11 @@ namespace RalvaTix.ViewModel
             SimpleIoc.Default.Register<ConfigManager>();
             SimpleIoc.Default.Register<TaskManager>();
             SimpleIoc.Default.Register<SerialConnectViewModel>();
-            SimpleIoc.Default.Register<MainViewModel>();
-            SimpleIoc.Default.Register<CommunicationSettingViewModel>();
-            // These two register their messages in their constructors, so they are created now.
+            // MainViewModel fills BMS.MonitoringData, which the settings view model's restore of
+            // the saved link, protocol and language uses; the last two register their messages
+            // in their constructors. All are created now, in this order.
+            SimpleIoc.Default.Register<MainViewModel>(true);
+            SimpleIoc.Default.Register<CommunicationSettingViewModel>(true);
             SimpleIoc.Default.Register<ExportRecordsViewModel>(true);
             SimpleIoc.Default.Register<SwitchControlViewModel>(true);
         }
