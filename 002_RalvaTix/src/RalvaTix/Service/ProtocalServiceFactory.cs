@@ -21,6 +21,20 @@ namespace RalvaTix.Service
             // RS485
             // CAN
             // Modbus
+            // Protocols part 2
+            Add(_232ProtocalTypeEnum.PACE_RS232_TY16S, bms => new PACE_RS232_TY16S(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_RD_V1, bms => new HS_PACE_232_RD_V1(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_RENNOLIA_V1, bms => new HS_PACE_232_RENNOLIA_V1(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_RENNOLIA_V11, bms => new HS_PACE_232_RENNOLIA_V11(bms));
+            Add(_232ProtocalTypeEnum.HS_PC_232_BP_YY_V11, bms => new HS_PC_232_BP_YY_V11(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_DC_V1, bms => new HS_PACE_232_DC_V1(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_XY_V11, bms => new HS_PACE_232_XY_V11(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_XY_V1, bms => new HS_PACE_232_XY_V1(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_ZT_V1, bms => new HS_PACE_232_ZT_V1(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_OLT_V1, bms => new HS_PACE_232_OLT_V1(bms));
+            Add(_485ProtocalTypeEnum.PACE_RS485_V10, bms => new PACE_RS485_V10(bms));
+            Add(_485ProtocalTypeEnum.HS_PACE_RS485_BP_DORDAREL_V01, bms => new HS_PACE_RS485_BP_DORDAREL_V01(bms));
+            Add(CANProtocalTypeEnum.PACE_CAN_TY, bms => new Protocals.CANProtocal.PACE_CAN_TY(bms));
         }
 
         /// <summary>
