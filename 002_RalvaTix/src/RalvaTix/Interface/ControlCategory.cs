@@ -99,9 +99,10 @@ namespace RalvaTix.Interface
         关闭压差均衡 = 28,
         开启气溶胶灭火 = 29,
         复位气溶胶 = 30,
-        // Protocols part 2: the start-up current-limit toggle under the names each protocol
-        // uses. HS protocols send 8 (on) / 9 (off), as HS_PACE_232_DC_V1 writes (ControlCategory)(on ? 8 : 9);
-        // PACE protocols send 10 / 11, as PACE_RS485_V10 uses LimitEnable / LimitDisable.
+        // Protocols part 2: the limit-gear toggle (SystemCfgs[3].Configs[1]) under the names each
+        // RS232/RS485 protocol uses; ticked sends 8 and cleared 9, as HS_PACE_232_DC_V1 writes
+        // (ControlCategory)(ticked ? 8 : 9). H_Close and OpenCurLimit (the Modbus pages, which pass one
+        // name for both states) follow the same pair.
         Unlock = 8,
         Lock = 9,
         LIMIT_ON = 8,
@@ -124,9 +125,9 @@ namespace RalvaTix.Interface
         ControlCharge = 9,
         启机 = 8,
         关机 = 9,
-        限流开启 = 10,
-        限流关闭 = 11,
-        OpenCurLimit = 10,
-        H_Close = 11,
+        限流开启 = 8,
+        限流关闭 = 9,
+        OpenCurLimit = 8,
+        H_Close = 9,
     }
 }
