@@ -66,8 +66,8 @@ namespace LorroRix
             }
             if (!IsTableExist(bmsSnRecordTbName))
             {
-                createTableCmd += "create table  [" + bmsSnRecordTbName + "]  ([SN] varchar(100) not null,[SoftVer] varchar(1000) not null,[Time] datetime not null);";
-                createTableCmd += string.Format("insert into [{0}] values('test','test','{1}');", bmsSnRecordTbName, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                createTableCmd += "create table  [" + bmsSnRecordTbName + "]  ([SN] varchar(100) not null,[SoftVer] varchar(1000) not null,[Time] datetime not null,[SNtype] varchar(10));";
+                createTableCmd += string.Format("insert into [{0}] values('test','test','{1}',null);", bmsSnRecordTbName, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             }
             if (string.IsNullOrEmpty(createTableCmd))
                 return;
