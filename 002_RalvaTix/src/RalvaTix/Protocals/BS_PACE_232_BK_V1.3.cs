@@ -1,10 +1,5 @@
-using RalvaTix.Model.CMD;
-using RalvaTix.Model.Data;
-using RalvaTix.Model.Data.BK;
 using RalvaTix.Model.Setting;
 using System.Collections.ObjectModel;
-using RalvaTix.Model.Data.BSTP;
-using RalvaTix.Model.Data.PACE;
 using RalvaTix.Model;
 
 namespace RalvaTix.Protocals

@@ -14,11 +14,9 @@ using log4net;
 
 using RalvaTix.Abstract;
 using RalvaTix.Common;
-using RalvaTix.Extension;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
-using RalvaTix.Workbench;
 
 namespace RalvaTix.Protocals
 {

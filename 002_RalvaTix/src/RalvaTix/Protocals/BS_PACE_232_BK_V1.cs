@@ -11,7 +11,7 @@ namespace RalvaTix.Protocals
     /// <summary>
     /// RS232-PACE通讯协议-BK_V1协议
     /// </summary>
-    public class BS_PACE_232_BK_V1 : RS232Protocal
+    public partial class BS_PACE_232_BK_V1 : RS232Protocal
     {
         /// <summary>
         /// 剩余报文缓存

@@ -21,7 +21,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-using static RalvaTix.Interface.PACKData;
+using RalvaTix.Interface.PACKData;
 
 namespace RalvaTix.Protocals
 {

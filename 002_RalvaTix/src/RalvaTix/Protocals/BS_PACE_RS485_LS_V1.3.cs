@@ -1,6 +1,5 @@
 using RalvaTix.Abstract;
 using RalvaTix.Model;
-using RalvaTix.Model.BMSCommand;
 using RalvaTix.Model.Setting;
 using System.Collections.ObjectModel;
 

@@ -3,7 +3,6 @@ using GalaSoft.MvvmLight.Messaging;
 using GalaSoft.MvvmLight.Threading;
 using RalvaTix.Abstract;
 using RalvaTix.Common;
-using RalvaTix.Helpers;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;

@@ -4,13 +4,11 @@ using System.Collections.ObjectModel;
 using RalvaTix.Abstract;
 using RalvaTix.Model;
 using RalvaTix.Interface;
-using RalvaTix.Model.Log;
 using CommonServiceLocator;
 using System.Threading.Tasks;
 using GalaSoft.MvvmLight.Threading;
 using GalaSoft.MvvmLight.Ioc;
 using RalvaTix.Model.Setting;
-using RalvaTix.Model.PackInfo;
 using GalaSoft.MvvmLight.Command;
 
 namespace RalvaTix.Protocals

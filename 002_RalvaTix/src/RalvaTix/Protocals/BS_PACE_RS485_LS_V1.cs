@@ -13,7 +13,7 @@ namespace RalvaTix.Protocals
     /// <summary>
     /// BMS驱动器-RS485-BS-PACE-RS485-LS-V1 协议
     /// </summary>
-    public class BS_PACE_RS485_LS_V1 : RS485Protocal
+    public partial class BS_PACE_RS485_LS_V1 : RS485Protocal
     {
         /// <summary>
         /// Holds the command byte of the most recently built request that carries one, and is

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Controls;
 using GalaSoft.MvvmLight.Messaging;
-using RalvaTix.Model.Messager;
 using RalvaTix.Interface;
 using CommonServiceLocator;
 using System.Collections.ObjectModel;

@@ -4,16 +4,14 @@ using System.IO.Ports;
 using System.Linq;
 using System.Text;
 using GalaSoft.MvvmLight.Messaging;
-using RalvaTix.Helper;
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using IProtocol = RalvaTix.Interface.IProtocol;
 using RalvaTix.Abstract;
 using System.Globalization;
 
 namespace RalvaTix.Protocals
 {
-    public class BS_PACE_RS485_LS_V11 : RS485Protocal
+    public partial class BS_PACE_RS485_LS_V11 : RS485Protocal
     {
 
         private List<RecivePack> recivePacks = new List<RecivePack>();

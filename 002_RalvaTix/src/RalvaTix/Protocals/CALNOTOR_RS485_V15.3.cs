@@ -1,16 +1,9 @@
 using RalvaTix.Abstract;
-using RalvaTix.Infrastructure;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
 using System.Collections.ObjectModel;
 using System.Windows;
-using RalvaTix.BLL;
-using static RalvaTix.DLL.CRC16;
-using BMS001001_2.BLL.Common;
-using RalvaTix.Model.Tools;
-using RalvaTix.Model.Setting.Static;
 using System.Collections;
-using RalvaTix.DLL;
 
 namespace RalvaTix.Protocals
 {

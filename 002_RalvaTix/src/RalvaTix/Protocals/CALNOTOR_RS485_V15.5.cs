@@ -1,5 +1,3 @@
-using Device.Const;
-using Device.HexTool;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using Newtonsoft.Json;

@@ -12,7 +12,7 @@ namespace RalvaTix.Protocals
     /// <summary>
     /// 协议-RS485-PACE.15
     /// </summary>
-    public class CALNOTOR_RS485_V15 : RS485Protocal
+    public partial class CALNOTOR_RS485_V15 : RS485Protocal
     {
         private bool isFF;
         BMS BMSInstance;

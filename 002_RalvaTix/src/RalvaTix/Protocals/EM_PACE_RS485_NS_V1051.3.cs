@@ -3,10 +3,7 @@ using System.Collections.ObjectModel;
 
 using RalvaTix.Abstract;
 using RalvaTix.Common;
-using RalvaTix.Extension;
-using RalvaTix.Helpers;
 using RalvaTix.Model;
-using RalvaTix.Model.History;
 using RalvaTix.Model.Setting;
 
 namespace RalvaTix.Protocals

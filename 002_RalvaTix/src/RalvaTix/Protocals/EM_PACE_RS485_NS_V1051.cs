@@ -10,7 +10,7 @@ using RalvaTix.Interface;
 
 namespace RalvaTix.Protocals
 {
-    public class EM_PACE_RS485_NS_V1051 : RalvaTix.Abstract.RS485Protocal
+    public partial class EM_PACE_RS485_NS_V1051 : RalvaTix.Abstract.RS485Protocal
     {      
 
         #region MyVar

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using RalvaTix.Abstract;
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using RalvaTix.Tool;
 using RalvaTix.Model.Monitoring;
 using RalvaTix.Model.Setting;
 

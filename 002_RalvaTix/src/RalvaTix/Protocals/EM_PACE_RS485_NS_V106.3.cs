@@ -1,5 +1,4 @@
 using RalvaTix.Abstract;
-using RalvaTix.Helper;
 using RalvaTix.Model;
 
 namespace RalvaTix.Protocals

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
 using GalaSoft.MvvmLight.Ioc;
-using RalvaTix.Model.ViewModel;
 using RalvaTix.Interface;
 
 namespace RalvaTix.Protocals

@@ -1,6 +1,5 @@
 using GalaSoft.MvvmLight.Messaging;
 using RalvaTix.Abstract;
-using RalvaTix.AppData;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using System;

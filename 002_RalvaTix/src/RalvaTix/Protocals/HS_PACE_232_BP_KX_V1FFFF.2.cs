@@ -3,7 +3,6 @@ using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Monitoring;
 using RalvaTix.Model.Setting;
-using RalvaTix.UserControls.Setting;
 using System;
 using System.Collections.ObjectModel;
 

@@ -1,12 +1,8 @@
 using GalaSoft.MvvmLight;
 using GalaSoft.MvvmLight.Messaging;
 using RalvaTix.Abstract;
-using RalvaTix.CustomConvert;
 using RalvaTix.Model;
-using RalvaTix.Model.HistoricalRecord;
 using RalvaTix.Model.Setting;
-using RalvaTix.Protocals.CustomSetting;
-using RalvaTix.Util;
 using System.Collections.ObjectModel;
 using System.IO.Ports;
 

@@ -14,7 +14,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 
-using static RalvaTix.BMS.DataCache;
 
 namespace RalvaTix.Protocals
 {

@@ -1,7 +1,6 @@
 using System.Threading.Tasks;
 using RalvaTix.Abstract;
 using RalvaTix.Model;
-using RalvaTix.Model.Record;
 using GalaSoft.MvvmLight.Ioc;
 using CommonServiceLocator;
 using RalvaTix.Interface;

@@ -1,6 +1,5 @@
 using RalvaTix.Abstract;
 using RalvaTix.Common.Enums;
-using RalvaTix.Common.Tools;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;

@@ -10,7 +10,7 @@ using System.Timers;
 
 namespace RalvaTix.Protocals
 {
-    public class HS_PACE_232_BP_KX_V1FFFF : RS232Protocal
+    public partial class HS_PACE_232_BP_KX_V1FFFF : RS232Protocal
     {
         private bool isFF;
 

@@ -6,7 +6,6 @@ using RalvaTix.Model.Setting;
 using RalvaTix.Common;
 using GalaSoft.MvvmLight.Messaging;
 using RalvaTix.Abstract;
-using RalvaTix.Model.Alarm;
 
 namespace RalvaTix.Protocals
 {

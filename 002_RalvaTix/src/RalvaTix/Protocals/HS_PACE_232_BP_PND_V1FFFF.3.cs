@@ -1,7 +1,4 @@
-using Panuon.UI.Silver.Core;
-using RalvaTix.Core;
 using RalvaTix.Model;
-using RalvaTix.Model.Parser;
 using RalvaTix.Model.Setting;
 using System.Collections;
 using System.Collections.ObjectModel;

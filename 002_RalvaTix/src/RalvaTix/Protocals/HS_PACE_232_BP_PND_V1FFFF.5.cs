@@ -3,20 +3,14 @@ using System;
 using RalvaTix.Abstract;
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using RalvaTix.Model.HistoryData;
 using RalvaTix.Model.Setting;
 using GalaSoft.MvvmLight.Ioc;
-using RalvaTix.Handle;
 using GalaSoft.MvvmLight.Command;
 using CommonServiceLocator;
 using System.Threading.Tasks;
 using System.Collections.ObjectModel;
 using RalvaTix.ViewModel;
 using System.Collections.Concurrent;
-using RalvaTix.Model.CopyTable;
-using RalvaTix.Manager;
-using RalvaTix.Model.HistoryData.Abstract;
-using RalvaTix.View.Protocal;
 using System.Windows;
 
 namespace RalvaTix.Protocals

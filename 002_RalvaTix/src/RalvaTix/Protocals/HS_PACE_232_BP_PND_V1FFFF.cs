@@ -16,7 +16,7 @@ namespace RalvaTix.Protocals
     /// <summary>
     /// RS232协议
     /// </summary>
-    public class HS_PACE_232_BP_PND_V1FFFF : RS232Protocal
+    public partial class HS_PACE_232_BP_PND_V1FFFF : RS232Protocal
     {
         #region variable
         /// <summary>

@@ -6,8 +6,6 @@ using RalvaTix.Model;
 using RalvaTix.Model.Setting;
 using System.Linq;
 using System.Windows;
-using static RalvaTix.Common.Enums.CommandEnum;
-using static RalvaTix.Common.Utils;
 
 namespace RalvaTix.Protocals
 {

@@ -1,5 +1,4 @@
 using RalvaTix.Abstract;
-using RalvaTix.Helpers;
 using RalvaTix.Model;
 using log4net;
 using RalvaTix.Model.Setting;

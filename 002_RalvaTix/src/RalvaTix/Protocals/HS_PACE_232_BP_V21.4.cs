@@ -8,7 +8,6 @@ using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Monitoring;
 using RalvaTix.Model.Setting;
-using RalvaTix.ViewModel.Setting;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

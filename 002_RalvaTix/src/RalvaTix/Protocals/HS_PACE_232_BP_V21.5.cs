@@ -1,9 +1,7 @@
 using System.Threading.Tasks;
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using RalvaTix.Model.Alarm;
 using RalvaTix.Model.Setting;
-using RalvaTix.Model.Status;
 using CommonServiceLocator;
 using GalaSoft.MvvmLight.Ioc;
 using System.Collections.ObjectModel;

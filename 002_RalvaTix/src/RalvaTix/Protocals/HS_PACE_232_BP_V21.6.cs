@@ -1,11 +1,8 @@
 using RalvaTix.Abstract;
-using RalvaTix.Common.Communication;
 using RalvaTix.Common.Enums;
-using RalvaTix.Common.Extensions;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
-using RalvaTix.UIAssistants;
 using System.Collections.Generic;
 using System.Linq;
 using log4net;

@@ -15,7 +15,7 @@ namespace RalvaTix.Protocals
     /// ASCII-hex frames that start with '~' (126) and end with CR (13), and are passed on through
     /// the MVVM Light messenger under the token "RegisterCMD".
     /// </summary>
-    public class HS_PACE_232_BP_V21 : RS232Protocal
+    public partial class HS_PACE_232_BP_V21 : RS232Protocal
     {
         private bool isFF;
 

@@ -1,6 +1,5 @@
 using RalvaTix.Abstract;
 using RalvaTix.Model;
-using RalvaTix.Model.AlarmRecord;
 using RalvaTix.Model.Setting;
 using System.Collections;
 using System.Collections.ObjectModel;

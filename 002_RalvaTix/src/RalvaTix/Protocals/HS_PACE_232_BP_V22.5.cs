@@ -7,7 +7,6 @@ using RalvaTix.Model;
 using RalvaTix.Model.Setting;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
-using static RalvaTix.Interface.MEthods;
 
 namespace RalvaTix.Protocals
 {

@@ -8,7 +8,7 @@ using System.Text;
 
 namespace RalvaTix.Protocals
 {
-    public class HS_PACE_232_BP_V22 : RS232Protocal
+    public partial class HS_PACE_232_BP_V22 : RS232Protocal
     {
         private bool isFF;
         private Model.BMS BMSInstance;

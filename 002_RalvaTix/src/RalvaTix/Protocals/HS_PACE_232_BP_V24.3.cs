@@ -4,9 +4,6 @@ using System.Windows.Controls;
 using RalvaTix.Abstract;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
-using RalvaTix.Model.SystemSetting;
-using RalvaTix.Module;
-using RalvaTix.Utils;
 
 namespace RalvaTix.Protocals
 {

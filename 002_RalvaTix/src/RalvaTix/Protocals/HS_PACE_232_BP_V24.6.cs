@@ -3,18 +3,13 @@ using System.Linq;
 using RalvaTix.Model;
 using RalvaTix.Abstract;
 using RalvaTix.Interface;
-using RalvaTix.Model.Enums;
 using System.Windows;
 using RalvaTix.Resources;
 using RalvaTix.Model.Setting;
-using RalvaTix.Extension;
 using GalaSoft.MvvmLight.Ioc;
 using RalvaTix.Common.Enums;
-using RalvaTix.Common.Helper;
-using RalvaTix.Common.CAN;
 using Panuon.UI.Silver;
 using System.Net.Sockets;
-using RalvaTix.Model.StandardProtocol;
 
 
 namespace RalvaTix.Protocals

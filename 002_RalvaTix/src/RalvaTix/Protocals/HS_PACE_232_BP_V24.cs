@@ -10,7 +10,7 @@ using RalvaTix.Model;
 
 namespace RalvaTix.Protocals
 {
-    public class HS_PACE_232_BP_V24 : RS232Protocal
+    public partial class HS_PACE_232_BP_V24 : RS232Protocal
     {
         bool isFF;
         private BMS BMSInstance;

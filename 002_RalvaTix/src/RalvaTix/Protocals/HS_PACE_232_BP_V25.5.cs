@@ -9,9 +9,6 @@ using RalvaTix.Abstract;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
-using RalvaTix.Model.Warn;
-using RalvaTix.Model.Warn.HS_PACE_232_BP_V25;
-using RalvaTix.Tools;
 namespace RalvaTix.Protocals
 {
     public partial class HS_PACE_232_BP_V25 : RS232Protocal

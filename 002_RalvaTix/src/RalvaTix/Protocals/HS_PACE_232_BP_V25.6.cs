@@ -3,10 +3,8 @@ using System.Linq;
 using System.Windows;
 using RalvaTix.Abstract;
 using RalvaTix.Common.Enums;
-using RalvaTix.Configs;
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using RalvaTix.Views;
 
 namespace RalvaTix.Protocals
 {

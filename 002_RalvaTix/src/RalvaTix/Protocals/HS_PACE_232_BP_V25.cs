@@ -11,7 +11,7 @@ using System.Text;
 
 namespace RalvaTix.Protocals
 {
-    public class HS_PACE_232_BP_V25 : RS232Protocal
+    public partial class HS_PACE_232_BP_V25 : RS232Protocal
     {
         /// <summary>
         /// Nothing in this class reads or writes this field.

@@ -4,7 +4,6 @@ using System.Text;
 using RalvaTix.Abstract;
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using RalvaTix.Model.Abstarct;
 using RalvaTix.Model.Monitoring;
 using RalvaTix.Model.Setting;
 using RalvaTix.ViewModel;

@@ -1,12 +1,9 @@
-using Aspose.Cells;
 using Newtonsoft.Json;
 
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using RalvaTix.Model.PaceInformationClass;
 using RalvaTix.Model.Setting;
 using System.Windows.Controls;
-using RalvaTix.Model.ProgressBar;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 
@@ -14,13 +11,9 @@ using System.Windows;
 using GalaSoft.MvvmLight.Command;
 using GalaSoft.MvvmLight.Ioc;
 using CommonServiceLocator;
-using RalvaTix.HandleProtocalPackMethod;
-using RalvaTix.Hardcodes;
 using RalvaTix.ViewModel;
-using RalvaTix.Utility;
 using System.Windows.Threading;
 using RalvaTix.Abstract;
-using RalvaTix.DataService;
 
 using log4net;
 

@@ -13,7 +13,7 @@ namespace RalvaTix.Protocals
     /// 程序2.7版本，2017.01.11，是支持 250A 的统一版本.对应电流显示时 用了*10处理：
     /// 关于电流： BMS显示的电流 值*10 就是下位机传上来的值；BMS显示的电流， 除以10  的是通讯协议所规定的  “电流值”   （协议规定：需要除以10）
     /// </summary>
-    public class HS_PACE_232_BP_V26 : RalvaTix.Abstract.RS232Protocal
+    public partial class HS_PACE_232_BP_V26 : RalvaTix.Abstract.RS232Protocal
     {
 
         private bool isFF;

@@ -3,7 +3,6 @@ using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Monitoring;
 using RalvaTix.Model.Setting;
-using RalvaTix.Tool;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.ObjectModel;

@@ -21,7 +21,7 @@ namespace RalvaTix.Protocals
 	/// and TaskManager. Most branches reset the communication error counter and set Analysed only
 	/// when Bytes is non-null.
 	/// </summary>
-	public class HS_PACE_232_BP_V27 : Abstract.RS232Protocal
+	public partial class HS_PACE_232_BP_V27 : Abstract.RS232Protocal
 	{
 		/// <summary>
 		/// Dispatches on the reply's command byte. A null Bytes is ignored in most branches; in

@@ -3,15 +3,13 @@ using RalvaTix.Abstract;
 using RalvaTix.Common;
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using RalvaTix.Model.History;
 using RalvaTix.Model.Setting;
-using RalvaTix.Model.Trend;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
 
 namespace RalvaTix.Protocals
 {
-    public class HS_PACE_232_BP_V27:RS232Protocal
+    public partial class HS_PACE_232_BP_V27:RS232Protocal
     {
         /// <summary>
         /// Builds the settings page for this protocol as an ordered list of packs. The handlers

@@ -1,10 +1,8 @@
 using System;
 using System.Text;
 using System.IO.Ports;
-using RalvaTix.Model.Alarm;
 using RalvaTix.Abstract;
 using RalvaTix.Model;
-using RalvaTix.Tools;
 using RalvaTix.Interface;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,6 +1,5 @@
 using log4net;
 using RalvaTix.Abstract;
-using RalvaTix.Helper;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using RalvaTix.Model.Monitoring;

@@ -1,9 +1,6 @@
 using RalvaTix.Abstract;
 using RalvaTix.Model;
-using RalvaTix.Model.History;
-using RalvaTix.Model.Message.Rs232;
 using RalvaTix.Model.Setting;
-using RalvaTix.Util;
 using System.Collections;
 using System.Collections.ObjectModel;
 

@@ -1,6 +1,5 @@
 using log4net;
 using RalvaTix.Abstract;
-using RalvaTix.BLL;
 using RalvaTix.Common;
 using RalvaTix.Common.Enums;
 using RalvaTix.Interface;

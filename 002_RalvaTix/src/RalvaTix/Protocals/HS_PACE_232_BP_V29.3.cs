@@ -1,4 +1,3 @@
-using RalvaTix.Model.Parameter;
 using RalvaTix.Model.Setting;
 using RalvaTix.Model;
 using System.Collections;

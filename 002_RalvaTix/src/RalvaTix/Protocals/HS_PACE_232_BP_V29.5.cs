@@ -6,7 +6,6 @@ using Panuon.UI.Silver;
 using RalvaTix.Abstract;
 using RalvaTix.Interface;
 using RalvaTix.Model;
-using RalvaTix.Model.Addapter;
 using RalvaTix.Model.Setting;
 using System;
 using System.Collections.ObjectModel;
@@ -16,7 +15,7 @@ using System.Threading.Tasks;
 
 namespace RalvaTix.Protocals
 {
-    public class HS_PACE_232_BP_V29 : RS232Protocal
+    public partial class HS_PACE_232_BP_V29 : RS232Protocal
     {
         /// <summary>
         /// Builds every settings panel for this protocol in a fixed order. Handlers elsewhere in

@@ -9,7 +9,7 @@ using RalvaTix.Model;
 
 namespace RalvaTix.Protocals
 {
-    public class HS_PACE_232_BP_V29 : RS232Protocal
+    public partial class HS_PACE_232_BP_V29 : RS232Protocal
     {
         private bool isFF;
         private BMS BMSInstance;

@@ -1,16 +1,14 @@
 using GalaSoft.MvvmLight.Ioc;
 using Panuon.UI.Silver;
-using RalvaTix.Base;
-using RalvaTix.Common.Converter;
 using RalvaTix.Common.Enums;
 using RalvaTix.Interface;
 using RalvaTix.Model;
 using System.Collections.Generic;
 using System.Linq;
-using static RalvaTix.Model.Setting;
+using RalvaTix.Model.Setting;
 
 namespace RalvaTix.Protocals {
-    public partial class HS_VALVINEX_232_BP_V22 : Abstract.RS232Protocal {
+    public partial class HS_PACE_232_BP_V22 : Abstract.RS232Protocal {
         /// <summary>
         /// Queues all fifteen protection-parameter writes, one pack per group, built from the
         /// values currently held in BMSInstance. The status text starts at 0/15 to match the
@@ -166,7 +164,7 @@ namespace RalvaTix.Protocals {
         /// <summary>
         /// Requests the software version with command byte 198 and an empty payload.
         /// </summary>
-        public override SendPack GetValvinexSoftwareVersionInformation(byte adr) {
+        public override SendPack GetPaceSoftwareVersionInformation(byte adr) {
             SendPack sendPack = new SendPack();
             byte cmd = 198;
             byte[] command = GenCommand(new byte[] { }, adr, cmd);
