@@ -81,5 +81,28 @@ namespace RalvaTix.Interface
         /// 隔离配置_不配置
         /// </summary>
         Soldershts2_Disable = 22,
+        // Protocols part 1: the limit-gear check box of each protocol (SystemCfgs[3].Configs[1]);
+        // ticked sends 8, cleared sends 9, as HS_PACE_232_DC_V1 writes the same toggle with literals.
+        OpenCurrentLimit = 8, CloseCurrentLimit = 9, // BS_PACE_232_BK_V1, BS_PACE_RS485_LS_V1
+        OPEN_CURRENT_LIMITING = 8, CLOSE_CURRENT_LIMITING = 9, // BS_PACE_RS485_LS_V11
+        LimitGearOn = 8, LimitGearOff = 9, // CALNOTOR_RS485_V15
+        限容AntiDisableOn = 8, 限容AntiDisableOff = 9, // CALNOTOR_RS485_YZ_V1
+        Command_8 = 8, Command_9 = 9, // EM_PACE_RS485_NS_V1051
+        ENABLE_LIMIT_CURRENT = 8, DISABLE_LIMIT_CURRENT = 9, // EM_PACE_RS485_NS_V106 (sends DISABLE when checked)
+        LimitOn = 8, LimitOff = 9, // HS_PACE_232_BP_KX_V1
+        第八档限流打开 = 8, 第九档限流关闭 = 9, // HS_PACE_232_BP_KX_V1FFFF
+        EnableLimitCurrent = 8, DisableLimitCurrent = 9, // HS_PACE_232_BP_PND_V1
+        开启动态保护 = 8, 关闭动态保护 = 9, // HS_PACE_232_BP_PND_V1FFFF
+        OpenForcing = 8, CloseForcing = 9, // HS_PACE_232_BP_V16
+        LIMITING_CURRENT_ON = 8, LIMITING_CURRENT_OFF = 9, // HS_PACE_232_BP_V16FFFF
+        KEY_LIMIT_D_O_O = 8, KEY_LIMIT_D_C = 9, // HS_PACE_232_BP_V21
+        ChargeLimitEnable = 8, ChargeLimitDisable = 9, // HS_PACE_232_BP_V22
+        ChargLimitRelease = 8, ChargLimit = 9, // HS_PACE_232_BP_V24
+        ENABLE_CURRENT_LIMIT = 8, DISABLE_CURRENT_LIMIT = 9, // HS_PACE_232_BP_V25
+        Limit_Enable = 8, Limit_Disable = 9, // HS_PACE_232_BP_V26
+        ControlTheSuspensionOfChargingAndDischarging = 8, RemoveTheSuspensionOfChargingAndDischarging = 9, // HS_PACE_232_BP_V27
+        QPCTL = 8, QPCTR = 9, // HS_PACE_232_BP_V28
+        EnableCurrentLimit = 8, DisableCurrentLimit = 9, // HS_PACE_232_BP_V29
+        Sleep = 8, WakeUp = 9, // BS_PACE_232_JBS_V1
     }
 }

@@ -4,6 +4,7 @@ using RalvaTix.Abstract;
 using RalvaTix.Common.Enums;
 using RalvaTix.Interface;
 using RalvaTix.Model;
+using Setting = RalvaTix.Model.Setting;
 using System;
 using System.Net;
 

@@ -3,6 +3,7 @@ using RalvaTix.Model;
 using RalvaTix.Model.Setting;
 using GalaSoft.MvvmLight.Ioc;
 using RalvaTix.Interface;
+using RalvaTix.Abstract;
 
 namespace RalvaTix.Protocals
 {

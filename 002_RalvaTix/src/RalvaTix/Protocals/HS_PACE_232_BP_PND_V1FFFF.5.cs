@@ -1,4 +1,3 @@
-using Panuon.UI.Silver;
 using System;
 using RalvaTix.Abstract;
 using RalvaTix.Interface;

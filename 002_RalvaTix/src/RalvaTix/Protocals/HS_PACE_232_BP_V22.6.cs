@@ -1,5 +1,4 @@
 using GalaSoft.MvvmLight.Ioc;
-using Panuon.UI.Silver;
 using RalvaTix.Common.Enums;
 using RalvaTix.Interface;
 using RalvaTix.Model;

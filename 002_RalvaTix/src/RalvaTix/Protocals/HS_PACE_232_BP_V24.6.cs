@@ -8,7 +8,6 @@ using RalvaTix.Resources;
 using RalvaTix.Model.Setting;
 using GalaSoft.MvvmLight.Ioc;
 using RalvaTix.Common.Enums;
-using Panuon.UI.Silver;
 using System.Net.Sockets;
 
 

@@ -5,6 +5,7 @@ using RalvaTix.Abstract;
 using RalvaTix.Common.Enums;
 using RalvaTix.Interface;
 using RalvaTix.Model;
+using Setting = RalvaTix.Model.Setting;
 
 namespace RalvaTix.Protocals
 {

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Text;
 using GalaSoft.MvvmLight.Threading;
 using System.Collections.ObjectModel;
-using Panuon.UI.Silver;
 using RalvaTix.Model;
 using System;
 using System.Windows;
