@@ -44,7 +44,7 @@ namespace RalvaTix.Protocals
                     #region 读取电池数据
                     if(_rpack.Bytes != null)
                     {
-                        var analog = new PACKAnalog(_rpack.Bytes, _rpack.PACKCOMMAND[0] == (int)PACKCOMMAND.Query, _rpack.adr, _rpack.InfoLen);
+                        var analog = new PACKAnalog(_rpack.Bytes, _rpack.PACKCOMMAND[0] == 0xFF, _rpack.adr, _rpack.InfoLen);
                         if(analog != null && analog.packs[0] != null)
                         {
                             var singlevoltagestotal = 0d;
@@ -239,7 +239,7 @@ namespace RalvaTix.Protocals
 						// as a failed frame, so polling goes on.
 						try
 						{
-							var alarms = new PACKAlarms(_rpack.Bytes, _rpack.PACKCOMMAND[0] == (int)PACKCOMMAND.Query, _rpack.adr, _rpack.InfoLen);
+							var alarms = new PACKAlarms(_rpack.Bytes, _rpack.PACKCOMMAND[0] == 0xFF, _rpack.adr, _rpack.InfoLen);
 							if (alarms != null && alarms.packs[0] != null)
 							{
 								// Only packs[0] is used. The reply is treated as describing the

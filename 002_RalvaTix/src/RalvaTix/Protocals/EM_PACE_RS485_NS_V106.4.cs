@@ -47,7 +47,7 @@ namespace RalvaTix.Protocals
                         // A first command byte of 0xFF tells the parser that the request covered
                         // all packs. Whatever the request, only packs[0] is used, and it is
                         // written into the slot of the selected pack.
-                        PACKAnalog stc = new PACKAnalog(_rpack.Bytes, _rpack.PACKCOMMAND[0] == 0xFF, _rpack.adr, _rpack.InfoLen, isAscii: true, isTN: BMSInstance.IsTN);
+                        PACKAnalog stc = new PACKAnalog(_rpack.Bytes, _rpack.PACKCOMMAND[0] == 0xFF, _rpack.adr, _rpack.InfoLen, isDM: true, isTN: BMSInstance.IsTN);
                         if (stc != null && stc.packs[0] != null)
                         {
                             double sum = 0;
@@ -219,7 +219,7 @@ namespace RalvaTix.Protocals
                     {
                         try
                         {
-                            PACKAlarms panl = new PACKAlarms(_rpack.Bytes, _rpack.PACKCOMMAND[0] == 0xFF, _rpack.adr, _rpack.InfoLen, isAscii: true);
+                            PACKAlarms panl = new PACKAlarms(_rpack.Bytes, _rpack.PACKCOMMAND[0] == 0xFF, _rpack.adr, _rpack.InfoLen, isDM: true);
                             if (panl != null && panl.packs[0] != null)
                             {
                                     BMSInstance.VAlarm = panl.packs[0].PACKAllVoltage;

@@ -75,7 +75,7 @@ namespace RalvaTix.Protocals
         public override SendPack GetProtocolSerials(byte adr)
         {
             var pack = new SendPack(); int cmd = 0x00;
-            var buffer = GenCommand(new byte[] {  }, adr, (byte)cmd); pack.command = buffer;pack.cmd = cmd;
+            var buffer = GenCommand(new byte[] {  }, adr, (byte)cmd); pack.command = buffer;pack.cmd = (byte)cmd;
             return pack;
         }
 
@@ -87,7 +87,7 @@ namespace RalvaTix.Protocals
         public override SendPack GetProtocolNames(LanguageTypeEnum language, ProtocolTypeEnum protocolType, byte adr, int start, int end)
         {
             var pack = new SendPack(); int cmd = 0x00;
-            var buffer = GenCommand(new byte[] { }, adr, (byte)cmd); pack.command = buffer; pack.cmd = cmd;
+            var buffer = GenCommand(new byte[] { }, adr, (byte)cmd); pack.command = buffer; pack.cmd = (byte)cmd;
             return pack;
         }
 
@@ -101,7 +101,7 @@ namespace RalvaTix.Protocals
             // SystemCfgs must hold at least nine groups and group 8 at least one config, otherwise
             // indexing throws before any frame is built.
             byte[] para = { (byte)Instance.SystemCfgs[8].Configs[0].SetValue };
-            var buffer = GenCommand(para, Instance.Adr, (byte)cmd); pack.command = buffer; pack.cmd = cmd;
+            var buffer = GenCommand(para, Instance.Adr, (byte)cmd); pack.command = buffer; pack.cmd = (byte)cmd;
             return pack;
         }
 
@@ -111,7 +111,7 @@ namespace RalvaTix.Protocals
         public override SendPack GetLowBatteryCutOffParameters(byte adr)
         {
             var pack = new SendPack(); int cmd = 0x92;
-            var buffer = GenCommand(new byte[] { }, adr, (byte)cmd); pack.command = buffer; pack.cmd = cmd;
+            var buffer = GenCommand(new byte[] { }, adr, (byte)cmd); pack.command = buffer; pack.cmd = (byte)cmd;
             return pack;
         }
 
@@ -124,7 +124,7 @@ namespace RalvaTix.Protocals
         {
             var pack = new SendPack(); int cmd = 0x95;
             byte[] para = { (byte)Instance.SystemCfgs[8].Configs[1].SetValue };
-            var buffer = GenCommand(para, Instance.Adr, (byte)cmd); pack.command = buffer; pack.cmd = cmd;
+            var buffer = GenCommand(para, Instance.Adr, (byte)cmd); pack.command = buffer; pack.cmd = (byte)cmd;
             return pack;
         }
 
@@ -134,7 +134,7 @@ namespace RalvaTix.Protocals
         public override SendPack GetHighBatteryCutOffParameters(byte adr)
         {
             var pack = new SendPack(); int cmd = 0x94;
-            var buffer = GenCommand(new byte[] { }, adr, (byte)cmd); pack.command = buffer; pack.cmd = cmd;
+            var buffer = GenCommand(new byte[] { }, adr, (byte)cmd); pack.command = buffer; pack.cmd = (byte)cmd;
             return pack;
         }
 

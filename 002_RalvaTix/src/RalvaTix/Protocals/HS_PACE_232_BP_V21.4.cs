@@ -67,8 +67,8 @@ namespace RalvaTix.Protocals
                                 {
                                     LogHelper.WriteLog("解析42命令失败，总电压有误,丢弃");
                                 }
-                                var _packIndex = SimpleIoc.Default.GetInstance<TaskManager>();
-                                _packIndex.errIndex++;
+                                var _taskManager = SimpleIoc.Default.GetInstance<TaskManager>();
+                                _taskManager.errIndex++;
                                 BMSInstance.IsRun = RunStatusEnum.Fail;
                                 // Leaves the switch before any MonitoringData field is written, so
                                 // the screen keeps the previous good sample.
@@ -233,8 +233,8 @@ namespace RalvaTix.Protocals
                                     LogHelper.WriteLog("解析44命令失败,丢弃");
                                 }
                                 BMSInstance.IsRun = RunStatusEnum.Fail;
-                                var _packIndex = SimpleIoc.Default.GetInstance<TaskManager>();
-                                _packIndex.errIndex++;
+                                var _taskManager = SimpleIoc.Default.GetInstance<TaskManager>();
+                                _taskManager.errIndex++;
                                 break;
                             }
                             #region 总电压告警

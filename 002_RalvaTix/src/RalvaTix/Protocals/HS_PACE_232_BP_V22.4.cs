@@ -60,7 +60,7 @@ namespace RalvaTix.Protocals
               BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SelectCurrent = (double) packAnalog.packs[0].PackCurrent / 100.0;
               BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SelectSOH = (double) packAnalog.packs[0].SOH;
               BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SelectSOC = (double) packAnalog.packs[0].SOC;
-              BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Cycles = (double) packAnalog.packs[0].Cycles;
+              BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Cycles = packAnalog.packs[0].Cycles;
               BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].RemainingCapacity = (double) packAnalog.packs[0].PackRemainingCapacity;
               BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].FullCapacity = (double) packAnalog.packs[0].PackFullyCapacity;
               BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].IndependentVoltage = (double) packAnalog.packs[0].IndependentVoltage / 1000.0;
@@ -305,11 +305,11 @@ namespace RalvaTix.Protocals
             byte[] bytes = _rpack.Bytes;
             int offset = 0;
             byte canCount = bytes[offset++];
-            BMSInstance.CANProtocolNumber = (uint) canCount;
+            BMSInstance.CANProtocolNumber = canCount;
             for (int index = 0; index < (int) canCount; ++index)
               BMSInstance.CANProtocolList.Add(new ProtocolItem(bytes[offset++]));
             byte rs485Count = bytes[offset++];
-            BMSInstance.RS485ProtocolNumber = (uint) rs485Count;
+            BMSInstance.RS485ProtocolNumber = rs485Count;
             for (int index = 0; index < (int) rs485Count; ++index)
               BMSInstance.RS485ProtocolList.Add(new ProtocolItem(bytes[offset++]));
             break;

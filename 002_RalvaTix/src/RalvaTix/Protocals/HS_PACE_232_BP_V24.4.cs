@@ -1660,7 +1660,7 @@ namespace RalvaTix.Protocals
                             // the request count.
                             byte count = bytes.Length > 0 ? bytes[index++] : (byte)0;
                             byte[] serials = _rpack.PACKCOMMAND.Skip(3).ToArray();
-                            if ((_rpack.PACKCOMMAND[1] == (byte)ProtocolItem.AgreementType.CAN) && (count == _rpack.PACKCOMMAND[2]))
+                            if ((_rpack.PACKCOMMAND[1] == (byte)ProtocolTypeEnum.CAN) && (count == _rpack.PACKCOMMAND[2]))
                             {
 
                                 for (int i = 0; i < count; i++)
@@ -1704,7 +1704,7 @@ namespace RalvaTix.Protocals
                                     }
                                 }
                             }
-                            else if ((_rpack.PACKCOMMAND[1] == (byte)ProtocolItem.AgreementType.RS485) && (count == _rpack.PACKCOMMAND[2]))
+                            else if ((_rpack.PACKCOMMAND[1] == (byte)ProtocolTypeEnum._485) && (count == _rpack.PACKCOMMAND[2]))
                             {
 
                                 for (int i = 0; i < count; i++)

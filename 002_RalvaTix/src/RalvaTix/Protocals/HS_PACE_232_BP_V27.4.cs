@@ -37,7 +37,7 @@ namespace RalvaTix.Protocals
 						{
 							// The first payload byte gives the number of packs, and InitPACKS
 							// sizes the per-pack collections from it.
-							BMSInstance.InitPACKS((int)_rpack.Bytes[0]);
+							BMSInstance.InitPACKS(_rpack.Bytes[0]);
 							TaskManager manager = SimpleIoc.Default.GetInstance<TaskManager>();
 							manager.communication = 0;
 							manager.Analysed = true;

@@ -545,45 +545,45 @@ namespace RalvaTix.Protocals
             ObservableCollection<BMSSettingPack> dataSettingPacks = new ObservableCollection<BMSSettingPack>();
 
             BMSSettingPack bMSSetting1 = new BMSSettingPack();
-            bMSSetting1.Title = ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_ChargeCurrent));
+            bMSSetting1.Title = ResourceManager.Current.GetStringResourceByKey("ParaConfig_ChargeCurrent");
             bMSSetting1.IsEnable = true;
-            bMSSetting1.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_ChargeCurrentWarnning)), 0, 1, 300, true));
-            bMSSetting1.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_ChargeCurrentProtect)), 0, 1, 300, true));
-            bMSSetting1.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_ChargeCurrentProtectDelay)), 0, 500, 10000, true));
+            bMSSetting1.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_ChargeCurrentWarnning"), 0, 1, 300, true));
+            bMSSetting1.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_ChargeCurrentProtect"), 0, 1, 300, true));
+            bMSSetting1.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_ChargeCurrentProtectDelay"), 0, 500, 10000, true));
             dataSettingPacks.Add(bMSSetting1);
 
             BMSSettingPack bMSSetting2 = new BMSSettingPack();
-            bMSSetting2.Title = ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_BatteryParameter));
+            bMSSetting2.Title = ResourceManager.Current.GetStringResourceByKey("ParaConfig_BatteryParameter");
             bMSSetting2.IsEnable = true;
             // Battery parameters and balancing have CanSetEnable cleared, so these groups are
             // shown without a user-controlled enable switch.
             bMSSetting2.CanSetEnable = false;
-            bMSSetting2.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_Cut_Off_Voltage)), 0, 20, 65));
-            bMSSetting2.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_Cut_Off_Current)), 0, 500, 5000, true));
-            bMSSetting2.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_LowWarnning)), 0, 0, 100, true));
+            bMSSetting2.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_Cut_Off_Voltage"), 0, 20, 65));
+            bMSSetting2.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_Cut_Off_Current"), 0, 500, 5000, true));
+            bMSSetting2.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_LowWarnning"), 0, 0, 100, true));
             dataSettingPacks.Add(bMSSetting2);
 
             BMSSettingPack bMSSetting3 = new BMSSettingPack();
-            bMSSetting3.Title = ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_DisChargeCurrent));
+            bMSSetting3.Title = ResourceManager.Current.GetStringResourceByKey("ParaConfig_DisChargeCurrent");
             bMSSetting3.IsEnable = true;
-            bMSSetting3.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_DisChargeCurrentWarnning)), 0, 1, 300, true));
-            bMSSetting3.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_DisChargeCurrentProtect1)), 0, 1, 300, true));
-            bMSSetting3.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_DisChargeCurrentProtectDelay1)), 0, 500, 10000, true));
-            bMSSetting3.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_DisChargeCurrentProtect2)), 0, 5, 500, true));
-            bMSSetting3.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_DisChargeCurrentProtectDelay2)), 0, 100, 2000, true));
+            bMSSetting3.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_DisChargeCurrentWarnning"), 0, 1, 300, true));
+            bMSSetting3.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_DisChargeCurrentProtect1"), 0, 1, 300, true));
+            bMSSetting3.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_DisChargeCurrentProtectDelay1"), 0, 500, 10000, true));
+            bMSSetting3.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_DisChargeCurrentProtect2"), 0, 5, 500, true));
+            bMSSetting3.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_DisChargeCurrentProtectDelay2"), 0, 100, 2000, true));
             // This entry is read as BmsCfgs[2].Configs[5] by SetShortCircuitDelayParameters. Its
             // limits 100–500 keep the divided value within one byte.
-            bMSSetting3.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_ShortCircleProtectDelay)), 0, 100, 500, true));
+            bMSSetting3.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_ShortCircleProtectDelay"), 0, 100, 500, true));
             dataSettingPacks.Add(bMSSetting3);
 
             BMSSettingPack bMSSetting4 = new BMSSettingPack();
-            bMSSetting4.Title = ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_BalancedSleepVoltageSetting));
+            bMSSetting4.Title = ResourceManager.Current.GetStringResourceByKey("ParaConfig_BalancedSleepVoltageSetting");
             bMSSetting4.IsEnable = true;
             bMSSetting4.CanSetEnable = false;
-            bMSSetting4.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_BalancedStartUpVoltage)), 0, 3.3, 4.5));
-            bMSSetting4.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_BalancedStartUpVoltageDiff)), 0, 20, 500, true));
-            bMSSetting4.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_SingleSleepVoltage)), 0, 2, 4));
-            bMSSetting4.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_SingleSleepDelay)), 0, 1, 120, true));
+            bMSSetting4.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_BalancedStartUpVoltage"), 0, 3.3, 4.5));
+            bMSSetting4.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_BalancedStartUpVoltageDiff"), 0, 20, 500, true));
+            bMSSetting4.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_SingleSleepVoltage"), 0, 2, 4));
+            bMSSetting4.Configs.Add(new BMSConfig(ResourceManager.Current.GetStringResourceByKey("ParaConfig_SingleSleepDelay"), 0, 1, 120, true));
             dataSettingPacks.Add(bMSSetting4);
 
             return dataSettingPacks;
@@ -598,7 +598,7 @@ namespace RalvaTix.Protocals
             ObservableCollection<BMSFormConfig1> dataFormConfigs1 = new ObservableCollection<BMSFormConfig1>();
 
             BMSFormConfig1 singleOverCharge = new BMSFormConfig1();
-            singleOverCharge.Title = ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_SingleOverCharge));
+            singleOverCharge.Title = ResourceManager.Current.GetStringResourceByKey("ParaConfig_SingleOverCharge");
             // The 2.5–4.5 limits give 2500–4500 after the x1000 scaling. The 1000–5000 delay
             // limits give 10–50 after dividing by 100.
             singleOverCharge.MinWarnning = 2.5;
@@ -612,7 +612,7 @@ namespace RalvaTix.Protocals
             dataFormConfigs1.Add(singleOverCharge);
 
             BMSFormConfig1 singleOverDisCharge = new BMSFormConfig1();
-            singleOverDisCharge.Title = ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_SingleOverDisCharge));
+            singleOverDisCharge.Title = ResourceManager.Current.GetStringResourceByKey("ParaConfig_SingleOverDisCharge");
             singleOverDisCharge.MinWarnning = 2;
             singleOverDisCharge.MaxWarnning = 3.5;
             singleOverDisCharge.MinProtect = 2;
@@ -627,7 +627,7 @@ namespace RalvaTix.Protocals
             dataFormConfigs1.Add(singleOverDisCharge);
 
             BMSFormConfig1 totalOverCharge = new BMSFormConfig1();
-            totalOverCharge.Title = ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_TotalOverCharge));
+            totalOverCharge.Title = ResourceManager.Current.GetStringResourceByKey("ParaConfig_TotalOverCharge");
             // The total-voltage ceiling of 65 is as high as the x1000 16-bit encoding allows
             // before overflow.
             totalOverCharge.MinWarnning = 20;
@@ -641,7 +641,7 @@ namespace RalvaTix.Protocals
             dataFormConfigs1.Add(totalOverCharge);
 
             BMSFormConfig1 totalOverDisCharge = new BMSFormConfig1();
-            totalOverDisCharge.Title = ResourceManager.Current.GetStringResourceByKey(nameof(Properties.Resources.ParaConfig_TotalOverDisCharge));
+            totalOverDisCharge.Title = ResourceManager.Current.GetStringResourceByKey("ParaConfig_TotalOverDisCharge");
             totalOverDisCharge.MinWarnning = 15;
             totalOverDisCharge.MaxWarnning = 50;
             totalOverDisCharge.MinProtect = 15;

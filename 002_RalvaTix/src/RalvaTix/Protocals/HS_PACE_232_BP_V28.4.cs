@@ -572,10 +572,10 @@ namespace RalvaTix.Protocals
                             data.SingleMinVoltage = data.SingleBMSVoltages.Min();
                             data.SingleVoltageDiff = data.SingleMaxVoltage - data.SingleMinVoltage;
                             // Records carry only one fault byte and no third protect byte, so the
-                            // second fault byte is passed as 0 and the three-argument protect
-                            // overload is used.
+                            // second fault byte is passed as 0 and the protect byte status4 as
+                            // null.
                             data.ErrMsg = GetFaultStr(ErrStates, 0);
-                            data.ProtectMsg = GetProtectStr(ProtectStates1, ProtectStates2, InstructionsStates);
+                            data.ProtectMsg = GetProtectStr(ProtectStates1, ProtectStates2, InstructionsStates, null);
                             data.WarnningMsg = GetAlarmStr(AlarmStates1, AlarmStates2);
 
                             // Asks the view to build columns sized to this record's cell and
