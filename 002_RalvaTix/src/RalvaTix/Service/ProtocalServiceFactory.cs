@@ -15,6 +15,28 @@ namespace RalvaTix.Service
     {
         public static void Register()
         {
+            // Protocols part 1
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V22, bms => new HS_PACE_232_BP_V22(bms));
+            Add(_232ProtocalTypeEnum.BS_PACE_232_BK_V1, bms => new BS_PACE_232_BK_V1(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V29, bms => new HS_PACE_232_BP_V29(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V28, bms => new HS_PACE_232_BP_V28(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V25, bms => new HS_PACE_232_BP_V25(bms));
+            Add(_232ProtocalTypeEnum.BS_PACE_232_JBS_V1, bms => new BS_PACE_232_JBS_V1(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V27, bms => new HS_PACE_232_BP_V27(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V26, bms => new HS_PACE_232_BP_V26(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V24, bms => new HS_PACE_232_BP_V24(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V21, bms => new HS_PACE_232_BP_V21(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V16, bms => new HS_PACE_232_BP_V16(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V16FFFF, bms => new HS_PACE_232_BP_V16FFFF(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_KX_V1, bms => new HS_PACE_232_BP_KX_V1(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_KX_V1FFFF, bms => new HS_PACE_232_BP_KX_V1FFFF(bms));
+            Add(_232ProtocalTypeEnum.HS_PACE_232_BP_PND_V1, bms => new HS_PACE_232_BP_PND_V1(bms));
+            Add(_485ProtocalTypeEnum.CALNOTOR_RS485_V15, bms => new CALNOTOR_RS485_V15(bms));
+            Add(_485ProtocalTypeEnum.EM_PACE_RS485_NS_V1051, bms => new EM_PACE_RS485_NS_V1051(bms));
+            Add(_485ProtocalTypeEnum.EM_PACE_RS485_NS_V106, bms => new EM_PACE_RS485_NS_V106(bms));
+            Add(_485ProtocalTypeEnum.CALNOTOR_RS485_YZ_V1, bms => new CALNOTOR_RS485_YZ_V1(bms));
+            Add(_485ProtocalTypeEnum.BS_PACE_RS485_LS_V1, bms => new BS_PACE_RS485_LS_V1(bms));
+            Add(_485ProtocalTypeEnum.BS_PACE_RS485_LS_V11, bms => new BS_PACE_RS485_LS_V11(bms));
             // RS232
             // RS485
             // CAN
