@@ -21,7 +21,7 @@ namespace RalvaTix.Protocals
 	/// and TaskManager. Most branches reset the communication error counter and set Analysed only
 	/// when Bytes is non-null.
 	/// </summary>
-	public class HS_PACE_232_BP_V27 : Abstract.RS232Protocal
+	public partial class HS_PACE_232_BP_V27 : Abstract.RS232Protocal
 	{
 		/// <summary>
 		/// Dispatches on the reply's command byte. A null Bytes is ignored in most branches; in
@@ -37,7 +37,7 @@ namespace RalvaTix.Protocals
 						{
 							// The first payload byte gives the number of packs, and InitPACKS
 							// sizes the per-pack collections from it.
-							BMSInstance.InitPACKS((int)_rpack.Bytes[0]);
+							BMSInstance.InitPACKS(_rpack.Bytes[0]);
 							TaskManager manager = SimpleIoc.Default.GetInstance<TaskManager>();
 							manager.communication = 0;
 							manager.Analysed = true;
