@@ -20,6 +20,13 @@ namespace LorroRix
 
         List<Dictionary<double, string>> _rows = new List<Dictionary<double, string>>();
 
+        /// <summary>
+        /// Opens the database without a live-data table (table list, SN records).
+        /// </summary>
+        public AllaZo() : this(null)
+        {
+        }
+
         public AllaZo(string realTableName)
         {
             _realTableName = realTableName;

@@ -8,12 +8,11 @@ using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
-using DevComponents.DotNetBar;
 using LorroRix;
 using ZenriRen;
 using System.Linq;
 
-namespace telreZo
+namespace TelreZo
 {
     public partial class FrmMain : Form
     {
@@ -139,6 +138,81 @@ namespace telreZo
         /// </summary>
         private bool isStoreExpand = true;
         private System.ComponentModel.IContainer components = null;
+
+        #region 状态
+        /// <summary>
+        /// 当前请求的帧及其应答状态
+        /// </summary>
+        private FrameInfo _serialPortFrmInfo = new FrameInfo();
+        /// <summary>
+        /// 监控中正在组装的Pack信息
+        /// </summary>
+        private PackInfo _monitorInfo;
+        /// <summary>
+        /// 当前显示的对话框（插入设备时关闭）
+        /// </summary>
+        public Form frmDialog;
+        private EnumObj.Communication CommStatus;
+        private bool IsPortOpen;
+        private bool IsMonitorPause;
+        private bool IsConnectTrying;
+        private bool IsStorageReadPaused;
+        private bool IsAnalysisTimerRuning;
+        private bool IsShowRecSendData;
+        private bool IsAutoClearInput;
+        private bool IsAutoWriteBmsTime;
+        private bool IsBmsNotRepeat;
+        private bool IsPackSnNoRepeat;
+        private bool IsLogin;
+        private bool User1Login;
+        private bool IsTemPwd;
+        private int TemPwdTimeLeng;
+        private bool IsNewSoft;
+        /// <summary>
+        /// Pack选择FF（全部）
+        /// </summary>
+        private bool IsFF;
+        private byte CmdAddr_selected;
+        private int UiRefreshNum;
+        private int StoredHasReadRowCount;
+        private string Bms_SoftVer = "";
+        private string Bms_SmallSn = "";
+        private string Bms_protocolCode = "";
+        private byte _addr;
+        private int _packCount;
+        private int _analogCellCount;
+        private int _analogTempCount;
+        private int _bmsWriteTimeNum;
+        private int _clearMemoryInterval;
+        private int _errorCount;
+        private int _recErrorCount;
+        private int _monitorCount;
+        private int _resetTime;
+        private int _showNum;
+        private int _totalRecordRowCount;
+        private int _paramsFinishedCount;
+        private int _paramsTotalCount;
+        private bool _uhaoleng;
+        private bool _isMonitorstartAnew;
+        private bool _isManualRequesting;
+        private bool _isAutoSave;
+        private bool _isAutoPolling;
+        private bool _isChangeCommitted;
+        private bool _isDiasplayPackChanging;
+        private bool _isReSaveRealTable;
+        private bool _isRealDataToBottom;
+        private bool _isStoreToBottom;
+        private bool _isStoreReading;
+        private bool _isStorageReadRestart;
+        private System.Threading.Timer _clockTimer;
+        private System.Threading.Timer _analysisTimer;
+        private System.Threading.Timer _uiShowTimer;
+        private System.Threading.Timer _progressBarTimer;
+        private System.Threading.Timer _atuoSendTimer;
+        #endregion
+
+        [System.Runtime.InteropServices.DllImport("kernel32.dll")]
+        private static extern bool SetProcessWorkingSetSize(IntPtr process, int minSize, int maxSize);
         #endregion
         #region 初始加载
         /// <summary>
@@ -599,7 +673,7 @@ namespace telreZo
                 UiShowTimerStart();
                 MonitorTimerStart();
                 StartProgressBarTimer();
-                tabControl1.DrawItem += tabControl1_DrawItem;
+                tabControl1.DrawItem += TabControl1_DrawItem;
             }
         }
         /// <summary>

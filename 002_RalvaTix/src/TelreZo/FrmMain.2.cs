@@ -3,19 +3,10 @@ using System.Drawing;
 using System.IO.Ports;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using DevComponents.DotNetBar;
-using Ewoipeo.AppFramework.Win;
-using Ewoipeo.Data;
 using ZenriRen;
-using ZenriRen.DB;
-using ZenriRen.DataHelper;
-using ZenriRen.common;
-using TalraRex;
-using TalraRex.Protocol;
-using ModelEntities = TelreZo;
 
-using TalraRex3;
 using static ZenriRen.EnumObj;
+using static TelreZo.Potocols;
 
 namespace TelreZo
 {
@@ -157,7 +148,7 @@ namespace TelreZo
                             // Each row gets an equal percentage of the height. For example, 3 rows
                             // give 33.3 % each.
                             var rowper = 1f / row * 100f;
-                            TableLayoutPanelSetting(per, row);
+                            tableLayoutPanelSetting(per, row);
                             for (var i = 1; i <= model.AnalogPackNinfo.TempCount; i++)
                             {
                                 var lblTem = new Label();
@@ -225,7 +216,7 @@ namespace TelreZo
                                     // The first row already exists, so a row is added only from
                                     // the second odd sensor onward.
                                     if (parentNum > 0)
-                                        TableLayoutPanelHeigthAdd(per, rowper); //增加一整行
+                                        tableLayoutPanelHeigthAdd(per, rowper); //增加一整行
                                 }
                                 //在指定的列，指定的行上插入一个控件
                                 TableLayoutPanelAddChild(tableLayoutPanel2, lblTem, columnNum++, parentNum);

@@ -5,16 +5,10 @@ using System.Data.SQLite;
 using System.Drawing;
 using System.Linq;
 using System.Threading;
-using DevComponents.DotNetBar;
 using System.Windows.Forms;
-using Aspose.Cells;
-using CyreTia;
-using CyreTia.Forms.SubForms;
 using TelreZo;
 using ZenriRen;
-using CellHeatMap = ZenriRen.CellHeatMap;
 using Configuration = System.Configuration.Configuration;
-using HeatmapChart = ZenriRen.HeatmapChart;
 using Timer = System.Timers.Timer;
 
 namespace TelreZo

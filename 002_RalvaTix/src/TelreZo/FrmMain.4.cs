@@ -1,7 +1,7 @@
-using Aspose.Cells;
 using ldjdsga;
 using ZenriRen;
 using static ZenriRen.EnumObj;
+using static TelreZo.Potocols;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -11,8 +11,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using xiaolongmao;
-using Title = ZenriRen.Title;
 
 
 namespace TelreZo

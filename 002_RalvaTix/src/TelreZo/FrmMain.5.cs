@@ -5,13 +5,12 @@ using System.Drawing;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using DevComponents.DotNetBar;
 using NPOI.HSSF.UserModel;
 using NPOI.SS.UserModel;
-using PaceBLL;
 using LorroRix;
 using ZenriRen;
 using static ZenriRen.EnumObj;
+using static TelreZo.Potocols;
 using Point = System.Drawing.Point;
 
 namespace TelreZo

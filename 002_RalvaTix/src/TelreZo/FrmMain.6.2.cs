@@ -3,13 +3,10 @@ using System.Linq;
 using System.Threading;
 using System.Drawing;
 using System.Windows.Forms;
-using DevComponents.DotNetBar;
-using ValnoRo;
-using ZalbeLio;
 using LorroRix;
 using ZenriRen;
 
-namespace telreZo
+namespace TelreZo
 {
     /// <summary>
     /// Bms调试工具

@@ -10,7 +10,6 @@ using System.Security.Permissions;
 using System.Threading;
 using System.Timers;
 using System.Windows.Forms;
-using DevComponents.DotNetBar;
 using ZenriRen;
 using static ZenriRen.EnumObj;
 using ldjdsga;
@@ -135,7 +134,7 @@ namespace TelreZo
                 }
                 if (IsPortOpen)
                 {
-                    OpenOrClosePort();
+                    OpenOrClosePort(false, false);
                 }
                 string selectPortMsg = (LanguagePack.GetLanguageText(26, "正在搜索可用串口..."));
                 WaitingShow(ImgType.Loading, string.Format(selectPortMsg, 1));
@@ -172,7 +171,7 @@ namespace TelreZo
                                 break;
                             }
                             else
-                                OpenOrClosePort();
+                                OpenOrClosePort(false, false);
                         }
                     }
                     if (isSucc)
@@ -205,7 +204,7 @@ namespace TelreZo
             UiMethod.SetControlEnabled(cmbPort, true);
             UiMethod.SetControlEnabled(cmbBaudRate, true);
         }
-        private void SetParamComboBox(TextBox comboBox, string value)
+        private void SetParamComboBox(ComboBox comboBox, string value)
         {
             if (comboBox.InvokeRequired)
             {
@@ -442,7 +441,7 @@ namespace TelreZo
                 // Columns are built once from the first row: 6 temperature columns if it has no
                 // temps, plus one per cell.
                 if (grdvw.Columns == null || grdvw.Columns.Count < 1)
-                    DataGridViewAddColumn(grdvw, row.temps == null ? 6 : row.temps.Count, row.cells.Count);
+                    DataGridViewAddColumn(grdvw, row.temps == null ? 6 : row.temps.Count);
                 StorageInfoGirdViewAddRow(row);
             }
         }

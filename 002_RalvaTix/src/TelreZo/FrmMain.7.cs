@@ -10,13 +10,11 @@ using NPOI.SS.UserModel;
 using NPOI.HSSF.Util;
 using System.Drawing;
 using NPOI.HSSF.UserModel;
-using ewoipeo;
 using System.Text;
-using Aspose.Cells;
 using System.Linq;
 using System.Xml;
 
-namespace telreZo
+namespace TelreZo
 {
     public partial class FrmMain : Form
     {
@@ -100,7 +98,7 @@ namespace telreZo
                 cellStyleNormal.VerticalAlignment = VerticalAlignment.Center;
 
                 IFont fontNormal = workbook.CreateFont();
-                fontNormal.Color = HSSFColor.BLACK.index;
+                fontNormal.Color = HSSFColor.Black.Index;
                 cellStyleNormal.SetFont(fontNormal);
 
                 ICellStyle cellStyleAlert = workbook.CreateCellStyle();
@@ -108,7 +106,7 @@ namespace telreZo
                 cellStyleAlert.VerticalAlignment = VerticalAlignment.Center;
 
                 IFont fontAlert = workbook.CreateFont();
-                fontAlert.Color = HSSFColor.RED.index;
+                fontAlert.Color = HSSFColor.Red.Index;
                 cellStyleAlert.SetFont(fontAlert);
 
                 for (int i = 0; i < mDataView.Rows.Count; ++i)
@@ -147,7 +145,7 @@ namespace telreZo
                             length += 10;
                         }
                         int newColumnWidth = (int)(290 * length * iTitle);
-                        int columnWidth = sheet.GetColumnWidth(j);
+                        int columnWidth = (int)sheet.GetColumnWidth(j);
                         // Column widths only ever grow to fit the widest cell seen so far. The
                         // exception is storage column 0, which is reset on every row and so ends
                         // up sized to the last row.

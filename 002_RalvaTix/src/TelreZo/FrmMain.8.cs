@@ -6,22 +6,16 @@ using System.Windows.Forms;
 using System.Text;
 using System.Threading;
 
-using BMS.Common;
-using BMS.Common.Class;
-using Com.Common;
 
 using LorroRix;
-using LorroRix.Config;
 using ZenriRen;
 using static ZenriRen.EnumObj;
 
-using ComLib;
 
-using DevComponents.DotNetBar;
 
 #endregion
 
-namespace telreZo
+namespace TelreZo
 {
 	partial class FrmMain
 	{
@@ -176,6 +170,18 @@ namespace telreZo
 			}
 			// A null e marks a call from code, which skips the confirmation popup.
 			if (e != null) WaitingShowThenClose(ZenriRen.EnumObj.ImgType.Ok, LanguagePack.GetLanguageText(660.1,"已清空"),500);
+		}
+
+		/// <summary>
+		/// 删除正在保存的实时数据表，清空界面实时数据，之后重新建表保存新数据
+		/// </summary>
+		private void BtnDbTbClear_Click(object sender, EventArgs e)
+		{
+			new AllaZo(null).DeleteTableName(new List<string> { _autoSaveTableName });
+			_isReSaveRealTable = true;
+			_totalRecordRowCount = 0;
+			lblHasRecordCount.SetControlText("(0)");
+			btn_ClearRealTimeData_Click(sender, e);
 		}
 
 		private void btn_SaveRealTimeData_Click(object sender, EventArgs e)
@@ -1103,7 +1109,7 @@ namespace telreZo
 		#endregion
 		private void btnPack_Click(object sender, EventArgs e)
 		{
-			if (!_isFf) return;
+			if (!IsFF) return;
 			if (!HasMonitorStart) return;
 
 			var btn = sender as Button;
@@ -1131,9 +1137,9 @@ namespace telreZo
 		{
 			try
 			{
-				// When _isFf is set, numbers above _packCount are ignored. Otherwise all 15
+				// When IsFF is set, numbers above _packCount are ignored. Otherwise all 15
 				// buttons are drawn, none of them highlighted.
-				if (_isFf && packNo > _packCount) return;
+				if (IsFF && packNo > _packCount) return;
 
 				var btnArr = new List<Button>();
 				btnArr.AddRange(new [] { btnPack1, btnPack2, btnPack3, btnPack4, btnPack5, btnPack6, btnPack7, btnPack8, btnPack9, btnPack10, btnPack11, btnPack12, btnPack13, btnPack14, btnPack15 });

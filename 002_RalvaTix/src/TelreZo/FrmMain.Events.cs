@@ -1,14 +1,5 @@
-using DevComponents.DotNetBar;
-using HiPerfTimer;
-using DraraRa;
 using LorroRix;
 using ZenriRen;
-using telreZo.FrmCommSetting;
-using telreZo.FrmHistoryOperation;
-using telreZo.FrmPackSet;
-using telreZo.FrmParamSetting;
-using telreZo.FrmSwitchProtocol;
-using telreZo.FrmUpgrade;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -20,7 +11,7 @@ using System.Threading;
 using System.Windows.Forms;
 using BmsAutoTest.Frms;
 
-namespace telreZo
+namespace TelreZo
 {
     public partial class FrmMain : Form
     {
@@ -648,8 +639,8 @@ namespace telreZo
                 #region 普通格式
                 NPOI.SS.UserModel.IWorkbook workBook = new NPOI.HSSF.UserModel.HSSFWorkbook();
                 NPOI.SS.UserModel.ICellStyle style = workBook.CreateCellStyle();
-                style.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
-                style.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.CENTER;
+                style.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
+                style.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;
                 NPOI.SS.UserModel.IFont font = workBook.CreateFont();
                 font.Boldweight = 700; //加粗
                 style.SetFont(font);
@@ -687,42 +678,42 @@ namespace telreZo
                 //============== 步骤4：写入体 数据 ======================
                 #region 不同类型单元格，不同的格式初始化
                 var cellStyleInt = workBook.CreateCellStyle();
-                cellStyleInt.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
-                cellStyleInt.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.CENTER;
+                cellStyleInt.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
+                cellStyleInt.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;
                 var cellStyleIntInt = workBook.CreateFont();
-                cellStyleIntInt.Color = NPOI.HSSF.Util.HSSFColor.BLACK.index;
+                cellStyleIntInt.Color = NPOI.HSSF.Util.HSSFColor.Black.Index;
                 cellStyleInt.SetFont(cellStyleIntInt);
 
                 var cellStyleBold = workBook.CreateCellStyle();
-                cellStyleBold.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
-                cellStyleBold.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.CENTER;
+                cellStyleBold.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
+                cellStyleBold.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;
                 var cellStyleBoldFont = workBook.CreateFont();
                 cellStyleBoldFont.Boldweight = 700;
-                cellStyleBoldFont.Color = NPOI.HSSF.Util.HSSFColor.BLACK.index;
+                cellStyleBoldFont.Color = NPOI.HSSF.Util.HSSFColor.Black.Index;
                 cellStyleBold.SetFont(cellStyleBoldFont);
 
                 var cellStyleRedBold = workBook.CreateCellStyle();
-                cellStyleRedBold.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
-                cellStyleRedBold.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.CENTER;
+                cellStyleRedBold.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
+                cellStyleRedBold.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;
                 var cellStyleRedBoldFont = workBook.CreateFont();
-                cellStyleRedBoldFont.Color = NPOI.HSSF.Util.HSSFColor.RED.index;
+                cellStyleRedBoldFont.Color = NPOI.HSSF.Util.HSSFColor.Red.Index;
                 cellStyleRedBoldFont.Boldweight = 700;
                 cellStyleRedBold.SetFont(cellStyleRedBoldFont);
 
                 var cellStyleOrangeBold = workBook.CreateCellStyle();
-                cellStyleOrangeBold.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
-                cellStyleOrangeBold.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.CENTER;
+                cellStyleOrangeBold.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
+                cellStyleOrangeBold.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;
                 var cellStyleOrangeBoldFont = workBook.CreateFont();
-                cellStyleOrangeBoldFont.Color = NPOI.HSSF.Util.HSSFColor.ORANGE.index;
+                cellStyleOrangeBoldFont.Color = NPOI.HSSF.Util.HSSFColor.Orange.Index;
                 cellStyleOrangeBoldFont.Boldweight = 700;
                 cellStyleOrangeBold.SetFont(cellStyleOrangeBoldFont);
 
 
                 var cellStyleblueBold = workBook.CreateCellStyle();
-                cellStyleblueBold.Alignment = NPOI.SS.UserModel.HorizontalAlignment.LEFT;
-                cellStyleblueBold.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.CENTER;
+                cellStyleblueBold.Alignment = NPOI.SS.UserModel.HorizontalAlignment.Left;
+                cellStyleblueBold.VerticalAlignment = NPOI.SS.UserModel.VerticalAlignment.Center;
                 var cellStyleblueBoldFont = workBook.CreateFont();
-                cellStyleblueBoldFont.Color = NPOI.HSSF.Util.HSSFColor.BLUE.index;
+                cellStyleblueBoldFont.Color = NPOI.HSSF.Util.HSSFColor.Blue.Index;
                 cellStyleblueBoldFont.Boldweight = 700;
                 cellStyleblueBold.SetFont(cellStyleblueBoldFont);
                 #endregion
@@ -760,7 +751,7 @@ namespace telreZo
                         // value gives 29*290 = 8410.
                         if (j == 0) length = length + 10; //允许日期比较大 宽度也可以大一些
                         int curWidth = (int)(290 * length * language);
-                        int locWidth = sheet.GetColumnWidth(j);
+                        int locWidth = (int)sheet.GetColumnWidth(j);
                         // Widths only grow, so the widest value seen, or the header, decides the
                         // final column width.
                         if (curWidth > locWidth)//只增加宽度，不减小宽度
@@ -770,12 +761,12 @@ namespace telreZo
                         // the first four are always text. A culture-dependent parse applies here.
                         if (j > 3 && double.TryParse(cell + "", out double val)) //数值兼容
                         {
-                            newCell.SetCellType(NPOI.SS.UserModel.CellType.NUMERIC);
+                            newCell.SetCellType(NPOI.SS.UserModel.CellType.Numeric);
                             row.Cells[j].SetCellValue(val);
                         }
                         else
                         {
-                            newCell.SetCellType(NPOI.SS.UserModel.CellType.STRING);
+                            newCell.SetCellType(NPOI.SS.UserModel.CellType.String);
                             row.Cells[j].SetCellValue(cell + "");//其它普通字符串
                         }
                     }

@@ -1,5 +1,3 @@
-using DraraRa.UpdateFw;
-using MireRex;
 using LorroRix;
 using ZenriRen;
 using static ZenriRen.EnumObj;
@@ -784,7 +782,7 @@ namespace TelreZo
         /// <param name="cmd"></param>
         /// <param name="adr"></param>
         /// <param name="datas"></param>
-        private void ControlerSendCmd(byte cmd, byte adr = 0, byte[] datas = null)
+        private void ControlerSendCmd(byte cmd, byte adr = 0, byte[] datas = null, string cmdName = null)
         {
             if (IsStoreReading())
             {
@@ -964,56 +962,6 @@ namespace TelreZo
             // Environment.Exit ends the process even if foreground threads, such as polling loops,
             // are still running.
             Environment.Exit(Environment.ExitCode);
-        }
-
-        private void StartClock()
-        {
-            TimerCallback callback = ClockTimerCallback;
-            _clockTimer = new System.Threading.Timer(callback);
-            // This is a one-shot timer that each callback re-arms in finally, so a slow callback
-            // can never overlap the next one.
-            _clockTimer.Change(1000, Timeout.Infinite);
-        }
-
-        private void ClockTimerCallback(object obj)
-        {
-            try
-            {
-                if (IsTemPwd)
-                {
-                    TemPwdTimeLeng++;
-                    // Ticks come about once a second, so the temporary password is cleared after
-                    // about 180 s, or 3 minutes.
-                    if (TemPwdTimeLeng >= 180)
-                    {
-                        IsTemPwd = false;
-                        UiMethod.SetControlText(txt_AdminPwd, "");
-                    }
-                }
-                UiMethod.SetControlText(timeLabel, DateTime.Now.ToString("HH:mm:ss\r\nyyyy/MM/dd"));
-                if (HasMonitorStart)
-                {
-                    _clearMemoryInterval++;
-                    // While monitoring has started, ClearMemory runs on every sixth tick, about
-                    // every 6 s; when monitoring has not started the counter stays at zero.
-                    if (_clearMemoryInterval > 5)
-                    {
-                        ClearMemory();
-                        _clearMemoryInterval = 0;
-                    }
-                }
-                else
-                {
-                    _clearMemoryInterval = 0;
-                }
-            }
-            catch
-            {
-            }
-            finally
-            {
-                _clockTimer.Change(1000, Timeout.Infinite);
-            }
         }
         #endregion
     }

@@ -5,17 +5,8 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Resources;
-using DevComponents.DotNetBar;
-using TelreZo.Configure;
 using ZenriRen;
-using TelreZo.Data;
-using TelreZo.ExceptionPack;
-using TelreZo.Utility;
-using TelreZo.Paths;
 
-using TelreZo.WinUI;
-using TelreZo.Execl;
-using TelreZo.Plotter;
 using System.Collections.Concurrent;
 using NPOI.HSSF.Util;
 using System.Runtime;
@@ -425,7 +416,6 @@ namespace TelreZo
         private delegate int ShowPortsCallBack();
         private delegate void RemovePortsCallBack();
         private delegate void StartOrStopListenCallBack(bool isAuto);
-        private delegate void UpdateGridViewDataCallBack(DataGridView gridvw, DataGridViewRow[] rws);
         private delegate void ButtonEventCallback();
         private delegate void SetTextHandler(EnumObj.ImgType icon, string text);
         private delegate void WinShowCallback();
@@ -440,7 +430,7 @@ namespace TelreZo
         private delegate void GridViewClearCallback(DataGridView grdvw);
         private delegate void tableLayoutPanelSettingCallBack(int rowHeight, float totalRowCount);
         private delegate void LoadTableNameListCallBack();
-        private delegate void SetParamComboBoxCallback(TextBox comboBox, string value);
+        private delegate void SetParamComboBoxCallback(ComboBox comboBox, string value);
 
     }
 }

@@ -1,9 +1,7 @@
-using DevComponents.DotNetBar;
 using System;
 using System.Windows.Forms;
 
 namespace TelreZo {
-    using DevComponents.DotNetBar.Metro;
 
     static class Program {
         [STAThread]

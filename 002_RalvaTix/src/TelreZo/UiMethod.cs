@@ -1,12 +1,10 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using TelreZo.Language;
 using static ZenriRen.EnumObj;
 using LorroRix;
 using System.Collections.Generic;
 using ZenriRen;
-using TelreZo.Properties;
 using System.IO;
 
 namespace TelreZo
@@ -17,6 +15,10 @@ namespace TelreZo
         /// Row ceiling for sheets, kept as a constant so every caller shares one limit.
         /// </summary>
         public const int SheetMaxRowCount = 100050;
+        /// <summary>
+        /// 数值按美国格式显示（小数点为'.'）
+        /// </summary>
+        public static readonly IFormatProvider FormatAsUS = System.Globalization.CultureInfo.GetCultureInfo("en-US");
         public static  StartingActionType StartActionType = StartingActionType.LoadingStartFrm;
         public static List<Mm> MmList = new List<Mm>();
 
@@ -184,7 +186,7 @@ namespace TelreZo
         private static readonly Form fm = new Form();
 
 //设置控件是否可用
-        public static void SetControlEnabled(Control ctrl, bool bl)
+        public static void SetControlEnabled(this Control ctrl, bool bl)
         {
             if (ctrl.InvokeRequired)
             {
@@ -280,7 +282,7 @@ namespace TelreZo
         }
 
 //设置控件是否可见
-        public static void SetControlVisible(Control ctrl, bool isVisible)
+        public static void SetControlVisible(this Control ctrl, bool isVisible)
         {
             if (ctrl.InvokeRequired)
             {
@@ -322,7 +324,7 @@ namespace TelreZo
         }
 
 //设置控件前景色
-        public static void SetControlForeColor(Control ctrl, Color color)
+        public static void SetControlForeColor(this Control ctrl, Color color)
         {
             if (ctrl.InvokeRequired)
             {
@@ -336,7 +338,7 @@ namespace TelreZo
         }
 
 //设置控件背景色
-        public static void SetControlBackColor(Control ctrl, Color color)
+        public static void SetControlBackColor(this Control ctrl, Color color)
         {
             if (ctrl.InvokeRequired)
             {
@@ -350,7 +352,7 @@ namespace TelreZo
         }
 
 //设置空间标题文本
-        public static void SetControlText(Control ctrl, string txt)
+        public static void SetControlText(this Control ctrl, string txt)
         {
             // Errors are swallowed here, including failures from Invoke on a disposed control, so
             // the text update may be lost without any error.

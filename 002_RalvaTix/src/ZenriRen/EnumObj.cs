@@ -52,14 +52,21 @@ namespace ZenriRen
             RTN_not_0,
             Error,
             sdsafdsaf,
-            PrototcolError
+            PrototcolError,
+            Fail,
+            Failed,
+            /// <summary>
+            /// The pack's handshake answer failed the check three times; the monitor loop reads it as sdsafdsaf.
+            /// </summary>
+            ChecksumFail = sdsafdsaf
         }
 
         public enum UserType
         {
             User1,
             User2,
-            None
+            None,
+            User3
         }
 
         public enum OperationType
