@@ -651,7 +651,7 @@ namespace TelreZo
                     byte[] bytes = Encoding.Default.GetBytes(_encryptKey);
                     _encryptKey = Convert.ToBase64String(bytes, 0, bytes.Length);
                     _bootPath = AppDomain.CurrentDomain.BaseDirectory;
-                    string bookImgPath = _bootPath + "Config\\Image\\book.jpg";
+                    string bookImgPath = System.IO.Path.Combine(_bootPath, "Config", "Image", "book.jpg");
                     // Image.FromFile throws if the file is missing. That exception ends this work
                     // item before LoadParams runs.
                     UiMethod.SetPcitureBoxImg(picBook, Image.FromFile(bookImgPath));
