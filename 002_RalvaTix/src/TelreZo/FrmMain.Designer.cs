@@ -1004,6 +1004,8 @@ namespace TelreZo
             this.tabControl1.SelectedIndex = 0;
             this.tabControl1.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tabControl1.Name = "tabControl1";
+            this.tabControl1.ItemSize = new System.Drawing.Size(110, 30);
+            this.tabControl1.SizeMode = System.Windows.Forms.TabSizeMode.Fixed;
             this.tabControl1.SelectedIndexChanged += new System.EventHandler(this.tabControl1_SelectedIndexChanged);
             // 
             // tab_RealTimeData
