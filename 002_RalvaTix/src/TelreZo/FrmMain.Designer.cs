@@ -2135,7 +2135,7 @@ namespace TelreZo
             this.btn_ClearRealTimeData.Name = "btn_ClearRealTimeData";
             this.btn_ClearRealTimeData.Size = new System.Drawing.Size(75, 27);
             this.btn_ClearRealTimeData.UseVisualStyleBackColor = true;
-            this.btn_ClearRealTimeData.Text = "已清空";
+            this.btn_ClearRealTimeData.Text = "Clear";
             this.btn_ClearRealTimeData.Click += new System.EventHandler(this.btn_ClearRealTimeData_Click);
             // 
             // btn_SaveRealTimeData
