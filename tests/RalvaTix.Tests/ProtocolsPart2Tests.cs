@@ -10,6 +10,9 @@ using RalvaTix.Protocals;
 using RalvaTix.Service;
 using Xunit;
 
+// The registration tests of both protocol parts fill the one SimpleIoc.Default; run test classes one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace RalvaTix.Tests
 {
     /// <summary>

@@ -20,6 +20,13 @@ namespace LorroRix
 
         List<Dictionary<double, string>> _rows = new List<Dictionary<double, string>>();
 
+        /// <summary>
+        /// Opens the database without a live-data table (table list, SN records).
+        /// </summary>
+        public AllaZo() : this(null)
+        {
+        }
+
         public AllaZo(string realTableName)
         {
             _realTableName = realTableName;
@@ -66,8 +73,8 @@ namespace LorroRix
             }
             if (!IsTableExist(bmsSnRecordTbName))
             {
-                createTableCmd += "create table  [" + bmsSnRecordTbName + "]  ([SN] varchar(100) not null,[SoftVer] varchar(1000) not null,[Time] datetime not null);";
-                createTableCmd += string.Format("insert into [{0}] values('test','test','{1}');", bmsSnRecordTbName, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                createTableCmd += "create table  [" + bmsSnRecordTbName + "]  ([SN] varchar(100) not null,[SoftVer] varchar(1000) not null,[Time] datetime not null,[SNtype] varchar(10));";
+                createTableCmd += string.Format("insert into [{0}] values('test','test','{1}',null);", bmsSnRecordTbName, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             }
             if (string.IsNullOrEmpty(createTableCmd))
                 return;

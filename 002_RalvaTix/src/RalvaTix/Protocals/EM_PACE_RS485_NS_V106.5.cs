@@ -2,8 +2,8 @@ using System.Collections.ObjectModel;
 using RalvaTix.Model;
 using RalvaTix.Model.Setting;
 using GalaSoft.MvvmLight.Ioc;
-using RalvaTix.Model.ViewModel;
 using RalvaTix.Interface;
+using RalvaTix.Abstract;
 
 namespace RalvaTix.Protocals
 {
