@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.IO.Ports;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -11,7 +12,7 @@ namespace TelreZo.Tests
     {
         /// <summary>
         /// Starts the main window as Program does (Load runs Form1_Load) and waits for the start-up
-        /// thread to fill the parameter combos from Upper.db.
+        /// threads to fill the parameter combos from Upper.db and the port list.
         /// </summary>
         [Fact]
         public void MainWindowStartsWithItsTabs()
@@ -22,8 +23,10 @@ namespace TelreZo.Tests
             frm.Show();
 
             var combo = (ComboBox)frm.Controls.Find("parameterText_1", true).Single();
+            var ports = (ComboBox)frm.Controls.Find("cmbPort", true).Single();
+            int portCount = SerialPort.GetPortNames().Length;
             var watch = Stopwatch.StartNew();
-            while (combo.Items.Count < 1 && watch.ElapsedMilliseconds < 20000)
+            while ((combo.Items.Count < 1 || ports.Items.Count < portCount) && watch.ElapsedMilliseconds < 20000)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
@@ -32,11 +35,14 @@ namespace TelreZo.Tests
 
             Assert.Null(error);
             Assert.True(combo.Items.Count > 0);
+            Assert.Equal(portCount, ports.Items.Count);
             var tabs = (TabControl)frm.Controls.Find("tabControl1", true).Single();
             Assert.True(tabs.TabPages.Count > 0);
             // UIinit takes the setting and command pages out of the tabs.
             Assert.DoesNotContain(tabs.TabPages.Cast<TabPage>(), p => p.Name == "tbpgUpperSetting" || p.Name == "tbpgCmd");
-            Assert.False(string.IsNullOrEmpty(LanguagePack.LanguageName));
+            // Captions come from Language.xls: the balance labels show its text 600.
+            Assert.NotEqual("", LanguagePack.GetLanguageText(600));
+            Assert.Equal(LanguagePack.GetLanguageText(600), frm.Controls.Find("lblBalance1", true).Single().Text);
             Assert.All(tabs.TabPages.Cast<TabPage>(), p => Assert.False(string.IsNullOrEmpty(p.Text)));
         }
     }
