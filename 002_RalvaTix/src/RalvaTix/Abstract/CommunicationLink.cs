@@ -81,12 +81,18 @@ namespace RalvaTix.Abstract
         /// Their IsConnect field takes no part in this test.
         /// </summary>
         public abstract bool CheckConnect();
-        public abstract int SendMessage(byte[] message);
+        public virtual int SendMessage(byte[] message)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 通讯信息处理
         /// </summary>
         /// <param name="rPack"></param>
-        public abstract void AnalyseData(RecivePack rPack);
+        public virtual void AnalyseData(RecivePack rPack)
+        {
+            throw new NotImplementedException();
+        }
 
         /// <summary>
         /// CAN overload of the parse hook. A CAN_OBJ holds at most 8 data bytes, and DataLen gives
@@ -103,41 +109,59 @@ namespace RalvaTix.Abstract
         /// <param name="adr"></param>
         /// <param name="command"></param>
         /// <returns></returns>
-        public abstract SendPack GetPACKAnalog(byte adr, byte command = 1);
+        public virtual SendPack GetPACKAnalog(byte adr, byte command = 1)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 采集告警信息
         /// </summary>
         /// <param name="adr"></param>
         /// <param name="command"></param>
         /// <returns></returns>
-        public abstract SendPack GetPACKAlarms(byte adr, byte command = 1);
+        public virtual SendPack GetPACKAlarms(byte adr, byte command = 1)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 获取电池串数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetPACKNum(byte adr);
+        public virtual SendPack GetPACKNum(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 管理系统命令集合包
         /// </summary>
         /// <param name="category"></param>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ControlCommand(ControlCategory category, byte adr);
+        public virtual SendPack ControlCommand(ControlCategory category, byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 充电MOS管控制
         /// </summary>
         /// <param name="mosctrl"></param>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ChargingMOSFETControl(bool mosctrl, byte adr);
+        public virtual SendPack ChargingMOSFETControl(bool mosctrl, byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 放电MOS管控制
         /// </summary>
         /// <param name="mosctrl"></param>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack DisChargingMOSFETControl(bool mosctrl, byte adr);
+        public virtual SendPack DisChargingMOSFETControl(bool mosctrl, byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置进入硬件关机命令
         /// </summary>
@@ -183,123 +207,183 @@ namespace RalvaTix.Abstract
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadSingleHibernateParameter(byte adr);
+        public virtual SendPack ReadSingleHibernateParameter(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读单条历史记录
         /// </summary>
         /// <param name="adr"></param>
         /// <param name="No"></param>
         /// <returns></returns>
-        public abstract SendPack ReadHistoryRecord(byte adr, int No);
+        public virtual SendPack ReadHistoryRecord(byte adr, int No)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 恢复出厂设置
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ResetDefault(byte adr);
+        public virtual SendPack ResetDefault(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置容量百分比
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetCapacityReleasePercentage(BMS bms);
+        public virtual SendPack SetCapacityReleasePercentage(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读BMS容量
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetPACKCapacityInfo(byte adr);
+        public virtual SendPack GetPACKCapacityInfo(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置pack容量
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetPACKCapacityInfo(BMS bms);
+        public virtual SendPack SetPACKCapacityInfo(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置单体参数记忆设置
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetSingleHibernateParameter(BMS bms);
+        public virtual SendPack SetSingleHibernateParameter(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 基准电压矫正
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack CalibrationReferenceVoltage(BMS bms);
+        public virtual SendPack CalibrationReferenceVoltage(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 电流零点矫正
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack CurrentZeroCalibration(BMS bms);
+        public virtual SendPack CurrentZeroCalibration(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 放电电流矫正
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack CalibrationDisChargingCurrent(BMS bms);
+        public virtual SendPack CalibrationDisChargingCurrent(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 充电电流矫正
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack CalibrationChargingCurrent(BMS bms);
+        public virtual SendPack CalibrationChargingCurrent(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 总电压矫正
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack CalibrationTotalVoltage(BMS bms);
+        public virtual SendPack CalibrationTotalVoltage(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 写全部参数及电池报警设置
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetFullParametersAndBatteryAlarm(BMS bms);
+        public virtual SendPack SetFullParametersAndBatteryAlarm(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读全部参数及电池报警设置
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadFullParametersAndBatteryAlarm(byte adr);
+        public virtual SendPack ReadFullParametersAndBatteryAlarm(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读管理系统日期时间
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetBMSDateTime(byte adr);
+        public virtual SendPack GetBMSDateTime(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置管理系统日期时间
         /// </summary>
         /// <param name="adr"></param>
         /// <param name="dateTime"></param>
         /// <returns></returns>
-        public abstract SendPack SetBMSDateTime(byte adr, DateTime dateTime);
+        public virtual SendPack SetBMSDateTime(byte adr, DateTime dateTime)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 清除单条历史记录
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ClearHistoryRecord(byte adr);
+        public virtual SendPack ClearHistoryRecord(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置电池节数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetNumberOfBattery(BMS bms);
+        public virtual SendPack SetNumberOfBattery(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置均衡参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetEqualizationParameters(BMS bms);
+        public virtual SendPack SetEqualizationParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读均衡参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetEqualizationParameters(byte adr);
+        public virtual SendPack GetEqualizationParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置定时存储的周期/间隔
         /// </summary>
@@ -356,13 +440,19 @@ namespace RalvaTix.Abstract
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetNumberOfCharges(BMS bms);
+        public virtual SendPack SetNumberOfCharges(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读取主板软件版本相关信息
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetSoftwareVersionInformation(byte adr);
+        public virtual SendPack GetSoftwareVersionInformation(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读取PACE软件版本相关信息
         /// </summary>
@@ -374,7 +464,10 @@ namespace RalvaTix.Abstract
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetProductInformation(byte adr);
+        public virtual SendPack GetProductInformation(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置BMS产品信息
         /// </summary>
@@ -392,169 +485,253 @@ namespace RalvaTix.Abstract
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetSingleOverChargeParameters(BMS bms);
+        public virtual SendPack SetSingleOverChargeParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读单体充电电压保护参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadSingleOverChargeParameters(byte adr);
+        public virtual SendPack ReadSingleOverChargeParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置单体放电电压保护参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetSingleOverDisChargeParameters(BMS bms);
+        public virtual SendPack SetSingleOverDisChargeParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读单体放电电压保护参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadSingleOverDisChargeParameters(byte adr);
+        public virtual SendPack ReadSingleOverDisChargeParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置总体充电电压保护参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetTotalOverChargeParameters(BMS bms);
+        public virtual SendPack SetTotalOverChargeParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读总体充电电压保护参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadTotalOverChargeParameters(byte adr);
+        public virtual SendPack ReadTotalOverChargeParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置总体放电电压保护参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetTotalOverDisChargeParameters(BMS bms);
+        public virtual SendPack SetTotalOverDisChargeParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读总体放电电压保护参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadTotalOverDisChargeParameters(byte adr);
+        public virtual SendPack ReadTotalOverDisChargeParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置充电过流保护参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetChargeOverCurrentParameters(BMS bms);
+        public virtual SendPack SetChargeOverCurrentParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读充电过流保护参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadChargeOverCurrentParameters(byte adr);
+        public virtual SendPack ReadChargeOverCurrentParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置放电过流保护1参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetDisChargeOverCurrent1Parameters(BMS bms);
+        public virtual SendPack SetDisChargeOverCurrent1Parameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读放电过流保护1参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadDisChargeOverCurrent1Parameters(byte adr);
+        public virtual SendPack ReadDisChargeOverCurrent1Parameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置电池高温保护参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetBatteryHighTemperatureParameters(BMS bms);
+        public virtual SendPack SetBatteryHighTemperatureParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读电池高温保护参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadBatteryHighTemperatureParameters(byte adr);
+        public virtual SendPack ReadBatteryHighTemperatureParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置电池低温保护参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetBatteryLowTemperatureParameters(BMS bms);
+        public virtual SendPack SetBatteryLowTemperatureParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读电池低温保护参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadBatteryLowTemperatureParameters(byte adr);
+        public virtual SendPack ReadBatteryLowTemperatureParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置MOSFET温度保护参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetMOSFETHighTemperatureParameters(BMS bms);
+        public virtual SendPack SetMOSFETHighTemperatureParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读MOSFET温度保护参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadMOSFETHighTemperatureParameters(byte adr);
+        public virtual SendPack ReadMOSFETHighTemperatureParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置放电过流2参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetDisChargeOverCurrent2Parameters(BMS bms);
+        public virtual SendPack SetDisChargeOverCurrent2Parameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读放电过流2参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadDisChargeOverCurrent2Parameters(byte adr);
+        public virtual SendPack ReadDisChargeOverCurrent2Parameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置短路保护延时参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetShortCircuitDelayParameters(BMS bms);
+        public virtual SendPack SetShortCircuitDelayParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读短路保护延时参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadShortCircuitDelayParameters(byte adr);
+        public virtual SendPack ReadShortCircuitDelayParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置环境温度参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetAmbientTemperatureParameters(BMS bms);
+        public virtual SendPack SetAmbientTemperatureParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读环境温度参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadAmbientTemperatureParameters(byte adr);
+        public virtual SendPack ReadAmbientTemperatureParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置限流值参数
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetCurrentLimitParameters(BMS bms);
+        public virtual SendPack SetCurrentLimitParameters(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读限流值参数
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadCurrentLimitParameters(byte adr);
+        public virtual SendPack ReadCurrentLimitParameters(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 设置逆变器协议
         /// </summary>
         /// <param name="bms"></param>
         /// <returns></returns>
-        public abstract SendPack SetInverterProtocal(BMS bms);
+        public virtual SendPack SetInverterProtocal(BMS bms)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 读逆变器协议
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack ReadInverterProtocal(byte adr);
+        public virtual SendPack ReadInverterProtocal(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 测试模式
         /// </summary>
@@ -573,7 +750,10 @@ namespace RalvaTix.Abstract
         /// 读取配置文件中的协议
         /// </summary>
         /// <returns></returns>
-        public abstract SendPack GetProtocolSerials(byte adr);
+        public virtual SendPack GetProtocolSerials(byte adr)
+        {
+            throw new NotImplementedException();
+        }
         /// <summary>
         /// 获取隔离配置状态
         /// </summary>
@@ -759,7 +939,10 @@ namespace RalvaTix.Abstract
         /// </summary>
         /// <param name="adr"></param>
         /// <returns></returns>
-        public abstract SendPack GetProtocolNames(LanguageTypeEnum language, ProtocolTypeEnum protocolType, byte adr, int start, int end);
+        public virtual SendPack GetProtocolNames(LanguageTypeEnum language, ProtocolTypeEnum protocolType, byte adr, int start, int end)
+        {
+            throw new NotImplementedException();
+        }
         #endregion
 
         /// <summary>

@@ -39,10 +39,6 @@ namespace RalvaTix.Service
             Add(_485ProtocalTypeEnum.CALNOTOR_RS485_YZ_V1, bms => new CALNOTOR_RS485_YZ_V1(bms));
             Add(_485ProtocalTypeEnum.BS_PACE_RS485_LS_V1, bms => new BS_PACE_RS485_LS_V1(bms));
             Add(_485ProtocalTypeEnum.BS_PACE_RS485_LS_V11, bms => new BS_PACE_RS485_LS_V11(bms));
-            // RS232
-            // RS485
-            // CAN
-            // Modbus
             // Protocols part 2
             Add(_232ProtocalTypeEnum.PACE_RS232_TY16S, bms => new PACE_RS232_TY16S(bms));
             Add(_232ProtocalTypeEnum.HS_PACE_232_RD_V1, bms => new HS_PACE_232_RD_V1(bms));
@@ -57,6 +53,8 @@ namespace RalvaTix.Service
             Add(_485ProtocalTypeEnum.PACE_RS485_V10, bms => new PACE_RS485_V10(bms));
             Add(_485ProtocalTypeEnum.HS_PACE_RS485_BP_DORDAREL_V01, bms => new HS_PACE_RS485_BP_DORDAREL_V01(bms));
             Add(CANProtocalTypeEnum.PACE_CAN_TY, bms => new Protocals.CANProtocal.PACE_CAN_TY(bms));
+            Add(ModbusProtocalTypeEnum.Modbus_BMS_V13, bms => new Protocals.ModbusProtocal.Modbus_BMS_V13(bms));
+            Add(ModbusProtocalTypeEnum.ObveNex_Modbus_V1, bms => new Protocals.ModbusProtocal.ObveNex_Modbus_V1(bms));
         }
 
         /// <summary>
