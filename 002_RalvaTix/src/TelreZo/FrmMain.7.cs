@@ -666,6 +666,7 @@ namespace TelreZo
                 return true;
             }
             string strInfo = "";
+            _portName = cmbPort.SelectedItem + "";
             if (SerialPortOpen(ref strInfo))
             {
                 LanguagePack.GetLanguageText(2, "关闭串口", btnOpenOrClose);
