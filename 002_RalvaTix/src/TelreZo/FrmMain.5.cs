@@ -1118,11 +1118,13 @@ namespace TelreZo
                                 }
                                 break;
                             case 0x04:
-                                // The step counts as done, and the one-second sleep keeps the skip
-                                // message on screen before the next step. This blocks the handling
-                                // thread for that time.
+                                // The step counts as done and, as for 0xE1, is forced to success so
+                                // the read carries on; the one-second sleep keeps the skip message
+                                // on screen before the next step. This blocks the handling thread
+                                // for that time.
                                 _paramsFinishedCount += 1;
                                 msg = LanguagePack.GetLanguageText(587.3, "环境温度参数 该组数据不存在，跳过", null) + _paramsFinishedCount.ToString() + "/" + _paramsTotalCount.ToString();
+                                rtnResult = 0;
                                 Thread.Sleep(1000);
                                 break;
                             default:

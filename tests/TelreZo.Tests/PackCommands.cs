@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace TelreZo.Tests
+{
+    /// <summary>
+    /// Test support for the switch, parameter and calibration jobs: a pack that answers the form's
+    /// requests, a click that waits for the form's message panel, and an answer to modal dialogs.
+    /// </summary>
+    internal static class PackCommands
+    {
+        private static readonly byte[] MonitorCmds = { 0xC1, 0xC2, 0x42, 0x44 };
+
+        /// <summary>Starts the main window and waits until LoadParams has filled every parameter combo (the start-current one comes last).</summary>
+        public static FrmMain Start()
+        {
+            var frm = Ui.Start();
+            Assert.True(Ui.WaitFor(() => frm.Field<ComboBox>("cmbxStartCurrent").Items.Count > 0, 30000));
+            return frm;
+        }
+
+        /// <summary>
+        /// Opens a pack's port through the form. The pack answers each request with reply(request)
+        /// and refuses the monitoring polls (RTN 4), so a poll never holds up a command.
+        /// </summary>
+        public static FakePack OpenPack(this FrmMain frm, Func<byte[], byte[]> reply)
+        {
+            var pack = new FakePack(frm);
+            pack.Responder = r => MonitorCmds.Contains(FakePack.Cmd(r)) ? FakePack.Reply(r, 4) : reply(r);
+            frm.OpenPort(pack);
+            return pack;
+        }
+
+        /// <summary>The frames the form sent, monitoring polls left out.</summary>
+        public static List<byte[]> Commands(this FakePack pack)
+        {
+            lock (pack.Requests) return pack.Requests.Where(r => !MonitorCmds.Contains(FakePack.Cmd(r))).ToList();
+        }
+
+        /// <summary>
+        /// Runs a button's click handler and waits until the form's message panel has shown its
+        /// outcome (Ok or Warning) and closed again; returns the message shown.
+        /// </summary>
+        public static string Press(this FrmMain frm, string handler, string button)
+        {
+            var icon = frm.Field<PictureBox>("pcIcon");
+            var panel = frm.Field<TableLayoutPanel>("tableLayoutPanel31");
+            icon.Tag = null;
+            frm.Call(handler, frm.Field<Button>(button), EventArgs.Empty);
+            Assert.True(Ui.WaitFor(() => (frm.Icon() == "Ok" || frm.Icon() == "Warning") && !panel.Visible, 15000), handler + " did not finish");
+            // The command's worker resumes monitoring after the panel closes; the next command waits for that.
+            Ui.WaitFor(() => !frm.Field<bool>("IsMonitorPause") && !frm.Field<bool>("_isManualRequesting"), 3000);
+            return frm.Field<Label>("lblMsgContent").Text;
+        }
+
+        /// <summary>The icon of the form's message panel: Loading, Ok or Warning.</summary>
+        public static string Icon(this FrmMain frm) => frm.Field<PictureBox>("pcIcon").Tag as string;
+
+        public static byte[] W(int value) => new[] { (byte)(value >> 8), (byte)value };
+
+        public static byte[] Cat(params object[] parts) =>
+            parts.SelectMany(p => p is byte[] bytes ? bytes : new[] { Convert.ToByte(p) }).ToArray();
+    }
+
+    /// <summary>
+    /// Answers the modal dialogs the form opens while it lives: a file dialog gets Path typed in as
+    /// its file name and its Open/Save button pressed, any other dialog is closed. The texts of
+    /// the dialogs are kept in Seen.
+    /// </summary>
+    internal sealed class DialogAnswer : IDisposable
+    {
+        private readonly Timer _timer = new Timer { Interval = 100 };
+        public string Path;
+        public readonly List<string> Seen = new List<string>();
+
+        public DialogAnswer(Form main)
+        {
+            _timer.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != main && f.Visible);
+                if (dialog == null) return;
+                Seen.Add(dialog.Text + "|" + string.Join("|", All(dialog).OfType<Label>().Select(l => l.Text)));
+                var fileName = All(dialog).FirstOrDefault(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("*."));
+                var ok = All(dialog).OfType<Button>().FirstOrDefault(b => b.Visible && (b.Text == "Open" || b.Text == "Save"));
+                if (fileName != null && ok != null && Path != null)
+                {
+                    fileName.Text = Path;
+                    ok.PerformClick();
+                }
+                else
+                {
+                    dialog.Close();
+                }
+            };
+            _timer.Start();
+        }
+
+        private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(All(k)));
+
+        public void Dispose() => _timer.Dispose();
+    }
+}
