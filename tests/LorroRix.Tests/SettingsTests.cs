@@ -74,5 +74,21 @@ namespace LorroRix.Tests
                 Exec("delete from [Mm] where Id in (900,901);");
             }
         }
+
+        [Fact]
+        public void ParameterRangesAreReadByTypeAndByName()
+        {
+            var dal = new ParamSettingDal();
+            var ranges = dal.GetParams(0);
+            Assert.Equal(dal.GetParams(null).Count(p => p.ParamType == 0), ranges.Count);
+            Assert.Contains(ranges, p => p.ParamName == "cmbxStartCurrent");
+            Assert.All(ranges, p => Assert.True(p.Min < p.Max && p.Interval > 0, p.ParamName));
+
+            var cell = dal.GetParamSettingByName("parameterText_1");
+            Assert.Equal(2.5, cell.Min);
+            Assert.Equal(4.5, cell.Max);
+            Assert.Equal(0.01, cell.Interval);
+            Assert.Null(dal.GetParamSettingByName("no such parameter").ParamName);
+        }
     }
 }
