@@ -298,7 +298,7 @@ namespace LorroRix
         {
             try
             {
-                var sql = string.Format("delete from [{0}] where [time]<datetime('{1}');vacuum;", bmsSnRecordTbName, DateTime.Now.AddDays(-29));
+                var sql = string.Format("delete from [{0}] where [time]<datetime('{1}');vacuum;", bmsSnRecordTbName, DateTime.Now.AddDays(-29).ToString("yyyy-MM-dd HH:mm:ss"));
 
                 sql += string.Format("select  *  from [{0}] snr where snr.SN=@sn and snr.SoftVer=@ver and snr.SNtype=@sntype;", bmsSnRecordTbName);
                 bool ok = true;

@@ -159,10 +159,10 @@ namespace TelreZo
         private bool IsStorageReadPaused;
         private bool IsAnalysisTimerRuning;
         private bool IsShowRecSendData;
-        private bool IsAutoClearInput;
+        private bool IsAutoClearInput => chkAutoClearInput.Checked;
         private bool IsAutoWriteBmsTime;
-        private bool IsBmsNotRepeat;
-        private bool IsPackSnNoRepeat;
+        private bool IsBmsNotRepeat => chkIsBmsNotRepeat.Checked;
+        private bool IsPackSnNoRepeat => chkPackSnNoRepeat.Checked;
         private bool IsLogin;
         private bool User1Login;
         private bool IsTemPwd;

@@ -57,7 +57,8 @@ namespace TelreZo
                 lblMsg.Text = _isChinese ? "两次输入的新密码不一致" : "The new passwords do not match";
                 return;
             }
-            string oldStr = Encryption.Instance.EncryptDES(txtOldPwd.Text.ToLower(), _key);
+            // No password set yet: the User2 row holds an empty value, matched by an empty old password.
+            string oldStr = txtOldPwd.Text.Length < 1 ? "" : Encryption.Instance.EncryptDES(txtOldPwd.Text.ToLower(), _key);
             string newStr = Encryption.Instance.EncryptDES(newPwd, _key);
             if (!new MmDal().UpdateMm(newStr, oldStr))
             {

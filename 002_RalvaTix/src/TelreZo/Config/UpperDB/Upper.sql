@@ -71,7 +71,10 @@ INSERT INTO [ParamSetting] VALUES (52, 'parameterText_52', 'Ambient high tempera
 INSERT INTO [ParamSetting] VALUES (53, 'parameterText_53', 'Low SOC warning (%)', 0, 100, 1, 0, 0);
 INSERT INTO [ParamSetting] VALUES (54, 'cmbxStartCurrent', 'Start-up current', 1, 230, 1, 1, 0);
 
--- Passwords: no row is shipped; the program's change-password path writes them.
+-- Passwords: no password is shipped. MmDal.UpdateMm only changes a User2 row whose value matches the old one,
+-- so one User2 row with an empty value stands for "no password yet"; the change-password dialog sets the first
+-- password from it (old password left empty).
 CREATE TABLE [Mm] ([Id] INTEGER PRIMARY KEY NOT NULL, [Str] VARCHAR(200), [UserType] VARCHAR(20));
+INSERT INTO [Mm] VALUES (1, '', 'User2');
 
 CREATE TABLE [StationSettings] ([ProjectName] VARCHAR(200));
