@@ -1,0 +1,120 @@
+using System;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using LorroRix;
+using Xunit;
+
+namespace TelreZo.Tests
+{
+    public class LoginTests
+    {
+        /// <summary>
+        /// Changes the password through btn_ModifyPwd's dialog: fills the old and new boxes and presses
+        /// its OK button while the dialog is shown. Returns the dialog's message when it stays open.
+        /// </summary>
+        private static string ChangePassword(FrmMain frm, string oldPwd, string newPwd, string confirm)
+        {
+            string message = null;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                var dlg = Application.OpenForms.OfType<UpdatePwdForm>().FirstOrDefault();
+                if (dlg == null) return;
+                timer.Stop();
+                dlg.Field<TextBox>("txtOldPwd").Text = oldPwd;
+                dlg.Field<TextBox>("txtNewPwd").Text = newPwd;
+                dlg.Field<TextBox>("txtNewPwd2").Text = confirm;
+                ((Button)dlg.AcceptButton).PerformClick();
+                if (!dlg.PwdChanged)
+                {
+                    message = dlg.Field<Label>("lblMsg").Text;
+                    dlg.Close();
+                }
+            };
+            timer.Start();
+            frm.Call("btn_ModifyPwd_Click", frm.Get<Button>("btn_ModifyPwd"), EventArgs.Empty);
+            timer.Dispose();
+            return message;
+        }
+
+        private static void RestoreEmptyPassword(FrmMain frm, string pwd)
+        {
+            new MmDal().UpdateMm("", Encryption.Instance.EncryptDES(pwd, frm.Field<string>("_encryptKey")));
+            UiMethod.LoadMmList();
+        }
+
+        /// <summary>
+        /// The first password is set through the change-password dialog from the shipped empty User2
+        /// row (old password left empty); typing it in the login box logs in (User2 counts as User3:
+        /// SN and parameter buttons enabled, no User1 pages), a wrong text logs out again.
+        /// </summary>
+        [Fact]
+        public void PasswordSetThroughTheDialogLogsIn()
+        {
+            using (var frm = Ui.Start())
+            {
+                try
+                {
+                    var pwdBox = frm.Get<TextBox>("txt_AdminPwd");
+                    Assert.Null(ChangePassword(frm, "", "Pass-1234", "pass-1234"));
+                    Assert.Equal("", pwdBox.Text);
+                    Assert.False(frm.Field<bool>("IsLogin"));
+
+                    pwdBox.Text = "PASS-1234";
+                    Assert.True(frm.Field<bool>("IsLogin"));
+                    Assert.False(frm.Field<bool>("User1Login"));
+                    Assert.Equal(Color.Green, pwdBox.BackColor);
+                    Assert.True(frm.Get<Button>("button48").Enabled);
+                    Assert.True(frm.Get<Button>("btnParamsWrite").Enabled);
+                    Assert.DoesNotContain(frm.Get<TabControl>("tabControl1").TabPages.Cast<TabPage>(), p => p.Name == "tbpgUpperSetting");
+
+                    pwdBox.Text = "PASS-123";
+                    Assert.False(frm.Field<bool>("IsLogin"));
+                    Assert.Equal(Color.White, pwdBox.BackColor);
+                    Assert.False(frm.Get<Button>("button48").Enabled);
+                }
+                finally
+                {
+                    RestoreEmptyPassword(frm, "pass-1234");
+                }
+            }
+        }
+
+        /// <summary>
+        /// Password rules: an empty login box never logs in (not even against the empty row); the dialog
+        /// refuses new passwords that differ and a wrong old password, and once a password is set the
+        /// empty old password no longer changes it.
+        /// </summary>
+        [Fact]
+        public void PasswordRulesRefuseEmptyLoginMismatchAndWrongOldPassword()
+        {
+            using (var frm = Ui.Start())
+            {
+                try
+                {
+                    var pwdBox = frm.Get<TextBox>("txt_AdminPwd");
+                    pwdBox.Text = "x";
+                    pwdBox.Text = "";
+                    Assert.False(frm.Field<bool>("IsLogin"));
+
+                    Assert.NotNull(ChangePassword(frm, "", "first", "frist"));
+                    Assert.Equal(LanguagePack.GetLanguageText(65), ChangePassword(frm, "wrong", "first", "first"));
+                    Assert.Null(ChangePassword(frm, "", "first", "first"));
+                    Assert.Equal(LanguagePack.GetLanguageText(65), ChangePassword(frm, "", "second", "second"));
+                    Assert.Null(ChangePassword(frm, "first", "second", "second"));
+
+                    pwdBox.Text = "first";
+                    Assert.False(frm.Field<bool>("IsLogin"));
+                    pwdBox.Text = "second";
+                    Assert.True(frm.Field<bool>("IsLogin"));
+                }
+                finally
+                {
+                    RestoreEmptyPassword(frm, "first");
+                    RestoreEmptyPassword(frm, "second");
+                }
+            }
+        }
+    }
+}
