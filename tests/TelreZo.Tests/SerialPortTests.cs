@@ -1,7 +1,9 @@
 using System;
 using System.IO.Ports;
 using System.Windows.Forms;
+using LorroRix;
 using Xunit;
+using ZenriRen;
 
 namespace TelreZo.Tests
 {
@@ -24,6 +26,43 @@ namespace TelreZo.Tests
                 Assert.False(frm.Field<SerialPort>("bms_SerialPort").IsOpen);
                 Assert.Equal(LanguagePack.GetLanguageText(1, "打开串口"), btn.Text);
                 Assert.True(frm.Get<ComboBox>("cmbPort").Enabled);
+            }
+        }
+
+        /// <summary>
+        /// Auto-connect: with the setting IsAutoConnected (chkAutoConnect, saved in Upper.db) the start-up
+        /// thread of Form1_Load runs TryConnected, which opens each listed port in turn, starts monitoring and
+        /// keeps the first port whose pack answers. (btnTryConnect has no handler in the built code.)
+        /// </summary>
+        [Fact]
+        public void AutoConnectFindsThePortWhosePackAnswers()
+        {
+            var dal = new UpperDal();
+            var first = dal.GetUpdateSetting();
+            var auto = dal.GetUpdateSetting();
+            auto.IsAutoConnected = 1;
+            Assert.True(dal.CommSetting(auto));
+            try
+            {
+                using (var frm = new FrmMain())
+                using (var pack = new FakePack(frm))
+                {
+                    pack.Responder = new MonitorPack().Answer;
+                    frm.Get<ComboBox>("cmbPort").Items.Add(pack.PortName);
+                    frm.Show();
+                    CommonMethod.IsNeedSK = false;
+                    var btn = frm.Get<Button>("btnOpenOrClose");
+                    Assert.True(Ui.WaitFor(() => btn.Text == LanguagePack.GetLanguageText(2, "关闭串口") && !frm.Field<bool>("IsConnectTrying"), 15000));
+                    Assert.Equal(pack.PortName, frm.Field<SerialPort>("bms_SerialPort").PortName);
+                    Assert.Equal(pack.PortName, frm.Get<ComboBox>("cmbPort").SelectedItem);
+                    Assert.Equal(EnumObj.Communication.Normal, frm.Field<EnumObj.Communication>("CommStatus"));
+                    Assert.True(frm.IsMonitoring);
+                    Assert.NotEmpty(pack.Sent(0x44));
+                }
+            }
+            finally
+            {
+                dal.CommSetting(first);
             }
         }
     }

@@ -196,7 +196,7 @@ namespace TelreZo
         private bool _isMonitorstartAnew;
         private bool _isManualRequesting;
         private bool _isAutoSave;
-        private bool _isAutoPolling;
+        private bool _isAutoPolling => chkPolling.Checked;
         private bool _isChangeCommitted;
         private bool _isDiasplayPackChanging;
         private bool _isReSaveRealTable;

@@ -574,11 +574,11 @@ namespace TelreZo
         {
             int errCount = 0;                                                               //请求失败次数
             int cmdIndex = 1;
-            // Once a software version is known, cycles skip the first three commands and start at
-            // index 4; a failed cycle clears Bms_SoftVer, which sends the early commands again.
+            // Once a software version is known, cycles skip version and barcode and start at the
+            // analog data (index 3); a failed cycle clears Bms_SoftVer, which sends them again.
             if (!string.IsNullOrEmpty(Bms_SoftVer))
             {
-                cmdIndex = 4;
+                cmdIndex = 3;
             }
             FrameInfo cmd = new FrameInfo() { Adr = _monitoringPack, OperationType = OperationType.Monitor, PurposeType = PurposeType.Read, CmdTime = DateTime.Now };
             MonitorPause_Event.WaitOne();

@@ -91,9 +91,8 @@ namespace ZenriRen
             {
                 sum = (ushort)chk[i + start] + sum;
             }
-            // Unpadded here, unlike ChkResponseData; sums below the full range yield fewer than
-            // four characters.
-            string chkStr = ((ushort)(~(sum % 65536) + 1)).ToString("X2");
+            // Four hex digits, as ChkResponseData expects; GetData copies exactly four.
+            string chkStr = ((ushort)(~(sum % 65536) + 1)).ToString("X4");
 
             return Encoding.ASCII.GetBytes(chkStr);
         }
