@@ -15,7 +15,7 @@ namespace TelreZo.Tests
         /// refuses it. The first two refusals still count as success, the third reports ChecksumFail: the
         /// status line then reads "山寨板" in red and the pack controls are disabled.
         /// The pack reports a blank version, so every cycle starts again at 0xC1 (with a version, cycles
-        /// start at 0x44 and 0xC1 is asked again only after a failed cycle).
+        /// start at 0x42 and 0xC1 is asked again only after a failed cycle).
         /// </summary>
         [Fact]
         public void ThreeRefusedAnswersReportChecksumFailAndTheFormShowsIt()
