@@ -1,5 +1,6 @@
 using RalvaTix.Abstract;
 using System;
+using System.Linq;
 using System.Text;
 using Xunit;
 
@@ -55,6 +56,16 @@ namespace RalvaTix.Tests
 
             Assert.Equal("FD30", Encoding.ASCII.GetString(chk));
             Assert.Equal(chk, RS232Protocal.ChkSum(Encoding.ASCII.GetBytes("25014642E00201"), 0, 14));
+        }
+
+        [Fact]
+        public void ALongFrameKeepsTheLeadingZeroOfItsChecksum()
+        {
+            // 450 bytes of 0xFF are 900 "F" characters: the byte sum passes 0xF000, so the checksum is below 0x1000.
+            byte[] frame = GenCommand(typeof(RS485Protocal))(Enumerable.Repeat((byte)0xFF, 450).ToArray(), 1, 0x47);
+
+            Assert.Equal((byte)'0', frame[frame.Length - 5]);
+            Assert.True(RS485Protocal.ChkResponseData(frame));
         }
 
         [Fact]

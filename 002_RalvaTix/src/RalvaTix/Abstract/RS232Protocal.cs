@@ -139,7 +139,7 @@ namespace RalvaTix.Abstract
             }
             // Two's complement of the sum. Example: a byte sum of 0x02FD gives 0xFD03, sent as
             // "FD03".
-            string s_chk = ((ushort)(~(sum % 0x10000) + 1)).ToString("X2");
+            string s_chk = ((ushort)(~(sum % 0x10000) + 1)).ToString("X4");
             return System.Text.Encoding.ASCII.GetBytes(s_chk);
         }
 

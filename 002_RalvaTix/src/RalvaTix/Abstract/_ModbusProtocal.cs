@@ -131,7 +131,7 @@ namespace RalvaTix.Abstract
             {
                 sum = (ushort)(chk[i + start] + sum);
             }
-            string s_chk = ((ushort)(~(sum % 0x10000) + 1)).ToString("X2");
+            string s_chk = ((ushort)(~(sum % 0x10000) + 1)).ToString("X4");
             return System.Text.Encoding.ASCII.GetBytes(s_chk);
         }
 
