@@ -159,10 +159,10 @@ namespace TelreZo
         private bool IsStorageReadPaused;
         private bool IsAnalysisTimerRuning;
         private bool IsShowRecSendData;
-        private bool IsAutoClearInput;
+        private bool IsAutoClearInput => chkAutoClearInput.Checked;
         private bool IsAutoWriteBmsTime;
-        private bool IsBmsNotRepeat;
-        private bool IsPackSnNoRepeat;
+        private bool IsBmsNotRepeat => chkIsBmsNotRepeat.Checked;
+        private bool IsPackSnNoRepeat => chkPackSnNoRepeat.Checked;
         private bool IsLogin;
         private bool User1Login;
         private bool IsTemPwd;
@@ -196,7 +196,7 @@ namespace TelreZo
         private bool _isMonitorstartAnew;
         private bool _isManualRequesting;
         private bool _isAutoSave;
-        private bool _isAutoPolling;
+        private bool _isAutoPolling => chkPolling.Checked;
         private bool _isChangeCommitted;
         private bool _isDiasplayPackChanging;
         private bool _isReSaveRealTable;
