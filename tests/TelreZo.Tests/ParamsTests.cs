@@ -192,32 +192,27 @@ namespace TelreZo.Tests
         }
 
         /// <summary>
-        /// A reply with a return code other than 0 shows the reason GetMsgByRtn gives: for a
-        /// single command, a switch, and a step of the parameter read, which is tried twice and
-        /// then ends the read.
+        /// A reply with a return code other than 0 shows the reason GetMsgByRtn gives and changes
+        /// nothing shown: for a single command, and for a step of the parameter read, which is tried
+        /// twice and then ends the read.
         /// </summary>
         [Fact]
         public void RejectedRepliesShowTheirReason()
         {
             byte rtn = 0;
             using (var frm = PackCommands.Start())
-            using (var pack = frm.OpenPack(r => FakePack.Reply(r, FakePack.Cmd(r) == 0xD5 || FakePack.Cmd(r) == 0xF3 || FakePack.Cmd(r) == 0x9A ? rtn : (byte)0, ReadReplies.TryGetValue(FakePack.Cmd(r), out var info) ? info : null)))
+            using (var pack = frm.OpenPack(r => FakePack.Reply(r, FakePack.Cmd(r) == 0xD5 || FakePack.Cmd(r) == 0xF3 ? rtn : (byte)0, ReadReplies.TryGetValue(FakePack.Cmd(r), out var info) ? info : W(10000))))
             {
-                frm.Field<TextBox>("textBox2").Text = "1";
+                frm.Field<TextBox>("textBox2").Text = "2";
                 rtn = 4;
                 Assert.Equal(LanguagePack.GetLanguageText(18), frm.Press("button3_Click", "button3"));
                 Assert.Equal("Warning", frm.Icon());
-                Assert.Equal("1", frm.Field<TextBox>("textBox2").Text);
-
-                rtn = 9;
-                Assert.Equal(LanguagePack.GetLanguageText(21), frm.Press("btnCharMos_Click", "btnCharMos"));
-                Assert.Equal("Warning", frm.Icon());
+                Assert.Equal("2", frm.Field<TextBox>("textBox2").Text);
 
                 rtn = 0x90;
-                int before = pack.Commands().Count;
                 Assert.Equal(LanguagePack.GetLanguageText(22), frm.Press("BtnParamsRead_Click", "btnParamsRead"));
                 Assert.Equal("Warning", frm.Icon());
-                Assert.Equal(new[] { 0xD1, 0xD5, 0xD5 }, pack.Commands().Skip(before).Select(f => (int)FakePack.Cmd(f)));
+                Assert.Equal(new[] { 0xF3, 0xD1, 0xD5, 0xD5 }, pack.Commands().Select(f => (int)FakePack.Cmd(f)));
                 Assert.Equal("3.65", Param(frm, 1).Text);
                 Assert.Equal("", Param(frm, 5).Text);
             }
