@@ -5,7 +5,11 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using Xunit;
 using ZenriRen;
+
+// One form at a time: WinForms under Mono, the serial port and the program's statics are shared.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace TelreZo.Tests
 {

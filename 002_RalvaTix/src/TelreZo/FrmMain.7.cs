@@ -45,7 +45,7 @@ namespace TelreZo
             // this, a shorter new workbook would leave stale bytes at the end of the file.
             if (File.Exists(FileName)) File.Delete(FileName);
             // The sheet name is the file name without its folder and ".xls" extension.
-            sheetName = FileName.Substring(FileName.LastIndexOf("\\") + 1).Replace(".xls", "");
+            sheetName = Path.GetFileName(FileName).Replace(".xls", "");
 
             // The export runs on its own thread and reads the grid from there, so the grid should
             // not change while the export is running.
@@ -883,6 +883,16 @@ namespace TelreZo
         private void btnStorePause_Click(object sender, EventArgs e)
         {
             StorageReadPauseOrContinue();
+        }
+
+        private void rdStoreNone_CheckedChanged(object sender, EventArgs e)
+        {
+            _isStoreToBottom = !rdStoreNone.Checked;
+        }
+
+        private void chkBmsTimeAutoWrite_CheckedChanged(object sender, EventArgs e)
+        {
+            IsAutoWriteBmsTime = chkBmsTimeAutoWrite.Checked;
         }
         #endregion
 

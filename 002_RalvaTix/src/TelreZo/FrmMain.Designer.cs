@@ -210,6 +210,7 @@ namespace TelreZo
             this.btnStoreSave = new System.Windows.Forms.Button();
             this.btnStoreDelete = new System.Windows.Forms.Button();
             this.rdStoreNone = new System.Windows.Forms.RadioButton();
+            this.rdStoreToBottom = new System.Windows.Forms.RadioButton();
             this.lblStoreMsg = new System.Windows.Forms.Label();
             this.pnlStoreRowSelectedSet = new System.Windows.Forms.Panel();
             this.tbpnlBMStime = new System.Windows.Forms.TableLayoutPanel();
@@ -2184,6 +2185,7 @@ namespace TelreZo
             this.chkRealDataToBottom.Name = "chkRealDataToBottom";
             this.chkRealDataToBottom.Size = new System.Drawing.Size(110, 23);
             this.chkRealDataToBottom.Text = "选择最后一行";
+            this.chkRealDataToBottom.CheckedChanged += new System.EventHandler(this.chkRealDataToBottom_CheckedChanged);
             // 
             // tabPage4
             // 
@@ -2215,7 +2217,6 @@ namespace TelreZo
             this.panel18.Controls.Add(this.btnStorePause);
             this.panel18.Controls.Add(this.btnStoreSave);
             this.panel18.Controls.Add(this.btnStoreDelete);
-            this.panel18.Controls.Add(this.rdStoreNone);
             this.panel18.Controls.Add(this.lblStoreMsg);
             this.panel18.Controls.Add(this.pnlStoreRowSelectedSet);
             this.panel18.Controls.Add(this.tbpnlBMStime);
@@ -2293,10 +2294,18 @@ namespace TelreZo
             // 
             // rdStoreNone
             // 
-            this.rdStoreNone.Location = new System.Drawing.Point(594, 6);
+            this.rdStoreNone.Location = new System.Drawing.Point(3, 5);
             this.rdStoreNone.Name = "rdStoreNone";
             this.rdStoreNone.Size = new System.Drawing.Size(60, 23);
             this.rdStoreNone.Text = "None";
+            this.rdStoreNone.CheckedChanged += new System.EventHandler(this.rdStoreNone_CheckedChanged);
+            // 
+            // rdStoreToBottom
+            // 
+            this.rdStoreToBottom.Location = new System.Drawing.Point(66, 5);
+            this.rdStoreToBottom.Name = "rdStoreToBottom";
+            this.rdStoreToBottom.Size = new System.Drawing.Size(120, 23);
+            this.rdStoreToBottom.Text = "选择最后一行";
             // 
             // lblStoreMsg
             // 
@@ -2308,9 +2317,11 @@ namespace TelreZo
             // 
             // pnlStoreRowSelectedSet
             // 
-            this.pnlStoreRowSelectedSet.Location = new System.Drawing.Point(6, 37);
+            this.pnlStoreRowSelectedSet.Controls.Add(this.rdStoreNone);
+            this.pnlStoreRowSelectedSet.Controls.Add(this.rdStoreToBottom);
+            this.pnlStoreRowSelectedSet.Location = new System.Drawing.Point(752, 55);
             this.pnlStoreRowSelectedSet.Name = "pnlStoreRowSelectedSet";
-            this.pnlStoreRowSelectedSet.Size = new System.Drawing.Size(150, 14);
+            this.pnlStoreRowSelectedSet.Size = new System.Drawing.Size(200, 33);
             this.pnlStoreRowSelectedSet.Visible = false;
             // 
             // tbpnlBMStime
@@ -2360,6 +2371,7 @@ namespace TelreZo
             this.chkBmsTimeAutoWrite.Name = "chkBmsTimeAutoWrite";
             this.chkBmsTimeAutoWrite.Size = new System.Drawing.Size(165, 23);
             this.chkBmsTimeAutoWrite.Text = "Auto write BMS time";
+            this.chkBmsTimeAutoWrite.CheckedChanged += new System.EventHandler(this.chkBmsTimeAutoWrite_CheckedChanged);
             // 
             // lblTimeAutoWriteStatus
             // 
@@ -5842,6 +5854,7 @@ namespace TelreZo
         private System.Windows.Forms.Button btnStoreSave;
         private System.Windows.Forms.Button btnStoreDelete;
         private System.Windows.Forms.RadioButton rdStoreNone;
+        private System.Windows.Forms.RadioButton rdStoreToBottom;
         private System.Windows.Forms.Label lblStoreMsg;
         private System.Windows.Forms.Panel pnlStoreRowSelectedSet;
         private System.Windows.Forms.TableLayoutPanel tbpnlBMStime;

@@ -631,7 +631,7 @@ namespace TelreZo
             Thread myFun = new Thread(new ParameterizedThreadStart(obj =>
             {
                 // The sheet name is the file name without its folder and without ".xls".
-                string sheetName = FileName.Substring(FileName.LastIndexOf("\\") + 1).Replace(".xls", "");
+                string sheetName = Path.GetFileName(FileName).Replace(".xls", "");
                 string msgString = LanguagePack.GetLanguageText(592, "正在执行中，请稍候...");
                 WaitingShow(EnumObj.ImgType.Loading, msgString);
                 Application.DoEvents();
