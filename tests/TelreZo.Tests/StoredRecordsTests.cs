@@ -59,5 +59,164 @@ namespace TelreZo.Tests
                 Assert.Equal(13.22, sheet.GetRow(3).GetCell(3).NumericCellValue);
             }
         }
+
+        [Fact]
+        public void PauseHoldsTheReadAndContinueAsksTheSameRecordAgain()
+        {
+            using (var frm = Ui.Start())
+            using (var pack = new FakePack(frm))
+            {
+                var records = Records(5);
+                bool held = false;
+                pack.Responder = r =>
+                {
+                    var reply = RecordsPack.Monitor(r);
+                    if (reply != null) return reply;
+                    // Record 2 is not answered the first time, so the read is pending when paused.
+                    if (!held && FakePack.Cmd(r) == 0xA1 && FakePack.Info(r)[1] == 2)
+                    {
+                        held = true;
+                        return null;
+                    }
+                    return RecordsPack.Stored(r, records);
+                };
+                frm.OpenPort(pack);
+                frm.Get<TextBox>("txtStoreBegin").Text = "1";
+                frm.Get<TextBox>("txtStoreEnd").Text = "5";
+                var lblStoreMsg = frm.Get<Label>("lblStoreMsg");
+                var btnPause = frm.Get<Button>("btnStorePause");
+                frm.Call("btnStoreRead_Click", frm.Get<Button>("btnStoreRead"), EventArgs.Empty);
+                Assert.True(Ui.WaitFor(() => held && btnPause.Enabled));
+
+                frm.Call("btnStorePause_Click", btnPause, EventArgs.Empty);
+                Assert.Equal(LanguagePack.GetLanguageText(596, "暂停"), lblStoreMsg.Text);
+                Assert.Equal(LanguagePack.GetLanguageText(597, "继续"), btnPause.Text);
+                Assert.True(frm.Get<Button>("btnStoreRead").Enabled);
+                Ui.WaitFor(() => false, 300);
+                Assert.Equal(3, pack.Sent(0xA1).Count);
+                Assert.Equal(2, frm.Get<DataGridView>("gridvwStorageInfo").RowCount);
+
+                frm.Call("btnStorePause_Click", btnPause, EventArgs.Empty);
+                Assert.True(Ui.WaitFor(() => lblStoreMsg.Text == LanguagePack.GetLanguageText(541, "读取成功")));
+                Assert.Equal(new byte[] { 0, 1, 2, 2, 3, 4 }, pack.Sent(0xA1).Select(f => FakePack.Info(f)[1]));
+                Assert.Equal(5, frm.Get<DataGridView>("gridvwStorageInfo").RowCount);
+            }
+        }
+
+        [Fact]
+        public void ReadStopsAtTheEndOfTheDataAndRefusesABadRange()
+        {
+            using (var frm = Ui.Start())
+            using (var pack = new FakePack(frm))
+            {
+                var records = Records(2);
+                pack.Responder = r => RecordsPack.Monitor(r) ?? RecordsPack.Stored(r, records);
+                frm.OpenPort(pack);
+                var begin = frm.Get<TextBox>("txtStoreBegin");
+                var end = frm.Get<TextBox>("txtStoreEnd");
+                var btnRead = frm.Get<Button>("btnStoreRead");
+                var lblMsg = frm.Get<Label>("lblMsgContent");
+
+                // 0 and a reversed range are refused before anything is sent.
+                begin.Text = "0";
+                end.Text = "5";
+                frm.Call("btnStoreRead_Click", btnRead, EventArgs.Empty);
+                Assert.Equal(LanguagePack.GetLanguageText(651, "范围值必须1~65535"), lblMsg.Text);
+                begin.Text = "5";
+                end.Text = "2";
+                lblMsg.Text = "";
+                frm.Call("btnStoreRead_Click", btnRead, EventArgs.Empty);
+                Assert.Equal(LanguagePack.GetLanguageText(651.1, "范围值必须1~65535"), lblMsg.Text);
+                Assert.Empty(pack.Sent(0xA1));
+
+                // The pack has 2 records: the third request gets a non-zero RTN and ends the read.
+                begin.Text = "1";
+                end.Text = "5";
+                frm.Call("btnStoreRead_Click", btnRead, EventArgs.Empty);
+                var lblStoreMsg = frm.Get<Label>("lblStoreMsg");
+                Assert.True(Ui.WaitFor(() => lblStoreMsg.Text == LanguagePack.GetLanguageText(502, "没有更多数据")));
+                Assert.Equal(3, pack.Sent(0xA1).Count);
+                Assert.Equal(2, frm.Get<DataGridView>("gridvwStorageInfo").RowCount);
+                Assert.True(Ui.WaitFor(() => btnRead.Enabled));
+            }
+        }
+
+        [Fact]
+        public void DeleteAsksFirstThenSendsB3()
+        {
+            using (var frm = Ui.Start())
+            using (var pack = new FakePack(frm))
+            using (var dialogs = new Dialogs(frm))
+            {
+                pack.Responder = r => RecordsPack.Monitor(r) ?? (FakePack.Cmd(r) == 0xB3 ? FakePack.Reply(r) : null);
+                frm.OpenPort(pack);
+                var btnDelete = frm.Get<Button>("btnStoreDelete");
+
+                dialogs.AskResult = DialogResult.Cancel;
+                frm.Call("btnStoreDelete_Click", btnDelete, EventArgs.Empty);
+                Assert.Equal(new[] { LanguagePack.GetLanguageText(303) }, dialogs.Seen);
+                Ui.WaitFor(() => false, 300);
+                Assert.Empty(pack.Sent(0xB3));
+
+                dialogs.AskResult = DialogResult.OK;
+                frm.Call("btnStoreDelete_Click", btnDelete, EventArgs.Empty);
+                Assert.True(Ui.WaitFor(() => pack.Sent(0xB3).Count == 1 && !frm.Field<bool>("_isManualRequesting")));
+                Assert.Equal(new byte[] { 0, 0 }, FakePack.Info(pack.Sent(0xB3)[0]));
+                Assert.Equal(LanguagePack.GetLanguageText(553), frm.Get<Label>("lblMsgContent").Text);
+            }
+        }
+
+        [Fact]
+        public void PackClockIsReadAndWritten()
+        {
+            using (var frm = Ui.Start())
+            using (var pack = new FakePack(frm))
+            {
+                pack.Responder = r =>
+                {
+                    switch (FakePack.Cmd(r))
+                    {
+                        case 0xB1: return FakePack.Reply(r, 0, new byte[] { 24, 3, 5, 14, 30, 0 });
+                        case 0xB2: return FakePack.Reply(r);
+                        default: return RecordsPack.Monitor(r);
+                    }
+                };
+                frm.OpenPort(pack);
+                var label182 = frm.Get<Label>("label182");
+
+                frm.Call("btnBMStimeRead_Click", frm.Get<Button>("btnBMStimeRead"), EventArgs.Empty);
+                Assert.True(Ui.WaitFor(() => label182.Text == "2024-03-05 14:30:00"));
+                Assert.True(Ui.WaitFor(() => !frm.Field<bool>("_isManualRequesting")));
+
+                frm.Call("btnBMStimeWrite_Click", frm.Get<Button>("btnBMStimeWrite"), EventArgs.Empty);
+                Assert.True(Ui.WaitFor(() => pack.Sent(0xB2).Count == 1 && label182.Text != "2024-03-05 14:30:00"));
+                var t = FakePack.Info(pack.Sent(0xB2)[0]);
+                var sent = new DateTime(2000 + t[0], t[1], t[2], t[3], t[4], t[5]);
+                Assert.InRange((DateTime.Now - sent).TotalSeconds, -1, 10);
+                Assert.Equal(sent.ToString("yyyy-MM-dd HH:mm:ss"), label182.Text);
+            }
+        }
+
+        [Fact]
+        public void AutoWriteSendsThePcTimeOnceMonitoringRuns()
+        {
+            using (var frm = Ui.Start())
+            using (var pack = new FakePack(frm))
+            {
+                pack.Responder = r => FakePack.Cmd(r) == 0xB2 ? FakePack.Reply(r) : RecordsPack.Monitor(r);
+                frm.Get<CheckBox>("chkBmsTimeAutoWrite").Checked = true;
+                frm.OpenPort(pack);
+                var status = frm.Get<Label>("lblTimeAutoWriteStatus");
+
+                Assert.True(Ui.WaitFor(() => status.Text == "√"));
+                Assert.Equal(System.Drawing.Color.Green, status.ForeColor);
+                var t = FakePack.Info(pack.Sent(0xB2).Single());
+                Assert.InRange((DateTime.Now - new DateTime(2000 + t[0], t[1], t[2], t[3], t[4], t[5])).TotalSeconds, -1, 15);
+                // Once written, monitoring goes on without writing again.
+                int polls = pack.Requests.Count;
+                Assert.True(Ui.WaitFor(() => pack.Requests.Count > polls + 4));
+                Assert.Single(pack.Sent(0xB2));
+            }
+        }
     }
 }
