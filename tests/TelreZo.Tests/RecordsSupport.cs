@@ -142,7 +142,8 @@ namespace TelreZo.Tests
                     {
                         _done.Add(save);
                         Seen.Add(save.Text);
-                        save.btnOK.PerformClick();
+                        // Posted, so this tick ends before the file dialog's modal loop begins.
+                        save.BeginInvoke((Action)save.btnOK.PerformClick);
                     }
                     else
                     {
