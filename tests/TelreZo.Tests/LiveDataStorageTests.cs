@@ -120,7 +120,14 @@ namespace TelreZo.Tests
                 Assert.Equal(Color.Black, grid.Rows[0].Cells[3].Style.ForeColor);
                 Assert.Equal(Color.Black, grid.Rows[0].Cells[2].Style.ForeColor);
                 Assert.Equal("Regular", grid.Rows[0].DefaultCellStyle.Tag);
-                new AllaZo().DeleteTableName(new[] { frm.Field<string>("_autoSaveTableName") }.ToList());
+
+                // Clear empties the grid only; the saved rows stay in their table.
+                frm.Call("btn_ClearRealTimeData_Click", frm.Get<Button>("btn_ClearRealTimeData"), EventArgs.Empty);
+                Assert.Equal(0, grid.RowCount);
+                Assert.Equal(LanguagePack.GetLanguageText(660.1, "已清空"), frm.Get<Label>("lblMsgContent").Text);
+                string table = frm.Field<string>("_autoSaveTableName");
+                Assert.True(new AllaZo(table).HasData());
+                new AllaZo().DeleteTableName(new[] { table }.ToList());
             }
         }
     }
