@@ -109,20 +109,21 @@ namespace TelreZo.Tests
         [Fact]
         public void DeleteDropsTheChosenTableButNotTheOneInUse()
         {
-            string table = SavedTable(1);
+            string table = SavedTable(1), other = SavedTable(1);
             string inUse = null;
             try
             {
                 using (var frm = Ui.Start())
                 using (var dialogs = new Dialogs(frm))
                 {
-                    var list = ShowHistoryPage(frm, table);
+                    var list = ShowHistoryPage(frm, table, other);
                     var btnDelete = frm.Get<Button>("btnDeletetb");
                     list.SelectedItem = table;
                     frm.Call("btnDeletetb_Click", btnDelete, EventArgs.Empty);
                     Assert.Equal(new[] { LanguagePack.GetLanguageText(303) }, dialogs.Seen);
                     Assert.DoesNotContain(table, list.Items.Cast<string>());
                     Assert.DoesNotContain(table, new AllaZo().GetTableNameList());
+                    // The first table left is chosen, so export and delete keep a target.
                     Assert.Equal(0, list.SelectedIndex);
                     Assert.Equal(LanguagePack.GetLanguageText(59), frm.Get<Label>("lblMsgContent").Text);
 
@@ -140,7 +141,7 @@ namespace TelreZo.Tests
             }
             finally
             {
-                Drop(table);
+                Drop(table, other);
                 if (inUse != null) Drop(inUse);
             }
         }
