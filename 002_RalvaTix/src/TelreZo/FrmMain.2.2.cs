@@ -160,7 +160,7 @@ namespace TelreZo
         private bool IsAnalysisTimerRuning;
         private bool IsShowRecSendData;
         private bool IsAutoClearInput => chkAutoClearInput.Checked;
-        private bool IsAutoWriteBmsTime;
+        private bool IsAutoWriteBmsTime => chkBmsTimeAutoWrite.Checked;
         private bool IsBmsNotRepeat => chkIsBmsNotRepeat.Checked;
         private bool IsPackSnNoRepeat => chkPackSnNoRepeat.Checked;
         private bool IsLogin;
@@ -200,8 +200,8 @@ namespace TelreZo
         private bool _isChangeCommitted;
         private bool _isDiasplayPackChanging;
         private bool _isReSaveRealTable;
-        private bool _isRealDataToBottom;
-        private bool _isStoreToBottom;
+        private bool _isRealDataToBottom => chkRealDataToBottom.Checked;
+        private bool _isStoreToBottom => !rdStoreNone.Checked;
         private bool _isStoreReading;
         private bool _isStorageReadRestart;
         private System.Threading.Timer _clockTimer;

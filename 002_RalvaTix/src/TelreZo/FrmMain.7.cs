@@ -884,16 +884,6 @@ namespace TelreZo
         {
             StorageReadPauseOrContinue();
         }
-
-        private void rdStoreNone_CheckedChanged(object sender, EventArgs e)
-        {
-            _isStoreToBottom = !rdStoreNone.Checked;
-        }
-
-        private void chkBmsTimeAutoWrite_CheckedChanged(object sender, EventArgs e)
-        {
-            IsAutoWriteBmsTime = chkBmsTimeAutoWrite.Checked;
-        }
         #endregion
 
         #region 读取储存数据

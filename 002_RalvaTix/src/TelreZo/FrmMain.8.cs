@@ -157,11 +157,6 @@ namespace TelreZo
 			}
 		}
 
-		private void chkRealDataToBottom_CheckedChanged(object sender, EventArgs e)
-		{
-			_isRealDataToBottom = chkRealDataToBottom.Checked;
-		}
-
 		private void btn_ClearRealTimeData_Click(object sender, EventArgs e)
 		{
 			lock (_realRowsToDataBaseQue)

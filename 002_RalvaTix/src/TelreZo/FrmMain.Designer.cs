@@ -2185,7 +2185,6 @@ namespace TelreZo
             this.chkRealDataToBottom.Name = "chkRealDataToBottom";
             this.chkRealDataToBottom.Size = new System.Drawing.Size(110, 23);
             this.chkRealDataToBottom.Text = "选择最后一行";
-            this.chkRealDataToBottom.CheckedChanged += new System.EventHandler(this.chkRealDataToBottom_CheckedChanged);
             // 
             // tabPage4
             // 
@@ -2298,7 +2297,6 @@ namespace TelreZo
             this.rdStoreNone.Name = "rdStoreNone";
             this.rdStoreNone.Size = new System.Drawing.Size(60, 23);
             this.rdStoreNone.Text = "None";
-            this.rdStoreNone.CheckedChanged += new System.EventHandler(this.rdStoreNone_CheckedChanged);
             // 
             // rdStoreToBottom
             // 
@@ -2371,7 +2369,6 @@ namespace TelreZo
             this.chkBmsTimeAutoWrite.Name = "chkBmsTimeAutoWrite";
             this.chkBmsTimeAutoWrite.Size = new System.Drawing.Size(165, 23);
             this.chkBmsTimeAutoWrite.Text = "Auto write BMS time";
-            this.chkBmsTimeAutoWrite.CheckedChanged += new System.EventHandler(this.chkBmsTimeAutoWrite_CheckedChanged);
             // 
             // lblTimeAutoWriteStatus
             // 
