@@ -62,6 +62,8 @@ namespace TelreZo.Tests
                     reply[reply.Length - 2] = (byte)(reply[reply.Length - 2] == '0' ? '1' : '0');
                     pack.Send(reply);
                     pack.Send(reply);
+                    // Only the first bad request counts: the error count carries over to the next one.
+                    if (msg != null) return null;
                     afterTwo = frm.Field<FrameInfo>("_serialPortFrmInfo").ReqestStatus;
                     pack.Send(reply);
                     msg = frm.Field<FrameInfo>("_serialPortFrmInfo").Msg;
