@@ -29,9 +29,10 @@ namespace TelreZo.Tests
 
                 frm.Get<CheckBox>("chkIsRecSendShow").Checked = true;
                 var rows = grid.Rows.Cast<DataGridViewRow>();
-                Assert.True(Ui.WaitFor(() => rows.Any(r => r.Cells[3].Value + "" == "↑") && rows.Any(r => (r.Cells[3].Value + "").Trim() == "↓"), 5000));
-                var sent = rows.First(r => (r.Cells[3].Value + "").Trim() == "↓");
-                Assert.Equal("0x44", sent.Cells[1].Value);
+                // A cycle sends 0x42 and then 0x44; the log may first be shown between the two.
+                Func<DataGridViewRow, bool> sent44 = r => (r.Cells[3].Value + "").Trim() == "↓" && r.Cells[1].Value + "" == "0x44";
+                Assert.True(Ui.WaitFor(() => rows.Any(r => r.Cells[3].Value + "" == "↑") && rows.Any(sent44), 15000));
+                var sent = rows.First(sent44);
                 Assert.Equal(Encoding.ASCII.GetString(pack.Sent(0x44)[0]).Trim(), (sent.Cells[7].Value + "").Trim());
 
                 frm.Call("btnCmdListClear_Click", frm.Get<Button>("btnCmdListClear"), EventArgs.Empty);

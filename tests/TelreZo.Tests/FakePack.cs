@@ -101,6 +101,8 @@ namespace TelreZo.Tests
 
         public void Dispose()
         {
+            // The form stops polling first, so it does not go on writing to (and reopening) a closed pty.
+            _form.Quiet();
             _stop = true;
             _thread.Join(1000);
             close(_master);

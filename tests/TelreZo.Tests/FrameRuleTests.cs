@@ -74,11 +74,12 @@ namespace TelreZo.Tests
                 Assert.True(Ui.WaitFor(() => frm.Field<int>("_monitorCount") > 5));
 
                 bad = true;
-                Assert.True(Ui.WaitFor(() => frm.Field<EnumObj.Communication>("CommStatus") == EnumObj.Communication.Fail, 4000));
+                Assert.True(Ui.WaitFor(() => frm.Field<EnumObj.Communication>("CommStatus") == EnumObj.Communication.Fail, 15000));
                 Assert.Equal(EnumObj.RequestResult.Reqesting, afterTwo);
                 Assert.Equal(LanguagePack.GetLanguageText(651.5), msg);
                 var prBar = frm.Field<DevComponents.DotNetBar.Controls.ProgressBarX>("prBar");
-                Assert.True(Ui.WaitFor(() => prBar.Text == LanguagePack.GetLanguageText(79)));
+                // The status timer sets the text and then the colour, each through its own Invoke.
+                Assert.True(Ui.WaitFor(() => prBar.Text == LanguagePack.GetLanguageText(79) && prBar.ChunkColor == Color.Red));
                 Assert.Equal(Color.Red, prBar.ChunkColor);
             }
         }
@@ -116,7 +117,7 @@ namespace TelreZo.Tests
                 var prBar = frm.Field<DevComponents.DotNetBar.Controls.ProgressBarX>("prBar");
                 Assert.True(Ui.WaitFor(() => prBar.Text == LanguagePack.GetLanguageText(666)));
                 pack.Responder = request => null;
-                Assert.True(Ui.WaitFor(() => prBar.Text == LanguagePack.GetLanguageText(79), 8000));
+                Assert.True(Ui.WaitFor(() => prBar.Text == LanguagePack.GetLanguageText(79), 20000));
                 Assert.Equal(EnumObj.Communication.TimeOut, frm.Field<EnumObj.Communication>("CommStatus"));
             }
         }
@@ -144,7 +145,9 @@ namespace TelreZo.Tests
                 answers.Packs[0].Temps = new ushort[0];
                 empty = true;
                 var none = LanguagePack.GetLanguageText(74);
-                Assert.True(Ui.WaitFor(() => Text("txtFault") == none && Text("cell_TextBox1") == "--", 5000));
+                // The UI timer shows a pass control by control, and a pass may show the empty cells with the
+                // alarms of the cycle before: the wait ends when the extremes after the cells are blank too.
+                Assert.True(Ui.WaitFor(() => Text("txtFault") == none && Text("cell_TextBox1") == "--" && Text("txtVoltDiff") == "", 15000));
                 Assert.Equal(new[] { "", "", "", "", "" }, new[] { "textBox14", "lblMaxVolCellNo", "textBox23", "lblMinVolCellNo", "txtVoltDiff" }.Select(Text));
                 Assert.Equal(new[] { none, none }, new[] { "txtWarnig", "txtProtected" }.Select(Text));
                 Assert.Equal("12.34", Text("txtCurrent"));

@@ -18,20 +18,23 @@ namespace TelreZo.Tests
         public void MainWindowStartsWithItsTabs()
         {
             Exception error = null;
-            Application.ThreadException += (s, e) => error = e.Exception;
-            var frm = new FrmMain();
+            ThreadExceptionEventHandler onError = (s, e) => error = e.Exception;
+            Application.ThreadException += onError;
+            using var frm = new FrmMain().QuietWhenDisposed();
             frm.Show();
 
             var combo = (ComboBox)frm.Controls.Find("parameterText_1", true).Single();
             var ports = (ComboBox)frm.Controls.Find("cmbPort", true).Single();
             int portCount = SerialPort.GetPortNames().Length;
             var watch = Stopwatch.StartNew();
-            while ((combo.Items.Count < 1 || ports.Items.Count < portCount) && watch.ElapsedMilliseconds < 20000)
+            while ((combo.Items.Count < 1 || ports.Items.Count < portCount) && watch.ElapsedMilliseconds < 30000)
             {
                 Application.DoEvents();
                 Thread.Sleep(10);
             }
             frm.Hide();
+            // Only the start-up's errors count here; left attached, the handler would take the UI errors of later tests.
+            Application.ThreadException -= onError;
 
             Assert.Null(error);
             Assert.True(combo.Items.Count > 0);

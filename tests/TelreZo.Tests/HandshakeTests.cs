@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
@@ -26,24 +27,29 @@ namespace TelreZo.Tests
                 Assert.True(CommonMethod.IsNeedSK);
                 var answers = AdminPack.Answers(version: "");
                 int refused = 0;
+                var challengeLengths = new List<int>();
+                var afterTwo = EnumObj.Communication.Init;
                 pack.Responder = request =>
                 {
                     if (FakePack.Cmd(request) != 0xC1 || FakePack.Info(request).Length == 0) return answers(request);
+                    // The state the first two refusals left is taken when the third challenge comes (the
+                    // test thread may look only after the third answer, on a busy machine).
+                    if (refused == 2) afterTwo = frm.Field<EnumObj.Communication>("CommStatus");
                     refused++;
+                    challengeLengths.Add(FakePack.Info(request).Length);
                     // The pack's answer follows its 20-byte version.
                     return FakePack.Reply(request, 0, AdminPack.Ascii("", 20).Concat(Enumerable.Reverse(FakePack.Info(request))).ToArray());
                 };
                 frm.OpenPort(pack);
                 frm.SetField("_intervalFromChecked", 100);
 
-                Assert.True(Ui.WaitFor(() => refused == 2, 8000));
-                Assert.Equal(8, FakePack.Info(pack.Sent(0xC1).Last()).Length);
-                Assert.Equal(EnumObj.Communication.Normal, frm.Field<EnumObj.Communication>("CommStatus"));
-
-                Assert.True(Ui.WaitFor(() => frm.Field<EnumObj.Communication>("CommStatus") == EnumObj.Communication.fdsgyjh, 3000));
+                Assert.True(Ui.WaitFor(() => frm.Field<EnumObj.Communication>("CommStatus") == EnumObj.Communication.fdsgyjh, 20000));
                 Assert.Equal(3, refused);
+                Assert.Equal(new[] { 8, 8, 8 }, challengeLengths);
+                Assert.Equal(EnumObj.Communication.Normal, afterTwo);
                 var prBar = frm.Field<Control>("prBar");
-                Assert.True(Ui.WaitFor(() => !frm.Get<Control>("tableLayoutPanelLeft").Enabled));
+                // UiEnable disables the panels one Invoke at a time; the switch group comes after the left panel.
+                Assert.True(Ui.WaitFor(() => !frm.Get<Control>("tableLayoutPanelLeft").Enabled && !frm.Get<Control>("grpSwicthControl").Enabled));
                 Assert.Equal(LanguagePack.GetLanguageText(651.6), prBar.Text);
                 Assert.Equal(Color.Red, frm.Field<DevComponents.DotNetBar.Controls.ProgressBarX>("prBar").ChunkColor);
                 Assert.False(frm.Get<Control>("grpSwicthControl").Enabled);

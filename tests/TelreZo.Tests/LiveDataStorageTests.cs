@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
 using System.Linq;
@@ -21,6 +22,22 @@ namespace TelreZo.Tests
             return new AllaZo(name).GetDatas(0, ref end);
         }
 
+        /// <summary>
+        /// Silences the pack and waits until the monitoring has timed out and the UI timer has shown and
+        /// saved every row in hand: the clear buttons pump messages while they work, so a grid update or
+        /// a save of a running cycle could otherwise land in the middle of the click.
+        /// </summary>
+        private static void Settle(FrmMain frm, FakePack pack)
+        {
+            pack.Responder = request => null;
+            var toGrid = frm.Field<Queue<Dictionary<double, string>>>("_realRowsToListViewQue");
+            var toDb = frm.Field<Queue<Dictionary<double, string>>>("_realRowsToDataBaseQue");
+            var grid = frm.Get<DataGridView>("gridvwRealData");
+            var lblCount = frm.Get<Label>("lblHasRecordCount");
+            Assert.True(Ui.WaitFor(() => frm.Field<Communication>("CommStatus") == Communication.TimeOut
+                && toGrid.Count == 0 && toDb.Count == 0 && grid.RowCount == Count(lblCount), 30000));
+        }
+
         [Fact]
         public void AutomaticStorageSavesMonitoredRowsThatSaveExportsAndClearDrops()
         {
@@ -30,6 +47,8 @@ namespace TelreZo.Tests
             {
                 pack.Responder = RecordsPack.Monitor;
                 frm.Get<CheckBox>("chk_AutomaticStorage").Checked = true;
+                // Rows saved before the first cycle is shown go to this table; showing it starts a new one.
+                string first = frm.Field<string>("_autoSaveTableName");
                 frm.OpenPort(pack);
                 var lblCount = frm.Get<Label>("lblHasRecordCount");
                 var lblTable = frm.Get<Label>("lblSaveTbName");
@@ -68,14 +87,17 @@ namespace TelreZo.Tests
                 Assert.True(sheet.LastRowNum >= 2);
 
                 // Clear: the table is dropped, the count goes back to 0 and later rows go to a new table.
+                Settle(frm, pack);
                 frm.Call("BtnDbTbClear_Click", frm.Get<Button>("btnReSaveRealData"), EventArgs.Empty);
                 Assert.False(new AllaZo(table).HasData());
                 Assert.Equal("(0)", lblCount.Text);
                 Assert.Equal(0, frm.Get<DataGridView>("gridvwRealData").RowCount);
-                Assert.True(Ui.WaitFor(() => Count(lblCount) >= 1, 15000));
+                pack.Responder = RecordsPack.Monitor;
+                Assert.True(Ui.WaitFor(() => Count(lblCount) >= 1, 30000));
                 Assert.NotEqual(table, lblTable.Text);
                 Assert.True(new AllaZo(lblTable.Text).HasData());
-                new AllaZo().DeleteTableName(new[] { lblTable.Text }.ToList());
+                frm.Get<CheckBox>("chk_AutomaticStorage").Checked = false; // no later save brings the table back
+                new AllaZo().DeleteTableName(new[] { lblTable.Text, first }.ToList());
             }
         }
 
@@ -89,6 +111,7 @@ namespace TelreZo.Tests
                 pack.Responder = RecordsPack.Monitor;
                 frm.Call("SetAdminStatus", UserType.User1);
                 frm.Get<CheckBox>("chk_AutomaticStorage").Checked = true;
+                string first = frm.Field<string>("_autoSaveTableName");
                 frm.OpenPort(pack);
                 var grid = frm.Get<DataGridView>("gridvwRealData");
                 Assert.True(Ui.WaitFor(() => grid.RowCount >= 2, 15000));
@@ -122,12 +145,14 @@ namespace TelreZo.Tests
                 Assert.Equal("Regular", grid.Rows[0].DefaultCellStyle.Tag);
 
                 // Clear empties the grid only; the saved rows stay in their table.
+                Settle(frm, pack);
                 frm.Call("btn_ClearRealTimeData_Click", frm.Get<Button>("btn_ClearRealTimeData"), EventArgs.Empty);
                 Assert.Equal(0, grid.RowCount);
                 Assert.Equal(LanguagePack.GetLanguageText(660.1, "已清空"), frm.Get<Label>("lblMsgContent").Text);
                 string table = frm.Field<string>("_autoSaveTableName");
                 Assert.True(new AllaZo(table).HasData());
-                new AllaZo().DeleteTableName(new[] { table }.ToList());
+                frm.Get<CheckBox>("chk_AutomaticStorage").Checked = false;
+                new AllaZo().DeleteTableName(new[] { table, first }.ToList());
             }
         }
     }

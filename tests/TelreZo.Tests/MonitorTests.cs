@@ -27,16 +27,19 @@ namespace TelreZo.Tests
                 var answers = new MonitorPack();
                 pack.Responder = answers.Answer;
                 frm.Get<CheckBox>("chk_AutomaticStorage").Checked = true;
+                string first = frm.Field<string>("_autoSaveTableName"); // rows saved before the first pass is shown
                 try
                 {
                     frm.OpenPort(pack);
                     frm.SetField("_intervalFromChecked", 100);
                     var cell1 = frm.Get<TextBox>("cell_TextBox1");
                     string Text(string name) => frm.Get<Control>(name).Text;
-                    // The balance labels come last in ShowMonitorInfoToUi.
-                    Assert.True(Ui.WaitFor(() => Text("lblBalance3") == LanguagePack.GetLanguageText(599)));
-                    Assert.Equal(new byte[] { 0xC1, 0xC2, 0x42, 0x44 }, pack.Requests.Take(4).Select(FakePack.Cmd));
-                    Assert.All(pack.Requests, r => Assert.Equal(1, FakePack.Adr(r)));
+                    // The balance labels come last in ShowMonitorInfoToUi, from lblBalance8 down to lblBalance1.
+                    Assert.True(Ui.WaitFor(() => Text("lblBalance1") == LanguagePack.GetLanguageText(599), 20000));
+                    List<byte[]> requests;
+                    lock (pack.Requests) requests = pack.Requests.ToList(); // the pack's thread goes on adding
+                    Assert.Equal(new byte[] { 0xC1, 0xC2, 0x42, 0x44 }, requests.Take(4).Select(FakePack.Cmd));
+                    Assert.All(requests, r => Assert.Equal(1, FakePack.Adr(r)));
 
                     Assert.Equal(new[] { "3300", "3310", "3290", "3305", "--" }, Enumerable.Range(1, 5).Select(i => Text("cell_TextBox" + i)));
                     Assert.Equal(new[] { "3310", "2", "3290", "3", "20" }, new[] { "textBox14", "lblMaxVolCellNo", "textBox23", "lblMinVolCellNo", "txtVoltDiff" }.Select(Text));
@@ -55,7 +58,8 @@ namespace TelreZo.Tests
                     Assert.Equal(LanguagePack.GetLanguageText(119), Text("btnCharMos"));
                     Assert.Equal(new[] { 599, 600, 599, 600 }.Select(t => LanguagePack.GetLanguageText(t)), Enumerable.Range(1, 4).Select(i => Text("lblBalance" + i)));
                     var prBar = frm.Field<DevComponents.DotNetBar.Controls.ProgressBarX>("prBar");
-                    Assert.True(Ui.WaitFor(() => prBar.Text == LanguagePack.GetLanguageText(666)));
+                    // The status timer sets the text and then the colour, each through its own Invoke.
+                    Assert.True(Ui.WaitFor(() => prBar.Text == LanguagePack.GetLanguageText(666) && prBar.ChunkColor == Color.FromArgb(46, 197, 102)));
                     Assert.Equal(Color.FromArgb(46, 197, 102), prBar.ChunkColor);
 
                     var grid = frm.Get<DataGridView>("gridvwRealData");
@@ -65,12 +69,12 @@ namespace TelreZo.Tests
                         new[] { "602", "603", "604", "606.1", "10001", "628", "646" }.Select(c => row.Cells[c].Value as string));
 
                     answers.Packs[0].Cells[0] = 3350;
-                    Assert.True(Ui.WaitFor(() => cell1.Text == "3350" && Text("txtVoltDiff") == "60", 5000));
+                    Assert.True(Ui.WaitFor(() => cell1.Text == "3350" && Text("txtVoltDiff") == "60", 15000));
                 }
                 finally
                 {
                     frm.Get<CheckBox>("chk_AutomaticStorage").Checked = false;
-                    new AllaZo().DeleteTableName(new List<string> { frm.Field<string>("_autoSaveTableName") });
+                    new AllaZo().DeleteTableName(new List<string> { frm.Field<string>("_autoSaveTableName"), first });
                 }
             }
         }
@@ -93,6 +97,8 @@ namespace TelreZo.Tests
                 var pause = Task.Run(() => frm.MonitorPause());
                 Assert.True(Ui.WaitFor(() => pause.IsCompleted));
                 Assert.False(frm.IsMonitoring);
+                // A poll the cycle had begun to write as the pause came is let land before counting.
+                Ui.WaitFor(() => false, 300);
                 int sent = pack.Requests.Count;
                 Ui.WaitFor(() => false, 800);
                 Assert.Equal(sent, pack.Requests.Count);
@@ -142,8 +148,8 @@ namespace TelreZo.Tests
                 Assert.Equal(Color.Gainsboro, frm.Get<Button>("btnPack1").BackColor);
 
                 polling.Checked = true;
-                Assert.True(Ui.WaitFor(() => cell1.Text == "3300", 5000));
-                Assert.True(Ui.WaitFor(() => cell1.Text == "3400", 5000));
+                Assert.True(Ui.WaitFor(() => cell1.Text == "3300", 15000));
+                Assert.True(Ui.WaitFor(() => cell1.Text == "3400", 15000));
                 frm.Call("btnPack_Click", frm.Get<Button>("btnPack1"), EventArgs.Empty);
                 Assert.False(polling.Checked);
             }

@@ -50,9 +50,10 @@ namespace TelreZo.Tests
             var panel = frm.Field<TableLayoutPanel>("tableLayoutPanel31");
             icon.Tag = null;
             frm.Call(handler, frm.Field<Button>(button), EventArgs.Empty);
-            Assert.True(Ui.WaitFor(() => (frm.Icon() == "Ok" || frm.Icon() == "Warning") && !panel.Visible, 15000), handler + " did not finish");
+            // The parameter read alone takes over 10 s: each combo it fills holds the UI thread 200 ms.
+            Assert.True(Ui.WaitFor(() => (frm.Icon() == "Ok" || frm.Icon() == "Warning") && !panel.Visible, 60000), handler + " did not finish");
             // The command's worker resumes monitoring after the panel closes; the next command waits for that.
-            Ui.WaitFor(() => !frm.Field<bool>("IsMonitorPause") && !frm.Field<bool>("_isManualRequesting"), 3000);
+            Ui.WaitFor(() => !frm.Field<bool>("IsMonitorPause") && !frm.Field<bool>("_isManualRequesting"), 15000);
             return frm.Field<Label>("lblMsgContent").Text;
         }
 

@@ -56,7 +56,9 @@ namespace TelreZo.Tests
         /// <summary>
         /// The parameter combos' autocomplete (parameterCmbx_TextChanged) holds the UI thread for
         /// 200 ms after each change. Tests whose subject it is not hold it off with the flag the form
-        /// sets while a choice from the list is committed.
+        /// sets while a choice from the list is committed. (A read step fills up to six combos before
+        /// its request counts as answered, within 1.5 s: on a busy machine the held UI thread and the
+        /// pool threads waiting on it make steps time out and be sent again.)
         /// </summary>
         private static void HoldOffAutoComplete(FrmMain frm, bool holdOff) => frm.SetField("_isChangeCommitted", holdOff);
 
@@ -75,6 +77,7 @@ namespace TelreZo.Tests
             using (var pack = frm.OpenPack(r => FakePack.Reply(r, 0, ReadReplies[FakePack.Cmd(r)])))
             {
                 ShowParamsPage(frm);
+                HoldOffAutoComplete(frm, true);
                 frm.Get<ComboBox>("comboBox1").SelectedIndex = 3;
                 string msg = frm.Press("BtnParamsRead_Click", "btnParamsRead");
 
@@ -203,6 +206,7 @@ namespace TelreZo.Tests
             using (var frm = PackCommands.Start())
             using (var pack = frm.OpenPack(r => FakePack.Reply(r, FakePack.Cmd(r) == 0xD5 || FakePack.Cmd(r) == 0xF3 ? rtn : (byte)0, ReadReplies.TryGetValue(FakePack.Cmd(r), out var info) ? info : W(10000))))
             {
+                HoldOffAutoComplete(frm, true);
                 frm.Field<TextBox>("textBox2").Text = "2";
                 rtn = 4;
                 Assert.Equal(LanguagePack.GetLanguageText(18), frm.Press("button3_Click", "button3"));

@@ -28,6 +28,14 @@ namespace TelreZo.Tests
             }
         }
 
+        /// <summary>
+        /// The command's worker is done: it enables the button and focuses the box (each through an
+        /// Invoke) before it clears _isManualRequesting, until then a click is ignored, and then it
+        /// resumes the monitoring.
+        /// </summary>
+        private static bool Done(FrmMain frm, Button button) =>
+            button.Enabled && !frm.Field<bool>("_isManualRequesting") && !frm.Field<bool>("IsMonitorPause");
+
         private static FrmMain StartMonitoring(FakePack pack, FrmMain frm)
         {
             pack.Responder = AdminPack.Answers();
@@ -58,7 +66,7 @@ namespace TelreZo.Tests
                     txtBarcode.Text = code;
                     frm.Call("button48_Click", button48, EventArgs.Empty);
 
-                    Assert.True(Ui.WaitFor(() => txtBarcode.Text == "" && button48.Enabled));
+                    Assert.True(Ui.WaitFor(() => txtBarcode.Text == "" && Done(frm, button48)));
                     var sent = pack.Sent(0xC3);
                     Assert.Single(sent);
                     Assert.Equal(Encoding.ASCII.GetBytes(code.PadRight(20)), FakePack.Info(sent[0]));
@@ -99,7 +107,7 @@ namespace TelreZo.Tests
                     txtPksn.Text = sn;
                     frm.Call("btnPackSn_Click", btnPackSn, EventArgs.Empty);
 
-                    Assert.True(Ui.WaitFor(() => pack.Sent(0xC4).Count == 1 && btnPackSn.Enabled));
+                    Assert.True(Ui.WaitFor(() => pack.Sent(0xC4).Count == 1 && Done(frm, btnPackSn)));
                     Assert.Equal(Encoding.ASCII.GetBytes(sn.PadRight(20)), FakePack.Info(pack.Sent(0xC4)[0]));
                     Assert.Equal(sn, txtPksn.Text); // "Clear input" is off
                     Assert.True(new AllaZo().IsSnExist(sn, "P16S100A", SN_Type.PACK));
@@ -157,7 +165,7 @@ namespace TelreZo.Tests
                     for (int i = 1; i <= 2; i++)
                     {
                         frm.Call("button48_Click", button48, EventArgs.Empty);
-                        Assert.True(Ui.WaitFor(() => pack.Sent(0xC3).Count == i && button48.Enabled));
+                        Assert.True(Ui.WaitFor(() => pack.Sent(0xC3).Count == i && Done(frm, button48)));
                     }
                     Assert.Empty(pack.Sent(0xC4));
                 }

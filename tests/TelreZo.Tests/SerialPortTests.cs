@@ -44,7 +44,7 @@ namespace TelreZo.Tests
             Assert.True(dal.CommSetting(auto));
             try
             {
-                using (var frm = new FrmMain())
+                using (var frm = new FrmMain().QuietWhenDisposed())
                 using (var pack = new FakePack(frm))
                 {
                     pack.Responder = new MonitorPack().Answer;
@@ -52,7 +52,8 @@ namespace TelreZo.Tests
                     frm.Show();
                     CommonMethod.IsNeedSK = false;
                     var btn = frm.Get<Button>("btnOpenOrClose");
-                    Assert.True(Ui.WaitFor(() => btn.Text == LanguagePack.GetLanguageText(2, "关闭串口") && !frm.Field<bool>("IsConnectTrying"), 15000));
+                    // The machine's own ports, listed after the pack's, are tried first (up to 5 s each).
+                    Assert.True(Ui.WaitFor(() => btn.Text == LanguagePack.GetLanguageText(2, "关闭串口") && !frm.Field<bool>("IsConnectTrying"), 60000));
                     Assert.Equal(pack.PortName, frm.Field<SerialPort>("bms_SerialPort").PortName);
                     Assert.Equal(pack.PortName, frm.Get<ComboBox>("cmbPort").SelectedItem);
                     Assert.Equal(EnumObj.Communication.Normal, frm.Field<EnumObj.Communication>("CommStatus"));

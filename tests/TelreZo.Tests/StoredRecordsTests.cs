@@ -208,13 +208,14 @@ namespace TelreZo.Tests
                 frm.OpenPort(pack);
                 var status = frm.Get<Label>("lblTimeAutoWriteStatus");
 
-                Assert.True(Ui.WaitFor(() => status.Text == "√"));
+                // The first write comes after two UI timer passes (1.5 s apart); the mark's colour follows its text.
+                Assert.True(Ui.WaitFor(() => status.Text == "√" && status.ForeColor == System.Drawing.Color.Green, 30000));
                 Assert.Equal(System.Drawing.Color.Green, status.ForeColor);
                 var t = FakePack.Info(pack.Sent(0xB2).Single());
                 Assert.InRange((DateTime.Now - new DateTime(2000 + t[0], t[1], t[2], t[3], t[4], t[5])).TotalSeconds, -1, 15);
                 // Once written, monitoring goes on without writing again.
                 int polls = pack.Requests.Count;
-                Assert.True(Ui.WaitFor(() => pack.Requests.Count > polls + 4));
+                Assert.True(Ui.WaitFor(() => pack.Requests.Count > polls + 4, 20000));
                 Assert.Single(pack.Sent(0xB2));
             }
         }

@@ -37,7 +37,7 @@ namespace TelreZo.Tests
                     Assert.Equal((handler, 1, cmd, info), (handler, sent.Count, (int)FakePack.Cmd(sent[0]), (int)FakePack.Info(sent[0]).Single()));
                     Assert.Equal((handler, "Ok", LanguagePack.GetLanguageText(59)), (handler, frm.Icon(), msg));
                 }
-                Assert.True(Ui.WaitFor(() => !frm.Field<SerialPort>("bms_SerialPort").IsOpen, 3000));
+                Assert.True(Ui.WaitFor(() => !frm.Field<SerialPort>("bms_SerialPort").IsOpen, 15000));
                 Assert.Equal(LanguagePack.GetLanguageText(1), frm.Get<Button>("btnOpenOrClose").Text);
             }
         }

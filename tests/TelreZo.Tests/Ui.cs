@@ -25,12 +25,37 @@ namespace TelreZo.Tests
         /// </summary>
         public static FrmMain Start(bool behindHandshake = true)
         {
-            var frm = new FrmMain();
+            var frm = new FrmMain().QuietWhenDisposed();
             frm.Show();
             var combo = frm.Get<ComboBox>("parameterText_1");
             WaitFor(() => combo.Items.Count > 0, 20000);
             if (behindHandshake) CommonMethod.IsNeedSK = false;
             return frm;
+        }
+
+        /// <summary>
+        /// Makes the form stop what it leaves running once it is disposed (see Quiet), so a test's form
+        /// does not go on working beside the tests after it.
+        /// </summary>
+        public static FrmMain QuietWhenDisposed(this FrmMain frm)
+        {
+            frm.Disposed += (s, e) => frm.Quiet();
+            return frm;
+        }
+
+        /// <summary>
+        /// Ends the form's monitoring and its five one-shot System.Threading timers, which Dispose leaves
+        /// running: each callback re-arms its timer through its field, so an idle timer put in the field
+        /// ends the chain. Without this every disposed form keeps polling, retrying its closed port and
+        /// taking CPU from the tests after it (about 1.5% of a core each).
+        /// </summary>
+        public static void Quiet(this FrmMain frm)
+        {
+            frm.HasMonitorStart = false;
+            frm.SetField("IsPortOpen", false);
+            foreach (var timer in new[] { "_clockTimer", "_analysisTimer", "_uiShowTimer", "_progressBarTimer", "_atuoSendTimer" })
+                frm.SetField(timer, new System.Threading.Timer(_ => { }));
+            frm.MonitorPause_Event.Set();
         }
 
         /// <summary>Opens the pack's port through the form's own open button.</summary>
