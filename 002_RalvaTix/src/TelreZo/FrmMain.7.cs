@@ -849,15 +849,16 @@ namespace TelreZo
         /// </summary>
         private void StorageReadPauseOrContinue()
         {
-            // When paused, the first branch resumes: it pauses monitoring, sets the read flag and
-            // then releases the waiting reader through the event.
+            // When paused, the first branch resumes: it pauses monitoring, sets the read flag,
+            // clears the pause flag and only then releases the waiting reader through the event
+            // (a reader released first still sees the pause and sends its request over and over).
             if (IsStorageReadPaused)
             {
                 MonitorPause();
                 SetGroupBox15Enabled(false);
                 _isStoreReading = true;
-                Event_StorageReadPause.Set();
                 IsStorageReadPaused = false;
+                Event_StorageReadPause.Set();
                 LanguagePack.GetLanguageText(596, "暂停", btnStorePause);
             }
             else
