@@ -31,8 +31,8 @@ namespace TelreZo.Tests
 
         /// <summary>
         /// Auto-connect: with the setting IsAutoConnected (chkAutoConnect, saved in Upper.db) the start-up
-        /// thread of Form1_Load runs TryConnected, which opens each listed port in turn, starts monitoring and
-        /// keeps the first port whose pack answers. (btnTryConnect has no handler in the built code.)
+        /// thread of Form1_Load runs TryConnected, which opens each listed port in turn (last first), starts
+        /// monitoring and keeps the first port whose pack answers. (btnTryConnect has no handler in the built code.)
         /// </summary>
         [Fact]
         public void AutoConnectFindsThePortWhosePackAnswers()
@@ -48,11 +48,14 @@ namespace TelreZo.Tests
                 using (var pack = new FakePack(frm))
                 {
                     pack.Responder = new MonitorPack().Answer;
-                    frm.Get<ComboBox>("cmbPort").Items.Add(pack.PortName);
+                    // The machine's own ports are listed first, so the start-up adds none after the pack's
+                    // and TryConnected, which tries the last port first, never opens one (here ttyS0 is the console).
+                    var ports = frm.Get<ComboBox>("cmbPort");
+                    ports.Items.AddRange(SerialPort.GetPortNames());
+                    ports.Items.Add(pack.PortName);
                     frm.Show();
                     CommonMethod.IsNeedSK = false;
                     var btn = frm.Get<Button>("btnOpenOrClose");
-                    // The machine's own ports, listed after the pack's, are tried first (up to 5 s each).
                     Assert.True(Ui.WaitFor(() => btn.Text == LanguagePack.GetLanguageText(2, "关闭串口") && !frm.Field<bool>("IsConnectTrying"), 60000));
                     Assert.Equal(pack.PortName, frm.Field<SerialPort>("bms_SerialPort").PortName);
                     Assert.Equal(pack.PortName, frm.Get<ComboBox>("cmbPort").SelectedItem);
