@@ -8,7 +8,7 @@ namespace TelreZo.Tests
 {
     /// <summary>
     /// Test support for the switch, parameter and calibration jobs: a pack that answers the form's
-    /// requests, a click that waits for the form's message panel, and an answer to modal dialogs.
+    /// requests and a click that waits for the form's message panel.
     /// </summary>
     internal static class PackCommands
     {
@@ -64,43 +64,5 @@ namespace TelreZo.Tests
 
         public static byte[] Cat(params object[] parts) =>
             parts.SelectMany(p => p is byte[] bytes ? bytes : new[] { Convert.ToByte(p) }).ToArray();
-    }
-
-    /// <summary>
-    /// Answers the modal dialogs the form opens while it lives: a file dialog gets Path typed in as
-    /// its file name and its Open/Save button pressed, any other dialog is closed. The texts of
-    /// the dialogs are kept in Seen.
-    /// </summary>
-    internal sealed class DialogAnswer : IDisposable
-    {
-        private readonly Timer _timer = new Timer { Interval = 100 };
-        public string Path;
-        public readonly List<string> Seen = new List<string>();
-
-        public DialogAnswer(Form main)
-        {
-            _timer.Tick += (s, e) =>
-            {
-                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != main && f.Visible);
-                if (dialog == null) return;
-                Seen.Add(dialog.Text + "|" + string.Join("|", All(dialog).OfType<Label>().Select(l => l.Text)));
-                var fileName = All(dialog).FirstOrDefault(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("*."));
-                var ok = All(dialog).OfType<Button>().FirstOrDefault(b => b.Visible && (b.Text == "Open" || b.Text == "Save"));
-                if (fileName != null && ok != null && Path != null)
-                {
-                    fileName.Text = Path;
-                    ok.PerformClick();
-                }
-                else
-                {
-                    dialog.Close();
-                }
-            };
-            _timer.Start();
-        }
-
-        private static IEnumerable<Control> All(Control c) => c.Controls.Cast<Control>().SelectMany(k => new[] { k }.Concat(All(k)));
-
-        public void Dispose() => _timer.Dispose();
     }
 }

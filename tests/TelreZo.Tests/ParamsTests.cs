@@ -113,7 +113,7 @@ namespace TelreZo.Tests
             try
             {
                 using (var frm = PackCommands.Start())
-                using (var dialogs = new DialogAnswer(frm) { Path = path })
+                using (var dialogs = new Dialogs(frm) { FileName = path })
                 {
                     ShowParamsPage(frm);
                     ChooseFirstItems(frm);
@@ -173,7 +173,7 @@ namespace TelreZo.Tests
         public void RangeCheckMarksEachBadFieldAndStopsTheExport()
         {
             using (var frm = PackCommands.Start())
-            using (var dialogs = new DialogAnswer(frm))
+            using (var dialogs = new Dialogs(frm))
             {
                 ShowParamsPage(frm);
                 ChooseFirstItems(frm);
@@ -245,7 +245,7 @@ namespace TelreZo.Tests
         public void EmptyFieldsAreRefusedBeforeSending()
         {
             using (var frm = PackCommands.Start())
-            using (var dialogs = new DialogAnswer(frm))
+            using (var dialogs = new Dialogs(frm))
             using (var pack = frm.OpenPack(r => FakePack.Reply(r)))
             {
                 Assert.Equal(LanguagePack.GetLanguageText(598), frm.Press("btnStartCurrentSet_Click", "btnStartCurrentSet"));

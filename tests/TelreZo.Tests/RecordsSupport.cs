@@ -114,7 +114,7 @@ namespace TelreZo.Tests
     /// <summary>
     /// Test support: answers the modal dialogs the form opens, from a timer on the UI thread (it ticks
     /// inside their modal loops). A file dialog gets FileName typed in and Save/Open pressed, FrmAsk
-    /// gets the button of AskResult, FrmSaveData gets its Save button pressed once.
+    /// gets the button of AskResult, FrmSaveData gets its Save button pressed once, FrmMsg is closed.
     /// </summary>
     internal sealed class Dialogs : IDisposable
     {
@@ -132,7 +132,14 @@ namespace TelreZo.Tests
                 {
                     var ask = dialog as FrmAsk;
                     var save = dialog as FrmSaveData;
-                    if (ask != null)
+                    var msg = dialog as FrmMsg;
+                    if (msg != null)
+                    {
+                        _done.Add(msg);
+                        Seen.Add(msg.Msg);
+                        msg.Close();
+                    }
+                    else if (ask != null)
                     {
                         _done.Add(ask);
                         Seen.Add(ask.Msg);
