@@ -93,8 +93,8 @@ namespace TelreZo.Tests
                 Assert.Equal("(0)", lblCount.Text);
                 Assert.Equal(0, frm.Get<DataGridView>("gridvwRealData").RowCount);
                 pack.Responder = RecordsPack.Monitor;
-                Assert.True(Ui.WaitFor(() => Count(lblCount) >= 1, 30000));
-                Assert.NotEqual(table, lblTable.Text);
+                // The count is shown before the table's name.
+                Assert.True(Ui.WaitFor(() => Count(lblCount) >= 1 && lblTable.Text != table, 30000));
                 Assert.True(new AllaZo(lblTable.Text).HasData());
                 frm.Get<CheckBox>("chk_AutomaticStorage").Checked = false; // no later save brings the table back
                 new AllaZo().DeleteTableName(new[] { lblTable.Text, first }.ToList());

@@ -41,7 +41,7 @@ namespace TelreZo.Tests
             var first = dal.GetUpdateSetting();
             var auto = dal.GetUpdateSetting();
             auto.IsAutoConnected = 1;
-            Assert.True(dal.CommSetting(auto));
+            Assert.True(Ui.WaitFor(() => dal.CommSetting(auto), 30000));
             try
             {
                 using (var frm = new FrmMain().QuietWhenDisposed())
@@ -66,7 +66,9 @@ namespace TelreZo.Tests
             }
             finally
             {
-                dal.CommSetting(first);
+                // A write to Upper.db fails while another connection holds it, so the setting is put back until
+                // it takes: left on, every later form would start by trying the machine's ports.
+                Assert.True(Ui.WaitFor(() => dal.CommSetting(first), 30000));
             }
         }
     }

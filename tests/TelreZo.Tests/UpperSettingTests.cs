@@ -50,8 +50,7 @@ namespace TelreZo.Tests
                 }
                 finally
                 {
-                    dal.CommSetting(first);
-                    dal.LanguageSetting(first.DefaultLanguage);
+                    Assert.True(Ui.WaitFor(() => dal.CommSetting(first) && dal.LanguageSetting(first.DefaultLanguage), 30000));
                     frm.Call("LoadUpperSetting");
                 }
             }
