@@ -5,6 +5,9 @@ using System.Linq;
 using Xunit;
 using ZenriRen;
 
+// All classes share Upper.db, and Mono crashed (SIGSEGV in class loading) with test classes run side by side.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace LorroRix.Tests
 {
     /// <summary>The settings database Config/UpperDB/Upper.db as shipped with the program.</summary>
