@@ -74,13 +74,12 @@ namespace RalvaTix.ViewModel
                 // replaced, so nothing is saved or shown then.
                 if (value >= 0)
                 {
-                    // The protocol index is saved before the name is resolved, so
-                    // UpdateSettingParameters sees the new index. UpdateProtocalName then maps the
-                    // index to a name within the current link's enum.
+                    // The protocol index is saved, then UpdateProtocalName maps it to a name within
+                    // the current link's enum, so UpdateSettingParameters builds the new protocol's tables.
                     ConfigManager.SysConfig.Protocal = value;
                     ConfigManager.Save(false);
-                    ConfigManager.UpdateSettingParameters();
                     UpdateProtocalName(value);
+                    ConfigManager.UpdateSettingParameters();
                     // Rebuilds the pack data with the same pack count so that no values parsed
                     // under the old protocol stay on screen.
                     BMSInstance.InitPACKS(BMSInstance.PACKNum);

@@ -386,9 +386,10 @@ namespace RalvaTix.Protocals.ModbusProtocal
                 // 35, ambient at 36.
                 buffer = master.ReadHoldingRegisters(BMSInstance.Adr, 0, 0x25);
 
-                // Resets the communication counter only after a successful read; a timeout throws
-                // before this line.
+                // Resets the communication counter and marks a frame received (the watchdog then
+                // reports RUNNING) only after a successful read; a timeout throws before this line.
                 manager.communication = 0;
+                manager.CommIndex = true;
                 // Current and voltage are hundredths, read as unsigned. For example, 1234 becomes
                 // 12.34.
                 BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SelectCurrent = buffer[0] / 100.0;

@@ -436,8 +436,10 @@ namespace RalvaTix.Protocals.ModbusProtocal
                 // alarm, protection and fault bits, 15..30 up to 16 cell voltages, 31..34 four
                 // temperature sensors, 35 the MOS temperature and 36 the ambient temperature.
                 buffer = master.ReadHoldingRegisters(BMSInstance.Adr, 0x00, 37);
-                // Clears the communication failure count once a read succeeds.
+                // Clears the communication failure count and marks a frame received (the watchdog
+                // then reports RUNNING) once a read succeeds.
                 taskManager.communication = 0;
+                taskManager.CommIndex = true;
                 // Current and total voltage are reported in hundredths: 5312 becomes 53.12.
                 BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SelectCurrent = ((double)buffer[0] / 100);
                 BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].AllVoltage = ((double)buffer[1] / 100);
