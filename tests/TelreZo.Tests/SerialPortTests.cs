@@ -32,7 +32,7 @@ namespace TelreZo.Tests
         /// <summary>
         /// Auto-connect: with the setting IsAutoConnected (chkAutoConnect, saved in Upper.db) the start-up
         /// thread of Form1_Load runs TryConnected, which opens each listed port in turn (last first), starts
-        /// monitoring and keeps the first port whose pack answers. (btnTryConnect has no handler in the built code.)
+        /// monitoring and keeps the first port whose pack answers. Connect (btnTryConnect) runs the same search.
         /// </summary>
         [Fact]
         public void AutoConnectFindsThePortWhosePackAnswers()
@@ -69,6 +69,32 @@ namespace TelreZo.Tests
                 // A write to Upper.db fails while another connection holds it, so the setting is put back until
                 // it takes: left on, every later form would start by trying the machine's ports.
                 Assert.True(Ui.WaitFor(() => dal.CommSetting(first), 30000));
+            }
+        }
+
+        /// <summary>
+        /// Connect (btnTryConnect, home page) runs TryConnected off the UI thread: the pack's port is found and
+        /// monitoring starts on it.
+        /// </summary>
+        [Fact]
+        public void ConnectButtonFindsThePortWhosePackAnswers()
+        {
+            using (var frm = new FrmMain().QuietWhenDisposed())
+            using (var pack = new FakePack(frm))
+            {
+                pack.Responder = new MonitorPack().Answer;
+                // As above: the machine's ports first, so the search, which tries the last port first, stops at the pack's.
+                var ports = frm.Get<ComboBox>("cmbPort");
+                ports.Items.AddRange(SerialPort.GetPortNames());
+                ports.Items.Add(pack.PortName);
+                frm.Show();
+                CommonMethod.IsNeedSK = false;
+                frm.Get<Button>("btnTryConnect").PerformClick();
+                var btn = frm.Get<Button>("btnOpenOrClose");
+                Assert.True(Ui.WaitFor(() => btn.Text == LanguagePack.GetLanguageText(2, "关闭串口") && !frm.Field<bool>("IsConnectTrying"), 60000));
+                Assert.Equal(pack.PortName, frm.Field<SerialPort>("bms_SerialPort").PortName);
+                Assert.True(frm.IsMonitoring);
+                Assert.NotEmpty(pack.Sent(0x44));
             }
         }
     }

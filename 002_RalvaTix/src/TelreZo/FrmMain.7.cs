@@ -639,6 +639,18 @@ namespace TelreZo
             ThreadPool.QueueUserWorkItem(delegate (object _) { StartOrStopListen(true); });
         }
 
+        /// <summary>
+        /// 尝试连接
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void btnTryConnect_Click(object sender, EventArgs e)
+        {
+            // The port search waits for replies, so it runs off the UI thread, as the auto-connect
+            // of Form1_Load does.
+            ThreadPool.QueueUserWorkItem(delegate (object _) { TryConnected(); });
+        }
+
 
         private bool OpenOrClosePort(bool toOpen, bool isShowMsg)
         {

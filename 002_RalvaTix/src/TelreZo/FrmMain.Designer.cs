@@ -729,6 +729,7 @@ namespace TelreZo
             this.btnTryConnect.Size = new System.Drawing.Size(100, 27);
             this.btnTryConnect.UseVisualStyleBackColor = true;
             this.btnTryConnect.Text = "Connect";
+            this.btnTryConnect.Click += new System.EventHandler(this.btnTryConnect_Click);
             // 
             // picLanguage
             // 
