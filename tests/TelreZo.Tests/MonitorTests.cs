@@ -110,6 +110,35 @@ namespace TelreZo.Tests
         }
 
         /// <summary>
+        /// The Monitor box (chkIsMonitor, shown after a User1 login) sets IsShowMonitor, which IsMonitoring reads:
+        /// cleared, the cycle stops polling; ticked, it polls again.
+        /// </summary>
+        [Fact]
+        public void MonitorBoxStopsAndResumesThePolling()
+        {
+            using (var frm = Ui.Start())
+            using (var pack = new FakePack(frm))
+            {
+                pack.Responder = new MonitorPack().Answer;
+                frm.OpenPort(pack);
+                frm.SetField("_intervalFromChecked", 100);
+                frm.Call("SetAdminStatus", EnumObj.UserType.User1);
+                Assert.True(Ui.WaitFor(() => pack.Sent(0x44).Count > 1));
+
+                var box = frm.Get<CheckBox>("chkIsMonitor");
+                box.Checked = false;
+                Assert.False(frm.IsMonitoring);
+                Ui.WaitFor(() => false, 300); // a poll already being written lands
+                int sent = pack.Requests.Count;
+                Ui.WaitFor(() => false, 800);
+                Assert.Equal(sent, pack.Requests.Count);
+
+                box.Checked = true;
+                Assert.True(Ui.WaitFor(() => pack.Requests.Count > sent + 1));
+            }
+        }
+
+        /// <summary>
         /// The Pack list chooses the pack the cycle asks for (the frame address); FF asks all packs, shows
         /// pack 1 and their count, and lets btnPack1…15 choose the pack shown. The 轮播 box (chkPolling)
         /// shows the packs in turn; a pack button stops that.

@@ -2131,6 +2131,7 @@ namespace TelreZo
             this.chkIsMonitor.Text = "Monitor";
             this.chkIsMonitor.Checked = true;
             this.chkIsMonitor.Visible = false;
+            this.chkIsMonitor.CheckedChanged += new System.EventHandler(this.chkIsMonitor_CheckedChanged);
             // 
             // btn_ClearRealTimeData
             // 

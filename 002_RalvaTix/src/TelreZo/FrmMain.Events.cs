@@ -469,6 +469,16 @@ namespace TelreZo
         }
 
         /// <summary>
+        /// 是否监控
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void chkIsMonitor_CheckedChanged(object sender, EventArgs e)
+        {
+            IsShowMonitor = chkIsMonitor.Checked;
+        }
+
+        /// <summary>
         /// 实时数据查询标红
         /// </summary>
         private void gridvwRealData_CellDoubleClick(object sender, DataGridViewCellEventArgs e)
