@@ -54,6 +54,9 @@ namespace TelreZo.Tests
                     Assert.Equal(LanguagePack.GetLanguageText(152), Text("txtProtected"));
                     Assert.Equal(LanguagePack.GetLanguageText(167), Text("txtFault"));
                     Assert.Equal(LanguagePack.GetLanguageText(160), Text("txtWarnig"));
+                    // The three boxes lie below the room the temperature panel grows into, so they stay in sight.
+                    Assert.False(frm.Get<Control>("tlpPackAlarm").Bounds.IntersectsWith(frm.Get<Control>("tableLayoutPanel2").Bounds));
+                    Assert.All(new[] { "txtWarnig", "txtProtected", "txtFault" }, n => Assert.True(frm.Get<Control>(n).Visible));
                     Assert.Equal(Color.Blue, frm.Get<Label>("lblCharMos").ForeColor);
                     Assert.Equal(LanguagePack.GetLanguageText(119), Text("btnCharMos"));
                     Assert.Equal(new[] { 599, 600, 599, 600 }.Select(t => LanguagePack.GetLanguageText(t)), Enumerable.Range(1, 4).Select(i => Text("lblBalance" + i)));

@@ -1976,7 +1976,7 @@ namespace TelreZo
             this.tlpPackAlarm.Controls.Add(this.txtProtected, 1, 1);
             this.tlpPackAlarm.Controls.Add(this.lblCapFault, 0, 2);
             this.tlpPackAlarm.Controls.Add(this.txtFault, 1, 2);
-            this.tlpPackAlarm.Location = new System.Drawing.Point(6, 491);
+            this.tlpPackAlarm.Location = new System.Drawing.Point(6, 606);
             this.tlpPackAlarm.Name = "tlpPackAlarm";
             this.tlpPackAlarm.Size = new System.Drawing.Size(372, 87);
             // 
