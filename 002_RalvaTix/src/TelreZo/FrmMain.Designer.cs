@@ -4300,7 +4300,7 @@ namespace TelreZo
             this.tbpnlSysSetting.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 181F));
             this.tbpnlSysSetting.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 150F));
             this.tbpnlSysSetting.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 154F));
-            this.tbpnlSysSetting.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 146F));
+            this.tbpnlSysSetting.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 173F));
             this.tbpnlSysSetting.Controls.Add(this.groupBox34, 0, 0);
             this.tbpnlSysSetting.Controls.Add(this.grpbxSetting, 1, 0);
             this.tbpnlSysSetting.Controls.Add(this.groupBox3, 2, 0);
@@ -4314,7 +4314,7 @@ namespace TelreZo
             this.tbpnlSysSetting.Controls.Add(this.groupBox22, 1, 3);
             this.tbpnlSysSetting.Location = new System.Drawing.Point(6, 6);
             this.tbpnlSysSetting.Name = "tbpnlSysSetting";
-            this.tbpnlSysSetting.Size = new System.Drawing.Size(1008, 631);
+            this.tbpnlSysSetting.Size = new System.Drawing.Size(1008, 658);
             // 
             // groupBox34
             // 
@@ -4432,9 +4432,6 @@ namespace TelreZo
             // 
             // grpbxSetting
             // 
-            this.grpbxSetting.Controls.Add(this.chkAutoClearInput);
-            this.grpbxSetting.Controls.Add(this.chkIsBmsNotRepeat);
-            this.grpbxSetting.Controls.Add(this.chkPackSnNoRepeat);
             this.grpbxSetting.Name = "grpbxSetting";
             this.grpbxSetting.Size = new System.Drawing.Size(330, 105);
             this.grpbxSetting.Text = "Settings";
@@ -4442,21 +4439,21 @@ namespace TelreZo
             // 
             // chkAutoClearInput
             // 
-            this.chkAutoClearInput.Location = new System.Drawing.Point(6, 20);
+            this.chkAutoClearInput.Location = new System.Drawing.Point(6, 136);
             this.chkAutoClearInput.Name = "chkAutoClearInput";
             this.chkAutoClearInput.Size = new System.Drawing.Size(109, 23);
             this.chkAutoClearInput.Text = "Clear input";
             // 
             // chkIsBmsNotRepeat
             // 
-            this.chkIsBmsNotRepeat.Location = new System.Drawing.Point(6, 47);
+            this.chkIsBmsNotRepeat.Location = new System.Drawing.Point(87, 49);
             this.chkIsBmsNotRepeat.Name = "chkIsBmsNotRepeat";
             this.chkIsBmsNotRepeat.Size = new System.Drawing.Size(151, 23);
             this.chkIsBmsNotRepeat.Text = "BMS S/N no repeat";
             // 
             // chkPackSnNoRepeat
             // 
-            this.chkPackSnNoRepeat.Location = new System.Drawing.Point(6, 74);
+            this.chkPackSnNoRepeat.Location = new System.Drawing.Point(133, 107);
             this.chkPackSnNoRepeat.Name = "chkPackSnNoRepeat";
             this.chkPackSnNoRepeat.Size = new System.Drawing.Size(158, 23);
             this.chkPackSnNoRepeat.Text = "Pack S/N no repeat";
@@ -5054,8 +5051,11 @@ namespace TelreZo
             this.groupBox21.Controls.Add(this.cmbxPksn);
             this.groupBox21.Controls.Add(this.btnPackSn);
             this.groupBox21.Controls.Add(this.lblPkLength);
+            this.groupBox21.Controls.Add(this.chkIsBmsNotRepeat);
+            this.groupBox21.Controls.Add(this.chkPackSnNoRepeat);
+            this.groupBox21.Controls.Add(this.chkAutoClearInput);
             this.groupBox21.Name = "groupBox21";
-            this.groupBox21.Size = new System.Drawing.Size(330, 140);
+            this.groupBox21.Size = new System.Drawing.Size(330, 167);
             this.groupBox21.Text = "S/N";
             // 
             // label144
