@@ -1,7 +1,11 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
+using System.IO;
 using System.IO.Ports;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -47,6 +51,44 @@ namespace TelreZo.Tests
             Assert.NotEqual("", LanguagePack.GetLanguageText(600));
             Assert.Equal(LanguagePack.GetLanguageText(600), frm.Controls.Find("lblBalance1", true).Single().Text);
             Assert.All(tabs.TabPages.Cast<TabPage>(), p => Assert.False(string.IsNullOrEmpty(p.Text)));
+        }
+
+        /// <summary>Mono's runtime call behind Environment.GetCommandLineArgs, which sets the process's arguments.</summary>
+        [DllImport("__Internal")]
+        private static extern int mono_runtime_set_main_args(int argc, string[] argv);
+
+        /// <summary>
+        /// The four boxes UIinit reads (clear input, no repeat BMS/pack SN, clock auto write) are kept in
+        /// TelreZo.exe.config: SaveAppSetting saves a change into the file beside Application.ExecutablePath, and
+        /// the next start reads it through ConfigurationManager.AppSettings. In the test host neither is that file:
+        /// under Mono ExecutablePath is the process's first argument (testhost.net48.exe), and AppSettings reads
+        /// the test assembly's config, once (Mono's RefreshSection does not read it again). So TelreZo.exe is made
+        /// the first argument, and the next start's AppSettings come from TelreZo.exe.config, as a new process of
+        /// the program reads them.
+        /// </summary>
+        [Fact]
+        public void ATickedBoxIsTickedAtTheNextStart()
+        {
+            string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TelreZo.exe");
+            byte[] config = File.ReadAllBytes(exe + ".config");
+            string[] args = Environment.GetCommandLineArgs();
+            var system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            var read = system.Field<object>("cfg");
+            mono_runtime_set_main_args(1, new[] { exe });
+            try
+            {
+                using (var frm = Ui.Start())
+                    frm.Get<CheckBox>("chkAutoClearInput").Checked = true;
+                system.SetField("cfg", ConfigurationManager.OpenExeConfiguration(exe));
+                using (var frm = Ui.Start())
+                    Assert.True(frm.Get<CheckBox>("chkAutoClearInput").Checked);
+            }
+            finally
+            {
+                system.SetField("cfg", read);
+                mono_runtime_set_main_args(args.Length, args);
+                File.WriteAllBytes(exe + ".config", config);
+            }
         }
     }
 }

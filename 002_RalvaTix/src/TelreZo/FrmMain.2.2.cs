@@ -721,6 +721,15 @@ namespace TelreZo
             }
         }
         /// <summary>
+        /// 系统设置里的复选框: each box is saved under the key UIinit reads it back from ("1" ticked).
+        /// </summary>
+        private void chkAppSetting_CheckedChanged(object sender, EventArgs e)
+        {
+            var chk = (CheckBox)sender;
+            var key = chk == chkBmsTimeAutoWrite ? "AutoWriteTime" : chk == chkAutoClearInput ? "ClearInput" : chk == chkIsBmsNotRepeat ? "BmsNotRepeat" : "PkSnNoRepeat";
+            SaveAppSetting(key, chk.Checked ? "1" : "0");
+        }
+        /// <summary>
         /// 默认选择项
         /// </summary>
         private void UIinit()

@@ -2369,6 +2369,7 @@ namespace TelreZo
             this.chkBmsTimeAutoWrite.Name = "chkBmsTimeAutoWrite";
             this.chkBmsTimeAutoWrite.Size = new System.Drawing.Size(165, 23);
             this.chkBmsTimeAutoWrite.Text = "Auto write BMS time";
+            this.chkBmsTimeAutoWrite.CheckedChanged += new System.EventHandler(this.chkAppSetting_CheckedChanged);
             // 
             // lblTimeAutoWriteStatus
             // 
@@ -4443,6 +4444,7 @@ namespace TelreZo
             this.chkAutoClearInput.Name = "chkAutoClearInput";
             this.chkAutoClearInput.Size = new System.Drawing.Size(109, 23);
             this.chkAutoClearInput.Text = "Clear input";
+            this.chkAutoClearInput.CheckedChanged += new System.EventHandler(this.chkAppSetting_CheckedChanged);
             // 
             // chkIsBmsNotRepeat
             // 
@@ -4450,6 +4452,7 @@ namespace TelreZo
             this.chkIsBmsNotRepeat.Name = "chkIsBmsNotRepeat";
             this.chkIsBmsNotRepeat.Size = new System.Drawing.Size(151, 23);
             this.chkIsBmsNotRepeat.Text = "BMS S/N no repeat";
+            this.chkIsBmsNotRepeat.CheckedChanged += new System.EventHandler(this.chkAppSetting_CheckedChanged);
             // 
             // chkPackSnNoRepeat
             // 
@@ -4457,6 +4460,7 @@ namespace TelreZo
             this.chkPackSnNoRepeat.Name = "chkPackSnNoRepeat";
             this.chkPackSnNoRepeat.Size = new System.Drawing.Size(158, 23);
             this.chkPackSnNoRepeat.Text = "Pack S/N no repeat";
+            this.chkPackSnNoRepeat.CheckedChanged += new System.EventHandler(this.chkAppSetting_CheckedChanged);
             // 
             // groupBox3
             // 
