@@ -117,7 +117,9 @@ namespace TelreZo.Tests
                 Assert.True(Ui.WaitFor(() => grid.RowCount >= 2, 15000));
                 Assert.Equal(LanguagePack.GetLanguageText(601), grid.Columns[0].HeaderText);
                 Assert.Equal("13.220", grid.Rows[0].Cells[3].Value);
-                Assert.True(grid.Rows[grid.RowCount - 1].Selected); // "select last row" is on from the start
+                // "select last row" is on from the start (waited for: in one run under load the newest row was not yet
+                // selected when this was checked)
+                Assert.True(Ui.WaitFor(() => grid.Rows[grid.RowCount - 1].Selected));
 
                 // Double-click marks the cell blue and the rest of its row orange.
                 frm.Call("gridvwRealData_CellDoubleClick", grid, new DataGridViewCellEventArgs(3, 0));
