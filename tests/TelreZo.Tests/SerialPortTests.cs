@@ -44,25 +44,7 @@ namespace TelreZo.Tests
             Assert.True(Ui.WaitFor(() => dal.CommSetting(auto), 30000));
             try
             {
-                using (var frm = new FrmMain().QuietWhenDisposed())
-                using (var pack = new FakePack(frm))
-                {
-                    pack.Responder = new MonitorPack().Answer;
-                    // The machine's own ports are listed first, so the start-up adds none after the pack's
-                    // and TryConnected, which tries the last port first, never opens one (here ttyS0 is the console).
-                    var ports = frm.Get<ComboBox>("cmbPort");
-                    ports.Items.AddRange(SerialPort.GetPortNames());
-                    ports.Items.Add(pack.PortName);
-                    frm.Show();
-                    CommonMethod.IsNeedSK = false;
-                    var btn = frm.Get<Button>("btnOpenOrClose");
-                    Assert.True(Ui.WaitFor(() => btn.Text == LanguagePack.GetLanguageText(2, "关闭串口") && !frm.Field<bool>("IsConnectTrying"), 60000));
-                    Assert.Equal(pack.PortName, frm.Field<SerialPort>("bms_SerialPort").PortName);
-                    Assert.Equal(pack.PortName, frm.Get<ComboBox>("cmbPort").SelectedItem);
-                    Assert.Equal(EnumObj.Communication.Normal, frm.Field<EnumObj.Communication>("CommStatus"));
-                    Assert.True(frm.IsMonitoring);
-                    Assert.NotEmpty(pack.Sent(0x44));
-                }
+                SearchFindsThePacksPort(frm => { });
             }
             finally
             {
@@ -79,20 +61,32 @@ namespace TelreZo.Tests
         [Fact]
         public void ConnectButtonFindsThePortWhosePackAnswers()
         {
+            SearchFindsThePacksPort(frm => frm.Get<Button>("btnTryConnect").PerformClick());
+        }
+
+        /// <summary>
+        /// Starts a form with the pack's port listed, runs start (after Form1_Load) and waits for TryConnected to
+        /// find the pack's port and monitor it.
+        /// </summary>
+        private static void SearchFindsThePacksPort(Action<FrmMain> start)
+        {
             using (var frm = new FrmMain().QuietWhenDisposed())
             using (var pack = new FakePack(frm))
             {
                 pack.Responder = new MonitorPack().Answer;
-                // As above: the machine's ports first, so the search, which tries the last port first, stops at the pack's.
+                // The machine's own ports are listed first, so the start-up adds none after the pack's
+                // and TryConnected, which tries the last port first, never opens one (here ttyS0 is the console).
                 var ports = frm.Get<ComboBox>("cmbPort");
                 ports.Items.AddRange(SerialPort.GetPortNames());
                 ports.Items.Add(pack.PortName);
                 frm.Show();
                 CommonMethod.IsNeedSK = false;
-                frm.Get<Button>("btnTryConnect").PerformClick();
+                start(frm);
                 var btn = frm.Get<Button>("btnOpenOrClose");
                 Assert.True(Ui.WaitFor(() => btn.Text == LanguagePack.GetLanguageText(2, "关闭串口") && !frm.Field<bool>("IsConnectTrying"), 60000));
                 Assert.Equal(pack.PortName, frm.Field<SerialPort>("bms_SerialPort").PortName);
+                Assert.Equal(pack.PortName, frm.Get<ComboBox>("cmbPort").SelectedItem);
+                Assert.Equal(EnumObj.Communication.Normal, frm.Field<EnumObj.Communication>("CommStatus"));
                 Assert.True(frm.IsMonitoring);
                 Assert.NotEmpty(pack.Sent(0x44));
             }
