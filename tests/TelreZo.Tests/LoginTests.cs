@@ -4,6 +4,7 @@ using System.Linq;
 using System.Windows.Forms;
 using LorroRix;
 using Xunit;
+using ZenriRen;
 
 namespace TelreZo.Tests
 {
@@ -114,6 +115,49 @@ namespace TelreZo.Tests
                     RestoreEmptyPassword(frm, "first");
                     RestoreEmptyPassword(frm, "second");
                 }
+            }
+        }
+
+        /// <summary>Shows the login group's page and logs in a User1 (SetAdminStatus), which shows btnCreate and btnExcelPwdCreate.</summary>
+        private static void ShowUser1LoginGroup(FrmMain frm)
+        {
+            frm.Get<TabControl>("tabControl1").SelectedTab = frm.Get<TabPage>("tabPage1");
+            frm.Call("SetAdminStatus", EnumObj.UserType.User1);
+            Assert.True(Ui.WaitFor(() => frm.Get<Button>("btnCreate").Visible && frm.Get<Button>("btnExcelPwdCreate").Visible));
+        }
+
+        /// <summary>
+        /// btnCreate shows the temporary code in txtCode; typed into the login box it logs in as a temporary
+        /// User1. (The login also takes the codes of the three minutes before, so a minute change between the
+        /// click and the typing does not matter.)
+        /// </summary>
+        [Fact]
+        public void CreatedTemporaryCodeLogsInAsTemporaryUser1()
+        {
+            using (var frm = Ui.Start())
+            {
+                ShowUser1LoginGroup(frm);
+                frm.Get<Button>("btnCreate").PerformClick();
+                var code = frm.Get<TextBox>("txtCode").Text;
+                Assert.Equal(5, code.Length);
+
+                frm.Get<TextBox>("txt_AdminPwd").Text = code;
+                Assert.True(frm.Field<bool>("IsTemPwd"));
+                Assert.True(frm.Field<bool>("User1Login"));
+            }
+        }
+
+        /// <summary>btnExcelPwdCreate replaces the text typed into txtExcelPwd with its Excel password (UiMethod.GetExcelPwd).</summary>
+        [Fact]
+        public void ExcelPasswordButtonShowsThePasswordOfTheTypedText()
+        {
+            using (var frm = Ui.Start())
+            {
+                ShowUser1LoginGroup(frm);
+                var box = frm.Get<TextBox>("txtExcelPwd");
+                box.Text = "battery42";
+                frm.Get<Button>("btnExcelPwdCreate").PerformClick();
+                Assert.Equal(UiMethod.GetExcelPwd("battery42"), box.Text);
             }
         }
     }

@@ -1078,6 +1078,16 @@ namespace TelreZo
             SetAdminStatus(userType);
             txt_AdminPwd.Focus();
         }
+
+        private void btnCreate_Click(object sender, EventArgs e)
+        {
+            txtCode.Text = Encryption.Instance.EncryptDES(DateTime.Now.ToString("ddmmHH"), _encryptKey).Substring(0, 5);
+        }
+
+        private void btnExcelPwdCreate_Click(object sender, EventArgs e)
+        {
+            txtExcelPwd.Text = UiMethod.GetExcelPwd(txtExcelPwd.Text);
+        }
         #endregion
     }
 }

@@ -4410,6 +4410,7 @@ namespace TelreZo
             this.btnCreate.UseVisualStyleBackColor = true;
             this.btnCreate.Text = "Create";
             this.btnCreate.Visible = false;
+            this.btnCreate.Click += new System.EventHandler(this.btnCreate_Click);
             // 
             // txtExcelPwd
             // 
@@ -4426,6 +4427,7 @@ namespace TelreZo
             this.btnExcelPwdCreate.UseVisualStyleBackColor = true;
             this.btnExcelPwdCreate.Text = "Excel password";
             this.btnExcelPwdCreate.Visible = false;
+            this.btnExcelPwdCreate.Click += new System.EventHandler(this.btnExcelPwdCreate_Click);
             // 
             // textBox68
             // 
