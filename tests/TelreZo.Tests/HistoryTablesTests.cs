@@ -6,6 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using LorroRix;
 using Xunit;
+using ZenriRen;
 
 namespace TelreZo.Tests
 {
@@ -137,6 +138,35 @@ namespace TelreZo.Tests
                     Assert.Equal(LanguagePack.GetLanguageText(304), frm.Get<Label>("lblMsgContent").Text);
                     Assert.Single(dialogs.Seen);
                     Assert.True(new AllaZo(inUse).HasData());
+                }
+            }
+            finally
+            {
+                Drop(table, other);
+                if (inUse != null) Drop(inUse);
+            }
+        }
+
+        [Fact]
+        public void DeleteAllDropsEveryTableButTheOneInUse()
+        {
+            string table = SavedTable(1), other = SavedTable(1);
+            string inUse = null;
+            try
+            {
+                using (var frm = Ui.Start())
+                using (var dialogs = new Dialogs(frm))
+                {
+                    frm.Get<CheckBox>("chk_AutomaticStorage").Checked = true;
+                    inUse = frm.Field<string>("_autoSaveTableName");
+                    new AllaZo(inUse).SaveData(new List<Dictionary<double, string>> { Row(0) });
+                    var list = ShowHistoryPage(frm, table, other, inUse);
+                    frm.Call("SetAdminStatus", EnumObj.UserType.User1);
+                    frm.Get<Button>("btnDeletetb_all").PerformClick();
+                    Assert.Equal(new[] { LanguagePack.GetLanguageText(303) }, dialogs.Seen);
+                    Assert.Equal(new[] { inUse }, list.Items.Cast<string>());
+                    Assert.Equal(new[] { inUse }, new AllaZo().GetTableNameList());
+                    Assert.Equal(LanguagePack.GetLanguageText(59), frm.Get<Label>("lblMsgContent").Text);
                 }
             }
             finally

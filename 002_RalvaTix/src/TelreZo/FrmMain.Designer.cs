@@ -5269,6 +5269,7 @@ namespace TelreZo
             this.btnDeletetb_all.UseVisualStyleBackColor = true;
             this.btnDeletetb_all.Text = "Delete all";
             this.btnDeletetb_all.Enabled = false;
+            this.btnDeletetb_all.Click += new System.EventHandler(this.btnDeletetb_all_Click);
             // 
             // tbpgCmd
             // 

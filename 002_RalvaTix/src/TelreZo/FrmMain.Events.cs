@@ -245,6 +245,30 @@ namespace TelreZo
         }
 
         /// <summary>
+        /// 删除所有历史记录
+        /// </summary>
+        private void btnDeletetb_all_Click(object sender, EventArgs e)
+        {
+            FrmAsk ask = new FrmAsk { Msg = LanguagePack.GetLanguageText(303, "表删除后将无法恢复，确定要删除吗？") };
+            DialogResult askResult = ask.ShowDialog(this);
+            if (askResult != DialogResult.OK) { return; }
+
+            AllaZo db = new AllaZo(null);
+            // Every listed table except the one currently used for auto-saving, which cannot be deleted.
+            List<string> deleteTableNames = lstTableNames.Items.Cast<string>().Where(t => t != _autoSaveTableName).ToList();
+            bool result = db.DeleteTableName(deleteTableNames);
+            if (result)
+            {
+                deleteTableNames.ForEach(lstTableNames.Items.Remove);
+                WaitingShowThenClose(EnumObj.ImgType.Ok, LanguagePack.GetLanguageText(59, "操作成功。"), 500);
+            }
+            else
+            {
+                WaitingShowThenClose(EnumObj.ImgType.Warning, LanguagePack.GetLanguageText(65, "操作失败。"), 500);
+            }
+        }
+
+        /// <summary>
         /// 写模组条码Sn
         /// </summary>
         /// <param name="sender"></param>
