@@ -44,14 +44,18 @@ namespace TelreZo.Tests
         /// Runs a button's click handler and waits until the form's message panel has shown its
         /// outcome (Ok or Warning) and closed again; returns the message shown.
         /// </summary>
-        public static string Press(this FrmMain frm, string handler, string button)
+        public static string Press(this FrmMain frm, string handler, string button) =>
+            frm.Press(handler, () => frm.Call(handler, frm.Field<Button>(button), EventArgs.Empty));
+
+        /// <summary>As Press, for a click given as an action, e.g. a button's PerformClick (its hooked handlers).</summary>
+        public static string Press(this FrmMain frm, string name, Action click)
         {
             var icon = frm.Field<PictureBox>("pcIcon");
             var panel = frm.Field<TableLayoutPanel>("tableLayoutPanel31");
             icon.Tag = null;
-            frm.Call(handler, frm.Field<Button>(button), EventArgs.Empty);
+            click();
             // The parameter read alone takes over 10 s: each combo it fills holds the UI thread 200 ms.
-            Assert.True(Ui.WaitFor(() => (frm.Icon() == "Ok" || frm.Icon() == "Warning") && !panel.Visible, 60000), handler + " did not finish");
+            Assert.True(Ui.WaitFor(() => (frm.Icon() == "Ok" || frm.Icon() == "Warning") && !panel.Visible, 60000), name + " did not finish");
             // The command's worker resumes monitoring after the panel closes; the next command waits for that.
             Ui.WaitFor(() => !frm.Field<bool>("IsMonitorPause") && !frm.Field<bool>("_isManualRequesting"), 15000);
             return frm.Field<Label>("lblMsgContent").Text;

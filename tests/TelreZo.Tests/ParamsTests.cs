@@ -5,6 +5,7 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using Xunit;
+using ZenriRen;
 using static TelreZo.Tests.PackCommands;
 
 namespace TelreZo.Tests
@@ -89,6 +90,53 @@ namespace TelreZo.Tests
                 // A value that changed is set in bold.
                 Assert.True(Param(frm, 1).Font.Bold);
                 Assert.Equal(new[] { true, true, false }, new[] { "checkBox1", "checkBox2", "checkBox3" }.Select(c => frm.Field<CheckBox>(c).Checked));
+            }
+        }
+
+        /// <summary>
+        /// After a read, Write (enabled by a login) sends each group back under its write code, the read
+        /// code less one, holding what the pack's reply to that read held; 0xA0's group is read only.
+        /// </summary>
+        [Fact]
+        public void WriteSendsBackWhatTheReadShows()
+        {
+            // The read shows the discharge currents by their magnitude and the write sends them as
+            // shown, so this pack holds them positive.
+            var replies = new Dictionary<int, byte[]>(ReadReplies) { [0xDB] = Cat(1, W(150), W(200), 30), [0xE3] = Cat(W(300), 4) };
+            using (var frm = PackCommands.Start())
+            using (var pack = frm.OpenPack(r => FakePack.Reply(r, 0, replies.TryGetValue(FakePack.Cmd(r), out var info) ? info : null)))
+            {
+                ShowParamsPage(frm);
+                HoldOffAutoComplete(frm, true);
+                frm.Press("BtnParamsRead_Click", "btnParamsRead");
+                Assert.Equal(ReadShown, Enumerable.Range(1, 53).Select(n => Param(frm, n).Text));
+                frm.Call("SetAdminStatus", EnumObj.UserType.User3);
+                string msg = frm.Press("btnParamsWrite", frm.Get<Button>("btnParamsWrite").PerformClick);
+
+                var written = pack.Commands().Skip(ReadOrder.Length).ToList();
+                Assert.Equal(new[] { 0xD0, 0xD4, 0xD2, 0xD6, 0xD8, 0xDA, 0xE2, 0xE4, 0xB5, 0xAE, 0xDC, 0xE0, 0xE6, 0xDE }, written.Select(f => (int)FakePack.Cmd(f)));
+                Assert.All(written, f => Assert.Equal(replies[FakePack.Cmd(f) + 1], FakePack.Info(f)));
+                Assert.Equal(LanguagePack.GetLanguageText(584) + "14/14", msg);
+            }
+        }
+
+        /// <summary>A field out of range stops the write with the export's warning, and nothing is sent.</summary>
+        [Fact]
+        public void WriteSendsNothingWhileAFieldIsOutOfRange()
+        {
+            using (var frm = PackCommands.Start())
+            using (var pack = frm.OpenPack(r => FakePack.Reply(r)))
+            {
+                ShowParamsPage(frm);
+                ChooseFirstItems(frm);
+                Param(frm, 4).Text = "500";
+                frm.Call("SetAdminStatus", EnumObj.UserType.User3);
+
+                string msg = frm.Press("btnParamsWrite", frm.Get<Button>("btnParamsWrite").PerformClick);
+                Assert.Equal("(*)" + LanguagePack.GetLanguageText(504.1), msg);
+                Assert.Equal("Warning", frm.Icon());
+                Assert.True(frm.Get<Label>("lblParamRed4").Visible);
+                Assert.Empty(pack.Commands());
             }
         }
 

@@ -842,6 +842,68 @@ namespace TelreZo
             ThreadPool.QueueUserWorkItem(l => { ParamsSendCmd(readCmdList); });
             Thread.Sleep(1);
         }
+        private void BtnParamsWrite_Click(object sender, EventArgs e)
+        {
+            if (_isManualRequesting)
+                return;
+            // As for the export, nothing is sent while any field is out of range.
+            if (!IsRangePass())
+            {
+                string warningText = "(*)" + LanguagePack.GetLanguageText(504.1, "输入有误");
+                WaitingShowThenClose(ImgType.Warning, warningText, 1000);
+                return;
+            }
+            // Each write code is its read code less one and carries what AnalysisManual decodes
+            // from that read's reply: the group's enable flag, then the boxes in the same order,
+            // widths and byte order, with the read's scale undone. 0xA0's boxes are read only.
+            int width = Bms_protocolCode == Potocols.P_SQ_2_0 ? 4 : 2;
+            Queue<FrameInfo> writeCmdList = new Queue<FrameInfo>();
+            writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xD0, CmdIndex = CmdIndex.FirstOne, Adr = CmdAddr_selected, InfoBytes = ParamsInfo(checkBox1, ParamBytes(v => v * 1000, 2, parameterText_1, parameterText_2, parameterText_3), ParamBytes(v => v / 100, 1, parameterText_4)) });
+            writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xD4, CmdIndex = CmdIndex.Other, InfoBytes = ParamsInfo(checkBox2, ParamBytes(v => v * 1000, width, parameterText_5, parameterText_6, parameterText_7), ParamBytes(v => v / 100, 1, parameterText_8)) });
+            writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xD2, CmdIndex = CmdIndex.Other, InfoBytes = ParamsInfo(checkBox3, ParamBytes(v => v * 1000, 2, parameterText_9, parameterText_10, parameterText_11), ParamBytes(v => v / 100, 1, parameterText_12)) });
+            writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xD6, CmdIndex = CmdIndex.Other, InfoBytes = ParamsInfo(checkBox4, ParamBytes(v => v * 1000, width, parameterText_13, parameterText_14, parameterText_15), ParamBytes(v => v / 100, 1, parameterText_16)) });
+            writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xD8, CmdIndex = CmdIndex.Other, InfoBytes = ParamsInfo(checkBox8, ParamBytes(v => v, 2, parameterText_17, parameterText_18), ParamBytes(v => v / 100, 1, parameterText_19)) });
+            // The read shows these currents by their magnitude; they are sent as shown.
+            writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xDA, CmdIndex = CmdIndex.Other, InfoBytes = ParamsInfo(checkBox7, ParamBytes(v => v, 2, parameterText_20, parameterText_21), ParamBytes(v => v / 100, 1, parameterText_22)) });
+            writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xE2, CmdIndex = CmdIndex.Other, InfoBytes = ParamsInfo(null, ParamBytes(v => v, 2, parameterText_23), ParamBytes(v => v / 25, 1, parameterText_24)) });
+            writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xE4, CmdIndex = CmdIndex.Other, InfoBytes = ParamsInfo(null, ParamBytes(v => v / 25, 1, parameterText_25)) });
+            writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xB5, CmdIndex = CmdIndex.Other, InfoBytes = ParamsInfo(null, ParamBytes(v => v * 1000, 2, parameterText_26), ParamBytes(v => v, 2, parameterText_27)) });
+            writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xAE, CmdIndex = CmdIndex.Other, InfoBytes = ParamsInfo(null, ParamBytes(v => v * 1000, width, parameterText_30), ParamBytes(v => v, 2, parameterText_31), ParamBytes(v => v, 1, parameterText_53)) });
+            writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xDC, CmdIndex = CmdIndex.Other, InfoBytes = ParamsInfo(checkBox5, ParamBytes(v => (v + 273) * 10, 2, parameterText_32, parameterText_33, parameterText_34, parameterText_35, parameterText_36, parameterText_37)) });
+            if (_hasMosTemp)
+            {
+                writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xE0, CmdIndex = CmdIndex.Other, InfoBytes = ParamsInfo(checkBox9, ParamBytes(v => (v + 273) * 10, 2, parameterText_44, parameterText_45, parameterText_46)) });
+                writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xE6, CmdIndex = CmdIndex.Other, InfoBytes = ParamsInfo(checkBox10, ParamBytes(v => (v + 273) * 10, 2, parameterText_47, parameterText_48, parameterText_49, parameterText_50, parameterText_51, parameterText_52)) });
+            }
+            writeCmdList.Enqueue(new FrameInfo() { PurposeType = PurposeType.Write, OperationType = OperationType.Manual, Cmd = 0xDE, CmdIndex = CmdIndex.LastOne, InfoBytes = ParamsInfo(checkBox6, ParamBytes(v => (v + 273) * 10, 2, parameterText_38, parameterText_39, parameterText_40, parameterText_41, parameterText_42, parameterText_43)) });
+            _paramsTotalCount = writeCmdList.Count;
+            _paramsFinishedCount = 0;
+
+            ThreadPool.QueueUserWorkItem(l => { ParamsSendCmd(writeCmdList); });
+            Thread.Sleep(1);
+        }
+        /// <summary>
+        /// 参数组的写入内容：使能标志（无使能框的组不带），再接各框的字节
+        /// </summary>
+        private static byte[] ParamsInfo(CheckBox enable, params IEnumerable<byte>[] values)
+        {
+            IEnumerable<byte> flag = enable == null ? new byte[0] : new[] { (byte)(enable.Checked ? 1 : 0) };
+            return flag.Concat(values.SelectMany(v => v)).ToArray();
+        }
+        /// <summary>
+        /// 参数框的值按rawOf还原为原始值（四舍五入取整，负值为补码），每个按大端占width个字节
+        /// </summary>
+        private static IEnumerable<byte> ParamBytes(Func<double, double> rawOf, int width, params ComboBox[] boxes)
+        {
+            foreach (ComboBox box in boxes)
+            {
+                int raw = (int)Math.Round(rawOf(double.Parse(box.Text)));
+                for (int i = width - 1; i >= 0; i--)
+                {
+                    yield return (byte)(raw >> (8 * i));
+                }
+            }
+        }
         /// <summary>
         /// 判断参数文本框的值是否在值域范围表达式_paramsRange内
         /// </summary>

@@ -2434,6 +2434,7 @@ namespace TelreZo
             this.btnParamsWrite.UseVisualStyleBackColor = true;
             this.btnParamsWrite.Text = "Write";
             this.btnParamsWrite.Enabled = false;
+            this.btnParamsWrite.Click += new System.EventHandler(this.BtnParamsWrite_Click);
             // 
             // btnParamsReset
             // 
