@@ -64,5 +64,29 @@ namespace TelreZo.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// IP write (btnIPwrite, 0xF0): the pack receives the four address bytes and the port high
+        /// byte first, as the 0xF1 reply carries them; a box beyond its size warns and sends nothing.
+        /// </summary>
+        [Fact]
+        public void IpWriteSendsTheBoxesAndRefusesABadOne()
+        {
+            using (var frm = PackCommands.Start())
+            using (var pack = frm.OpenPack(r => FakePack.Reply(r, 0)))
+            {
+                var texts = new[] { ("txtip1", "192"), ("txtip2", "168"), ("txtip3", "1"), ("txtip4", "20"), ("txtPort", "502") };
+                foreach (var (box, text) in texts) frm.Field<TextBox>(box).Text = text;
+                Assert.Equal(LanguagePack.GetLanguageText(59), frm.Press(null, "btnIPwrite"));
+                var sent = pack.Commands().Single();
+                Assert.Equal(0xF0, FakePack.Cmd(sent));
+                Assert.Equal(BitConverter.ToString(Cat(192, 168, 1, 20, W(502))), BitConverter.ToString(FakePack.Info(sent)));
+
+                frm.Field<TextBox>("txtip3").Text = "256";
+                Assert.Equal(LanguagePack.GetLanguageText(504.1), frm.Press(null, "btnIPwrite"));
+                Assert.Equal("Warning", frm.Icon());
+                Assert.Single(pack.Commands());
+            }
+        }
     }
 }

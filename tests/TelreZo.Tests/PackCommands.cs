@@ -42,16 +42,18 @@ namespace TelreZo.Tests
 
         /// <summary>
         /// Runs a button's click handler and waits until the form's message panel has shown its
-        /// outcome (Ok or Warning) and closed again; returns the message shown.
+        /// outcome (Ok or Warning) and closed again; returns the message shown. A null handler raises
+        /// the button's Click, so the handler the designer hooks to it runs.
         /// </summary>
         public static string Press(this FrmMain frm, string handler, string button)
         {
             var icon = frm.Field<PictureBox>("pcIcon");
             var panel = frm.Field<TableLayoutPanel>("tableLayoutPanel31");
             icon.Tag = null;
-            frm.Call(handler, frm.Field<Button>(button), EventArgs.Empty);
+            if (handler == null) frm.Field<Button>(button).Call("OnClick", EventArgs.Empty);
+            else frm.Call(handler, frm.Field<Button>(button), EventArgs.Empty);
             // The parameter read alone takes over 10 s: each combo it fills holds the UI thread 200 ms.
-            Assert.True(Ui.WaitFor(() => (frm.Icon() == "Ok" || frm.Icon() == "Warning") && !panel.Visible, 60000), handler + " did not finish");
+            Assert.True(Ui.WaitFor(() => (frm.Icon() == "Ok" || frm.Icon() == "Warning") && !panel.Visible, 60000), (handler ?? button) + " did not finish");
             // The command's worker resumes monitoring after the panel closes; the next command waits for that.
             Ui.WaitFor(() => !frm.Field<bool>("IsMonitorPause") && !frm.Field<bool>("_isManualRequesting"), 15000);
             return frm.Field<Label>("lblMsgContent").Text;

@@ -76,6 +76,31 @@ namespace TelreZo
         }
         #endregion
 
+        #region 设置IP
+        private void btnIPwrite_Click(object sender, EventArgs e)
+        {
+            if (_isManualRequesting) return;
+            // Each box must fit its field: the address bytes 0~255, the port 0~65535.
+            if (!byte.TryParse(txtip1.Text, out byte ip1) || !byte.TryParse(txtip2.Text, out byte ip2) || !byte.TryParse(txtip3.Text, out byte ip3)
+                || !byte.TryParse(txtip4.Text, out byte ip4) || !ushort.TryParse(txtPort.Text, out ushort port))
+            {
+                WaitingShowThenClose(EnumObj.ImgType.Warning, LanguagePack.GetLanguageText(504.1, "输入有误", null), 1200);
+                return;
+            }
+            // The six bytes the 0xF1 reply carries: the address bytes, then the port high byte first.
+            FrameInfo fmInfo = new FrameInfo
+            {
+                OperationType = EnumObj.OperationType.Manual,
+                PurposeType = EnumObj.PurposeType.Write,
+                InfoBytes = new byte[] { ip1, ip2, ip3, ip4, (byte)(port >> 8), (byte)port },
+                Adr = 0,
+                Cmd = 0xF0
+            };
+            new Thread((_ => ManualSendCmd((Button)sender, fmInfo, true))).Start();
+            Thread.Sleep(1);
+        }
+        #endregion
+
         #region 设置日期
         private void button36_Click(object sender, EventArgs e)
         {

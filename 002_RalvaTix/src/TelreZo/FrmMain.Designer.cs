@@ -4842,6 +4842,7 @@ namespace TelreZo
             this.btnIPwrite.UseVisualStyleBackColor = true;
             this.btnIPwrite.Text = "Write";
             this.btnIPwrite.Enabled = false;
+            this.btnIPwrite.Click += new System.EventHandler(this.btnIPwrite_Click);
             // 
             // grpCurr
             // 
