@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
+using ZenriRen;
 using static TelreZo.Tests.PackCommands;
 
 namespace TelreZo.Tests
@@ -62,6 +63,33 @@ namespace TelreZo.Tests
                     Assert.Equal((c.handler, "Ok", c.msg), (c.handler, frm.Icon(), msg));
                     if (c.shown != null) Assert.Equal((c.handler, c.expected), (c.handler, c.shown()));
                 }
+            }
+        }
+
+        /// <summary>
+        /// IP write (btnIPwrite, 0xF0): the pack receives the four address bytes and the port high
+        /// byte first, as the 0xF1 reply carries them; a box beyond its size warns and sends nothing.
+        /// </summary>
+        [Fact]
+        public void IpWriteSendsTheBoxesAndRefusesABadOne()
+        {
+            using (var frm = PackCommands.Start())
+            using (var pack = frm.OpenPack(r => FakePack.Reply(r, 0)))
+            {
+                var texts = new[] { ("txtip1", "192"), ("txtip2", "168"), ("txtip3", "1"), ("txtip4", "20"), ("txtPort", "502") };
+                foreach (var (box, text) in texts) frm.Field<TextBox>(box).Text = text;
+                frm.Get<TabControl>("tabControl1").SelectedTab = frm.Get<TabPage>("tabPage1");
+                frm.Call("SetAdminStatus", EnumObj.UserType.User1);
+                var write = frm.Field<Button>("btnIPwrite");
+                Assert.Equal(LanguagePack.GetLanguageText(59), frm.Press("btnIPwrite", write.PerformClick));
+                var sent = pack.Commands().Single();
+                Assert.Equal(0xF0, FakePack.Cmd(sent));
+                Assert.Equal(BitConverter.ToString(Cat(192, 168, 1, 20, W(502))), BitConverter.ToString(FakePack.Info(sent)));
+
+                frm.Field<TextBox>("txtip3").Text = "256";
+                Assert.Equal(LanguagePack.GetLanguageText(504.1), frm.Press("btnIPwrite", write.PerformClick));
+                Assert.Equal("Warning", frm.Icon());
+                Assert.Single(pack.Commands());
             }
         }
     }
