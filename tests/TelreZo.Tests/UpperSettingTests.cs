@@ -55,5 +55,33 @@ namespace TelreZo.Tests
                 }
             }
         }
+
+        /// <summary>
+        /// A click on the flag (picLanguage) offers the sheet's languages; choosing English saves it as
+        /// DefaultLanguage and the reload (LoadUpperSetting) shows the English column's texts.
+        /// </summary>
+        [Fact]
+        public void ChoosingEnglishAtTheFlagSavesItAndShowsTheEnglishTexts()
+        {
+            var dal = new UpperDal();
+            using (var frm = Ui.Start())
+            {
+                try
+                {
+                    frm.Get<PictureBox>("picLanguage").Call("OnClick", EventArgs.Empty);
+                    var menu = frm.Field<ContextMenuStrip>("ctxtMspLanguage");
+                    menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "English").PerformClick();
+
+                    Assert.Equal("English", dal.GetUpdateSetting().DefaultLanguage);
+                    Assert.Equal("Home", frm.Get<TabPage>("tab_RealTimeData").Text);
+                    Assert.Equal("Off", frm.Get<Label>("lblBalance1").Text);
+                }
+                finally
+                {
+                    Assert.True(Ui.WaitFor(() => dal.LanguageSetting("中文(简体)"), 30000));
+                    frm.Call("LoadUpperSetting");
+                }
+            }
+        }
     }
 }

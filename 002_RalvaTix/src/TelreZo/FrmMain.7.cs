@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using ZenriRen;
+using LorroRix;
 using telreZo.Common;
 using System.Threading;
 using System.Data.OleDb;
@@ -649,6 +650,32 @@ namespace TelreZo
             // The port search waits for replies, so it runs off the UI thread, as the auto-connect
             // of Form1_Load does.
             ThreadPool.QueueUserWorkItem(delegate (object _) { TryConnected(); });
+        }
+
+        /// <summary>
+        /// 语言选择
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void picLanguage_Click(object sender, EventArgs e)
+        {
+            ctxtMspLanguage.Items.Clear();
+            foreach (string name in LanguagePack.LanguageNameList)
+            {
+                ctxtMspLanguage.Items.Add(name, null, tsmiLanguage_Click);
+            }
+            ctxtMspLanguage.Show(picLanguage, 0, picLanguage.Height);
+        }
+
+        /// <summary>
+        /// 保存所选语言并重新加载
+        /// </summary>
+        /// <param name="sender"></param>
+        /// <param name="e"></param>
+        private void tsmiLanguage_Click(object sender, EventArgs e)
+        {
+            new UpperDal().LanguageSetting(((ToolStripItem)sender).Text);
+            LoadUpperSetting();
         }
 
 

@@ -572,6 +572,7 @@ namespace TelreZo
             this.bms_SerialPort = new System.IO.Ports.SerialPort(this.components);
             this.ctxtMsp = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.tsmiRecord = new System.Windows.Forms.ToolStripMenuItem();
+            this.ctxtMspLanguage = new System.Windows.Forms.ContextMenuStrip(this.components);
             this.tableLayoutPanelOut.SuspendLayout();
             this.tableLayoutPanel4.SuspendLayout();
             this.grpbxSerialPort.SuspendLayout();
@@ -736,6 +737,7 @@ namespace TelreZo
             this.picLanguage.Name = "picLanguage";
             this.picLanguage.Size = new System.Drawing.Size(32, 24);
             this.picLanguage.SizeMode = System.Windows.Forms.PictureBoxSizeMode.Zoom;
+            this.picLanguage.Click += new System.EventHandler(this.picLanguage_Click);
             // 
             // timeLabel
             // 
@@ -5586,6 +5588,11 @@ namespace TelreZo
             this.tsmiRecord.Text = "Record";
             this.tsmiRecord.Click += new System.EventHandler(this.tsmiRecord_Click);
             // 
+            // ctxtMspLanguage
+            // 
+            this.ctxtMspLanguage.Name = "ctxtMspLanguage";
+            this.ctxtMspLanguage.Size = new System.Drawing.Size(61, 4);
+            // 
             // FrmMain
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(7F, 14F);
@@ -6224,5 +6231,6 @@ namespace TelreZo
         private System.IO.Ports.SerialPort bms_SerialPort;
         private System.Windows.Forms.ContextMenuStrip ctxtMsp;
         private System.Windows.Forms.ToolStripMenuItem tsmiRecord;
+        private System.Windows.Forms.ContextMenuStrip ctxtMspLanguage;
     }
 }
