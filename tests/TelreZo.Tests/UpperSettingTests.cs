@@ -75,6 +75,12 @@ namespace TelreZo.Tests
                     Assert.Equal("English", dal.GetUpdateSetting().DefaultLanguage);
                     Assert.Equal("Home", frm.Get<TabPage>("tab_RealTimeData").Text);
                     Assert.Equal("Off", frm.Get<Label>("lblBalance1").Text);
+
+                    frm.Get<PictureBox>("picLanguage").Call("OnClick", EventArgs.Empty);
+                    menu.Items.Cast<ToolStripItem>().Single(i => i.Text == "中文(简体)").PerformClick();
+
+                    Assert.Equal("说明", frm.Field<TabPage>("tbpgHelp").Text);
+                    Assert.Equal("首页", frm.Get<TabPage>("tab_RealTimeData").Text);
                 }
                 finally
                 {
