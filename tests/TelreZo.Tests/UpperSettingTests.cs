@@ -58,7 +58,8 @@ namespace TelreZo.Tests
 
         /// <summary>
         /// A click on the flag (picLanguage) offers the sheet's languages; choosing English saves it as
-        /// DefaultLanguage and the reload (LoadUpperSetting) shows the English column's texts.
+        /// DefaultLanguage and the reload (LoadUpperSetting) shows the English column's texts; choosing 中文(简体)
+        /// again shows the Chinese ones, the help tab's 说明 included.
         /// </summary>
         [Fact]
         public void ChoosingEnglishAtTheFlagSavesItAndShowsTheEnglishTexts()
