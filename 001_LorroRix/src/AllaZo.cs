@@ -99,12 +99,12 @@ namespace LorroRix
                 }
                 sqlStr = sqlStr.TrimEnd(',') + ");";
             }
-            // The SN table is created with a single seed row; later queries read and write an
-            // SNtype column that this statement does not define.
+            // The SN table is created with a single seed row; later queries read and write its
+            // SNtype column.
             if (!IsTableExist(bmsSnRecordTbName))
             {
-                sqlStr += "create table  [" + bmsSnRecordTbName + "]  ([SN] varchar(100) not null,[SoftVer] varchar(1000) not null,[Time] datetime not null);";
-                sqlStr += string.Format("insert into [" + bmsSnRecordTbName + "] values('test','test','{0}');", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
+                sqlStr += "create table  [" + bmsSnRecordTbName + "]  ([SN] varchar(100) not null,[SoftVer] varchar(1000) not null,[Time] datetime not null,[SNtype] varchar(100));";
+                sqlStr += string.Format("insert into [" + bmsSnRecordTbName + "](SN,SoftVer,Time) values('test','test','{0}');", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
             }
             // Both create statements go out as one batch; any failure is swallowed, so a table may
             // silently be missing afterwards.
