@@ -111,10 +111,16 @@ namespace RalvaTix.Common
             connection = null;
             GC.Collect();
             GC.WaitForPendingFinalizers();
-            System.IO.File.Delete(dbFilePath); 
-            // A fresh connection object is created so later calls work against a newly created
-            // empty file.
-            connection = CreateDatabaseConnection();
+            try
+            {
+                System.IO.File.Delete(dbFilePath); 
+            }
+            finally
+            {
+                // A fresh connection object is created, also when the delete fails, so later calls
+                // work; after a delete they get a newly created empty file.
+                connection = CreateDatabaseConnection();
+            }
         }
     }
 }
