@@ -80,9 +80,12 @@ namespace RalvaTix.Model.Setting
         /// </summary>
         public void SetItemSource(double itemsSourceStart, double step, double itemsSourceEnd)
         {
-            // The quotient is truncated. Floating-point error can drop the last value: (0.3 - 0) /
-            // 0.1 is 2.999..., which becomes 2, so 0.3 is left out.
+            // The quotient is truncated. Floating-point error can leave it one short: (0.3 - 0) /
+            // 0.1 is 2.999..., which becomes 2, so the count is raised when the next rounded value
+            // does not pass the rounded end.
             int capacity = (int)((itemsSourceEnd - itemsSourceStart) / step);
+            if (Math.Round(itemsSourceStart + (capacity + 1) * step, 2) <= Math.Round(itemsSourceEnd, 2))
+                capacity++;
             for (int i = 0; i <= capacity; i++)
             {
                 NewValueArray.Add(Math.Round(itemsSourceStart + i * step, 2));
