@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using System.Globalization;
 using static GalaSoft.MvvmLight.Threading.DispatcherHelper;
 using GalaSoft.MvvmLight.Messaging;
 using RalvaTix.Common;
@@ -208,27 +209,28 @@ namespace RalvaTix.Model
         /// <summary>
         /// Column values are written by position with no column names. The SingleBMSVoltages and
         /// Temperatures counts must match the BMSNum and TemNum the table was created with, or the
-        /// insert fails. Numbers are written with the current culture's ToString.
+        /// insert fails. Numbers are written with the invariant culture, so a dot always separates
+        /// the decimals.
         /// </summary>
         public void InsertData(SinglePackData data)
         {
             StringBuilder sql = new StringBuilder();
             sql.AppendLine("insert into data"+tableName+" values(");
             sql.AppendLine("'" + SqlText(data.DataTime)+"',");
-            sql.AppendLine(data.Current+",");
-            sql.AppendLine(data.TotalVoltage + ",");
-            sql.AppendLine(data.SOC + ",");
-            sql.AppendLine(data.PackNo + ",");
-            sql.AppendLine(data.FullCapacity + ",");
-            sql.AppendLine(data.RemainingCapacity + ",");
+            sql.AppendLine(SqlNum(data.Current)+",");
+            sql.AppendLine(SqlNum(data.TotalVoltage) + ",");
+            sql.AppendLine(SqlNum(data.SOC) + ",");
+            sql.AppendLine(SqlNum(data.PackNo) + ",");
+            sql.AppendLine(SqlNum(data.FullCapacity) + ",");
+            sql.AppendLine(SqlNum(data.RemainingCapacity) + ",");
             sql.AppendLine("'" + SqlText(data.WarnningMsg) + "'"+",");
             sql.AppendLine("'" + SqlText(data.ProtectMsg) + "'" + ",");
             sql.AppendLine("'" + SqlText(data.ErrMsg) + "'" + ",");
-            sql.AppendLine(data.SingleMaxVoltage + ",");
-            sql.AppendLine(data.SingleMinVoltage + ",");
+            sql.AppendLine(SqlNum(data.SingleMaxVoltage) + ",");
+            sql.AppendLine(SqlNum(data.SingleMinVoltage) + ",");
             foreach (var item in data.SingleBMSVoltages)
             {
-                sql.AppendLine(item + ",");
+                sql.AppendLine(SqlNum(item) + ",");
             }
             for (int i = 0; i < data.Temperatures.Count(); i++)
             {
@@ -236,11 +238,11 @@ namespace RalvaTix.Model
                 // cell voltages.
                 if (i == data.Temperatures.Count() - 1)
                 {
-                    sql.AppendLine(data.Temperatures[i].ToString());
+                    sql.AppendLine(SqlNum(data.Temperatures[i]));
                 }
                 else
                 {
-                    sql.AppendLine(data.Temperatures[i] + ",");
+                    sql.AppendLine(SqlNum(data.Temperatures[i]) + ",");
                 }
             }
             sql.AppendLine(");");
@@ -255,6 +257,14 @@ namespace RalvaTix.Model
         private static string SqlText(object value)
         {
             return value == null ? string.Empty : value.ToString().Replace("'", "''");
+        }
+
+        /// <summary>
+        /// Formats a number with the invariant culture so the decimal separator is always a dot.
+        /// </summary>
+        private static string SqlNum(object value)
+        {
+            return Convert.ToString(value, CultureInfo.InvariantCulture);
         }
 
         public void ParallerMonitoringTask()
@@ -369,10 +379,15 @@ namespace RalvaTix.Model
         {
             while (IsRun == true)
             {
-                if(TransmitFuncQueue.Count >0)
+                TransmitFunc func = null;
+                lock (TransmitFuncQueue)
                 {
-                    TransmitFuncQueue.Dequeue()?.Invoke();
+                    if(TransmitFuncQueue.Count >0)
+                    {
+                        func = TransmitFuncQueue.Dequeue();
+                    }
                 }
+                func?.Invoke();
                 System.Threading.Thread.Sleep(interval * 200);
             }
         }
@@ -383,7 +398,7 @@ namespace RalvaTix.Model
         /// </summary>
         public void Transfer_Enqueue(SendPack pack)
         {
-            TransmitFuncQueue.Enqueue(new TransmitFunc(() =>
+            lock (TransmitFuncQueue) TransmitFuncQueue.Enqueue(new TransmitFunc(() =>
             {
                 lock (_lovk)
                 {
@@ -431,7 +446,7 @@ namespace RalvaTix.Model
         public void InitTask()
         {
             RecivePacks = new RecivePack();
-            TransmitFuncQueue.Clear();
+            lock (TransmitFuncQueue) TransmitFuncQueue.Clear();
         }
         
         public void ModbusStartPolling()
