@@ -289,12 +289,17 @@ namespace RalvaTix.Protocals
                 {
                     this._SerialPort = new System.IO.Ports.SerialPort(this.SerialPort);
                 }
+                else if (!this._SerialPort.IsOpen)
+                {
+                    this._SerialPort.PortName = this.SerialPort;
+                }
                 this._SerialPort.BaudRate = this.BaudRate;
                 this._SerialPort.Parity = System.IO.Ports.Parity.None;
                 this._SerialPort.StopBits = System.IO.Ports.StopBits.One;
                 this._SerialPort.DataBits = 8;
-                // The handler is added on every call, so calling Connect again on the same port
-                // object adds it a second time.
+                // The handler is removed before it is added, so calling Connect again on the same
+                // port object keeps a single registration.
+                this._SerialPort.DataReceived -= new System.IO.Ports.SerialDataReceivedEventHandler(this.DataReceive_Method);
                 this._SerialPort.DataReceived += new System.IO.Ports.SerialDataReceivedEventHandler(this.DataReceive_Method);
                 this._SerialPort.Open();
                 this.IsConnect = true;
