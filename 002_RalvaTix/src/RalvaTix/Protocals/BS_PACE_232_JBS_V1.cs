@@ -289,12 +289,17 @@ namespace RalvaTix.Protocals
                 {
                     this._SerialPort = new SerialPort(this.SerialPort);
                 }
+                else if (!this._SerialPort.IsOpen)
+                {
+                    this._SerialPort.PortName = this.SerialPort;
+                }
                 this._SerialPort.BaudRate = this.BaudRate;
                 this._SerialPort.Parity = Parity.None;
                 this._SerialPort.StopBits = StopBits.One;
                 this._SerialPort.DataBits = 8;
-                // The handler is added again on every Connect. If the same port object is reused,
-                // each received event runs the parser once for every handler that has been added.
+                // The handler is removed before it is added, so a reused port object keeps a
+                // single handler and each received event runs the parser once.
+                this._SerialPort.DataReceived -= new SerialDataReceivedEventHandler(DataReceive_Method);
                 this._SerialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceive_Method);
                 this._SerialPort.Open();
                 this.IsConnect = true;
