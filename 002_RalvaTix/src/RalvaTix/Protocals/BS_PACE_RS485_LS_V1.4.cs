@@ -93,8 +93,8 @@ namespace RalvaTix.Protocals
                                 DispatcherHelper.CheckBeginInvokeOnUI(()=>{
                                     // Rebuilding the list would lose the alarm and balancing flags
                                     // set by the alarm reply, so the old values are copied out and
-                                    // put back by index. This needs at least BatteryNum cells in
-                                    // the old list, or tmpls[i] throws.
+                                    // put back by index. A cell with no old entry starts with
+                                    // the default flags.
                                     if (BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count > 0)  //仅更新电压
                                     {
                                         var tmpls = new List<PACKData.AlarmEnum>();
@@ -108,7 +108,8 @@ namespace RalvaTix.Protocals
                                         BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                         for (int i = 0; i < analog.packs[0].BatteryNum; i++)
                                         {
-                                            var singleVoltage = new Model.Monitoring.SingleBatteryVoltage(i + 1, analog.packs[0].SingleBatteryVoltages[i], tmpls[i], tmpstatuls[i]);
+                                            var singleVoltage = i < tmpls.Count ? new Model.Monitoring.SingleBatteryVoltage(i + 1, analog.packs[0].SingleBatteryVoltages[i], tmpls[i], tmpstatuls[i])
+                                                : new Model.Monitoring.SingleBatteryVoltage(i + 1, analog.packs[0].SingleBatteryVoltages[i]);
                                             BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(singleVoltage);
                                         }
                                     }
