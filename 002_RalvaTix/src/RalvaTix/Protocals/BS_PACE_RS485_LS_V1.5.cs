@@ -725,8 +725,16 @@ namespace RalvaTix.Protocals
                         // The port is sent big-endian, high byte first. For example, 502 becomes
                         // 0x01 then 0xF6. Only the low 16 bits of the parsed number reach the
                         // device.
-                        content.Add((byte)(int.Parse(bms.SystemCfgs[9].Configs[1].SetStrValue) >> 8));
-                        content.Add((byte)(int.Parse(bms.SystemCfgs[9].Configs[1].SetStrValue)));
+                        if (!int.TryParse(bms.SystemCfgs[9].Configs[1].SetStrValue, out int port))
+                        {
+                            DispatcherHelper.CheckBeginInvokeOnUI(() => {
+                                Notice.Show(ResourceManager.Current.GetStringResourceByKey("RemotePort") + ResourceManager.Current.GetStringResourceByKey("HasErr"), ResourceManager.Current.GetStringResourceByKey("WriteParameter"), 3, MessageBoxIcon.Warning);
+                            });
+                            taskManager.ContinuePolling();
+                            return;
+                        }
+                        content.Add((byte)(port >> 8));
+                        content.Add((byte)port);
 
                         byte cmd = (byte)SendCommand.EthernetConfig;
                         var command = GenCommand(content.ToArray(), bms.Adr, cmd);
