@@ -257,19 +257,24 @@ namespace RalvaTix.Protocals
             {
                 SerialPort = serialPort;
                 BaudRate = baudRate;
-                // An existing port object is reused with its original name. A different serialPort
-                // only takes effect after DisConnect has set _SerialPort to null.
+                // An existing port object is reused. While it is closed, it takes the current
+                // serialPort name.
                 if (this._SerialPort == null)
                 {
                     this._SerialPort = new SerialPort(this.SerialPort);
+                }
+                else if (!this._SerialPort.IsOpen)
+                {
+                    this._SerialPort.PortName = this.SerialPort;
                 }
                 this._SerialPort.BaudRate = this.BaudRate;
                 this._SerialPort.Parity = System.IO.Ports.Parity.None;
                 this._SerialPort.StopBits = System.IO.Ports.StopBits.One;
                 this._SerialPort.DataBits = 8;
-                // The handler is attached on every call. Each successful Connect after a
-                // DisConnect starts with a new port object, so the handler is attached to that new
-                // object.
+                // The handler is detached and attached again on every call, so a reused port
+                // object holds it only once. Each successful Connect after a DisConnect starts
+                // with a new port object, so the handler is attached to that new object.
+                this._SerialPort.DataReceived -= new SerialDataReceivedEventHandler(DataReceive_Method);
                 this._SerialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceive_Method);
                 this._SerialPort.Open();
                 IsConnect = true;
