@@ -96,10 +96,9 @@ namespace RalvaTix.Protocals
                                     {
                                         // When a previous list exists, each cell's Alarm and
                                         // IsBalanced flags, set by the 0x44 reply, are kept by
-                                        // position so they survive the voltage refresh. This
-                                        // relies on the cell count not growing between frames. If
-                                        // BatteryNum exceeds the old count, alarms[i] goes out of
-                                        // range.
+                                        // position so they survive the voltage refresh. A cell
+                                        // beyond the old count gets alarm value 0 and is not
+                                        // marked as balanced.
                                         if (BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count > 0)
                                         {
                                             ObservableCollection<PACKData.AlarmEnum> alarms = new ObservableCollection<PACKData.AlarmEnum>();
@@ -114,7 +113,7 @@ namespace RalvaTix.Protocals
                                             for (int i = 0; i < data.packs[0].BatteryNum; i++)
                                             {
                                                 BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(
-                                                    new Model.Monitoring.SingleBatteryVoltage(i + 1, data.packs[0].SingleBatteryVoltages[i], alarms[i], balanceds[i]));
+                                                    new Model.Monitoring.SingleBatteryVoltage(i + 1, data.packs[0].SingleBatteryVoltages[i], (PACKData.AlarmEnum)(i < alarms.Count ? (int)alarms[i] : 0), i < balanceds.Count && balanceds[i]));
                                             }
                                         }
                                         else
