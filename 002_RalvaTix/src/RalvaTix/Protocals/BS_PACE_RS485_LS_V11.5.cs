@@ -794,8 +794,19 @@ namespace RalvaTix.Protocals
                         }
 
                         //6、设置本地端口
-                        temp[23] = (byte)((int.Parse(bms.SystemCfgs[(int)SystemConfigIndex.SETTING_ETHERNET_SERVER].Configs[(int)EthernetServerConfigIndex.LOCAL_PORT].SetStrValue)) >> 8);//高位在前， 低位在后
-                        temp[24] = (byte)(int.Parse(bms.SystemCfgs[(int)SystemConfigIndex.SETTING_ETHERNET_SERVER].Configs[(int)EthernetServerConfigIndex.LOCAL_PORT].SetStrValue));
+                        int localPort;
+                        if (!int.TryParse(bms.SystemCfgs[(int)SystemConfigIndex.SETTING_ETHERNET_SERVER].Configs[(int)EthernetServerConfigIndex.LOCAL_PORT].SetStrValue, out localPort))
+                        {
+                            DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                            {
+                                Notice.Show(ResourceManager.Current.GetStringResourceByKey("LocalPort") + ResourceManager.Current.GetStringResourceByKey("HasErr"), ResourceManager.Current.GetStringResourceByKey("WriteParameter"), 3, MessageBoxIcon.Warning);
+                            });
+                            //恢复轮询
+                            taskManager.ContinuePolling();
+                            return;
+                        }
+                        temp[23] = (byte)(localPort >> 8);//高位在前， 低位在后
+                        temp[24] = (byte)localPort;
 
                         // Server and client writes share command 0xF2. The device tells them apart
                         // by the mode byte at offset 0.
@@ -898,8 +909,19 @@ namespace RalvaTix.Protocals
 
                         // The port uses the same big-endian split as the server frame. For
                         // example, 8080 = 0x1F90 gives 0x1F then 0x90.
-                        temp[5] = (byte)((int.Parse(bms.SystemCfgs[(int)SystemConfigIndex.SETTING_ETHERNET_CLIENT].Configs[(int)EthernetClientConfigIndex.INDEX_REMOTE_PORT].SetStrValue)) >> 8);//高位在前， 低位在后
-                        temp[6] = (byte)(int.Parse(bms.SystemCfgs[(int)SystemConfigIndex.SETTING_ETHERNET_CLIENT].Configs[(int)EthernetClientConfigIndex.INDEX_REMOTE_PORT].SetStrValue));
+                        int remotePort;
+                        if (!int.TryParse(bms.SystemCfgs[(int)SystemConfigIndex.SETTING_ETHERNET_CLIENT].Configs[(int)EthernetClientConfigIndex.INDEX_REMOTE_PORT].SetStrValue, out remotePort))
+                        {
+                            DispatcherHelper.CheckBeginInvokeOnUI(() =>
+                            {
+                                Notice.Show(ResourceManager.Current.GetStringResourceByKey("RemotePort") + ResourceManager.Current.GetStringResourceByKey("HasErr"), ResourceManager.Current.GetStringResourceByKey("WriteParameter"), 3, MessageBoxIcon.Warning);
+                            });
+                            //恢复轮询
+                            taskManager.ContinuePolling();
+                            return;
+                        }
+                        temp[5] = (byte)(remotePort >> 8);//高位在前， 低位在后
+                        temp[6] = (byte)remotePort;
 
                         byte cmd = 0xF2;
                         var res = GenCommand(temp, bms.Adr, cmd);
