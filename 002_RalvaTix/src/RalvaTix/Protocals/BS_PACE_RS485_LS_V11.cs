@@ -304,12 +304,17 @@ namespace RalvaTix.Protocals
                     // reconnect after DisConnect creates a new port with the new name.
                     this._SerialPort = new SerialPort(this.SerialPort);
                 }
+                else if (!this._SerialPort.IsOpen)
+                {
+                    this._SerialPort.PortName = this.SerialPort;
+                }
                 this._SerialPort.BaudRate = this.BaudRate;
                 this._SerialPort.Parity = System.IO.Ports.Parity.None;
                 this._SerialPort.StopBits = System.IO.Ports.StopBits.One;
                 this._SerialPort.DataBits = 8;
 
                 //注册
+                this._SerialPort.DataReceived -= DataReceive_Method;
                 this._SerialPort.DataReceived += DataReceive_Method;
 
                 this._SerialPort.Open();
