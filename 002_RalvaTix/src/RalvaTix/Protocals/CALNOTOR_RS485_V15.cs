@@ -303,16 +303,21 @@ namespace RalvaTix.Protocals
 
                 if (_SerialPort == null)
                 {
-                    // A port object that already exists keeps its original port name. Only the
-                    // baud rate and framing settings are applied again.
+                    // A port object that already exists is reused. Its port name is updated while
+                    // closed, and the baud rate and framing settings are applied again.
                     _SerialPort = new System.IO.Ports.SerialPort(SerialPort);
+                }
+                if (!_SerialPort.IsOpen)
+                {
+                    _SerialPort.PortName = SerialPort;
                 }
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = System.IO.Ports.Parity.None;
                 _SerialPort.StopBits = System.IO.Ports.StopBits.One;
                 _SerialPort.DataBits = 8;
-                // The handler is attached on every Connect. Reusing the same SerialPort object
-                // without DisConnect would attach it again.
+                // The handler is detached before being attached, so reusing the same SerialPort
+                // object keeps a single handler.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
                 _SerialPort.Open();
                 IsConnect = true;
