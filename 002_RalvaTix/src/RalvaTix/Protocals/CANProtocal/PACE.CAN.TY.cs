@@ -388,11 +388,12 @@ namespace RalvaTix.Protocals.CANProtocal
                         int a = 0;
                         // The cell count is truncated to a byte, like the group numbers.
                         byte sn = (byte)((rPack.data[a++] << 8) + (rPack.data[a++]));
-                        // When the reported count differs from the collection, cells 1..sn are
-                        // appended without clearing first, so a changed count leaves the older
-                        // entries in place ahead of the new ones.
+                        // When the reported count differs from the collection, a new collection
+                        // of cells 1..sn replaces it. The view's collection is not changed off the
+                        // UI thread; the next 0x42 frame hands the new one to the view there.
                         if (sn != voltages.Count)/// 当返回的单体数与集合数量不同时填充单体集合
                         {
+                            voltages = new ObservableCollection<SingleBatteryVoltage>();
                             for (int i9 = 0; i9 < sn; i9++)
                             {
                                 voltages.Add(new SingleBatteryVoltage(i9 + 1, 0, PACKData.AlarmEnum.Nomal, false));
@@ -404,8 +405,9 @@ namespace RalvaTix.Protocals.CANProtocal
                         // which 0x45 treats as discharge, stay negative.
                         BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SelectCurrent = ((short)((rPack.data[a++] << 8) + (rPack.data[a++]))) * 100.0;
                         BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Cycles = ((rPack.data[a++] << 8) + (rPack.data[a++]));
-                        // The index keeps advancing here, so CurrentMonitoringData reads bytes
-                        // 8..13, past the eight-byte payload, rather than the values above.
+                        // The index is rewound to the total-voltage word, so CurrentMonitoringData
+                        // reads the same bytes 2..7 as the values above.
+                        a = 2;
                         BMSInstance.CurrentMonitoringData.AllVoltage = Math.Round(((rPack.data[a++] << 8) + (rPack.data[a++])) / 100.0, 3);
                         BMSInstance.CurrentMonitoringData.SelectCurrent = ((short)((rPack.data[a++] << 8) + (rPack.data[a++]))) * 100.0;
                         BMSInstance.CurrentMonitoringData.Cycles = ((rPack.data[a++] << 8) + (rPack.data[a++]));
