@@ -258,12 +258,14 @@ namespace RalvaTix.Protocals
                 {
                     _SerialPort = new SerialPort(SerialPort);
                 }
+                _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
                 // Incoming frames are handled only through this event, so replies are asynchronous
                 // to SendMessage.
+                _SerialPort.DataReceived -= new SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.Open();
                 IsConnect = true;
@@ -874,11 +876,11 @@ namespace RalvaTix.Protocals
 
             var info = Instance.SystemCfgs[7].Configs[0].SetStrValue;
             // The text goes into a fixed 20-byte field padded with zero bytes. Text longer than 20
-            // ASCII bytes makes Array.Copy throw.
+            // ASCII bytes is cut to 20.
             var info2= new byte[20];
              // Characters outside ASCII are encoded as '?'.
              var bytes  = System.Text.Encoding.ASCII.GetBytes(info);
-             Array.Copy(bytes, 0, info2, 0, bytes.Length);
+             Array.Copy(bytes, 0, info2, 0, Math.Min(bytes.Length, info2.Length));
             byte[] command1 = GenCommand(info2, Instance.Adr, cid2);
             sendBuffer.command = command1;
             sendBuffer.cmd = cid2;
@@ -893,7 +895,7 @@ namespace RalvaTix.Protocals
             var info = Instance.SystemCfgs[7].Configs[1].SetStrValue;
             var info2 = new byte[20];
             var bytes = System.Text.Encoding.ASCII.GetBytes(info);
-            Array.Copy(bytes, 0, info2, 0, bytes.Length);
+            Array.Copy(bytes, 0, info2, 0, Math.Min(bytes.Length, info2.Length));
             byte[] command1 = GenCommand(info2, Instance.Adr, cid2);
             sendBuffer.command = command1;
             sendBuffer.cmd = cid2;
