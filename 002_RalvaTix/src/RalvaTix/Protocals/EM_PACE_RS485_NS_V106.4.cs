@@ -101,7 +101,7 @@ namespace RalvaTix.Protocals
                                            BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                            for (int i = 0; i < stc.packs[0].BatteryNum; i++)
                                            {
-                                               BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, stc.packs[0].SingleBatteryVoltages[i], tmpAlarm[i], tmp[i]));
+                                               BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, stc.packs[0].SingleBatteryVoltages[i], (PACKData.AlarmEnum)(i < tmpAlarm.Count ? tmpAlarm[i] : 0), i < tmp.Count && tmp[i]));
                                            }
                                        }
                                        else
