@@ -254,13 +254,17 @@ namespace RalvaTix.Protocals
                 {
                     _SerialPort = new SerialPort(this.SerialPort);
                 }
+                else if (!_SerialPort.IsOpen)
+                {
+                    _SerialPort.PortName = this.SerialPort;
+                }
                 _SerialPort.BaudRate = this.BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
-                // The handler is added each time Connect runs and is never removed in DisConnect.
-                // Calling Connect twice on a reused port object therefore attaches the handler
-                // twice.
+                // The handler is removed before it is added, so calling Connect again on a reused
+                // port object still leaves it attached only once.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
                 _SerialPort.Open();
                 this.IsConnect = true;
@@ -873,10 +877,10 @@ namespace RalvaTix.Protocals
             byte cmd = 0xC3;
             var productName = Instance.SystemCfgs[7].Configs[0].SetStrValue;
             // The name field is fixed at 20 bytes and padded with zeros. A name longer than 20
-            // ASCII bytes makes Array.Copy throw. Non-ASCII characters become '?'.
+            // ASCII bytes is cut to 20. Non-ASCII characters become '?'.
             byte[] cmd_data = new byte[20];
             var productNameBytes = Encoding.ASCII.GetBytes(productName);
-            Array.Copy(productNameBytes, 0, cmd_data, 0, productNameBytes.Length);
+            Array.Copy(productNameBytes, 0, cmd_data, 0, Math.Min(productNameBytes.Length, cmd_data.Length));
             byte[] command1 = GenCommand(cmd_data, Instance.Adr, cmd);
             rslt.command = command1;
             rslt.cmd = cmd;
@@ -890,7 +894,7 @@ namespace RalvaTix.Protocals
             var productName = Instance.SystemCfgs[7].Configs[1].SetStrValue;
             byte[] cmd_data = new byte[20];
             var productNameBytes = Encoding.ASCII.GetBytes(productName);
-            Array.Copy(productNameBytes, 0, cmd_data, 0, productNameBytes.Length);
+            Array.Copy(productNameBytes, 0, cmd_data, 0, Math.Min(productNameBytes.Length, cmd_data.Length));
             byte[] command1 = GenCommand(cmd_data, Instance.Adr, cmd);
             rslt.command = command1;
             rslt.cmd = cmd;
