@@ -217,7 +217,7 @@ namespace RalvaTix.Protocals
             }
             catch (Exception)
             {
-
+                if (this._SerialPort != null && !this._SerialPort.IsOpen) this._SerialPort = null;
                 ret = -2;
             }
 
@@ -1841,7 +1841,8 @@ namespace RalvaTix.Protocals
                                 {
                                     // Rebuilding the list keeps the alarm and balance flags from
                                     // the previous 0x44 reply. Those flags are indexed by cell
-                                    // position, so the cell count must not grow between replies.
+                                    // position, so cells beyond the previous list start as normal
+                                    // and not balanced.
                                     if (BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count > 0)
                                     {
                                         ObservableCollection<PACKData.AlarmEnum> tempAlarms = new ObservableCollection<PACKData.AlarmEnum>();
@@ -1854,7 +1855,7 @@ namespace RalvaTix.Protocals
                                         BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                         for (int i = 0; i < analog.packs[packindex].BatteryNum; i++)
                                         {
-                                            BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, analog.packs[packindex].SingleBatteryVoltages[i], tempAlarms[i], tempBalances[i]));
+                                            BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, analog.packs[packindex].SingleBatteryVoltages[i], (i < tempAlarms.Count) ? tempAlarms[i] : PACKData.AlarmEnum.Normal, (i < tempBalances.Count) ? tempBalances[i] : false));
                                         }
                                     }
                                     else
