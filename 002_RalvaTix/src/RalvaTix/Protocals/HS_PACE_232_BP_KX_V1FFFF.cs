@@ -295,10 +295,12 @@ namespace RalvaTix.Protocals
                 {
                     _SerialPort = new SerialPort(SerialPort);
                 }
+                _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One; //Set the number of stop bits
                 _SerialPort.DataBits = 8;
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;//Invoke event with DataReceive_Method here
                 _SerialPort.Open();
                 IsConnect = true;
