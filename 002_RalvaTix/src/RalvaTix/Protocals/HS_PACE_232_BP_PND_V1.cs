@@ -249,7 +249,7 @@ namespace RalvaTix.Protocals
         }
         /// <summary>
         /// Returns 0 on success and -2 if any setting or Open throws. The existing port object is
-        /// reused when present, and DataReceive_Method is attached again on every call.
+        /// reused when present, and DataReceive_Method stays attached only once.
         /// </summary>
         public override int Connect(string serialPort, int baudRate)
         {
@@ -260,10 +260,12 @@ namespace RalvaTix.Protocals
                 BaudRate = baudRate;
                 if (_SerialPort == null)
                     _SerialPort = new SerialPort(SerialPort);
+                _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = BaudRate;//设置端口读写波特率
                 _SerialPort.Parity = Parity.None; //获取或设置奇偶校验检查协议。
                 _SerialPort.StopBits = StopBits.One;     //设置端口读写的停止位
                 _SerialPort.DataBits = 8;        //设置端口读写的数据位
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;//DataReceive_Method为你实现数据接收事件的方法
                 _SerialPort.Open();
                 IsConnect = true;
