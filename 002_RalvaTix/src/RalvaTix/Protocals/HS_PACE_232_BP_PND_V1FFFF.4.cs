@@ -141,7 +141,8 @@ namespace RalvaTix.Protocals
                                                         BMSInstance.SelectPack - 1].SingleBatteries
                                                     .Add(new Model.Monitoring.SingleBatteryVoltage(
                                                         i + 1, analog.packs[packindex].SingleBatteryVoltages[i],
-                                                        alarms[i], balanceds[i]));
+                                                        (PACKData.AlarmEnum) (i >= alarms.Count ? 0 : alarms[i]),
+                                                        i < balanceds.Count && balanceds[i]));
                                             }
                                         }
                                         else
