@@ -357,16 +357,18 @@ namespace RalvaTix.Protocals
 
                 if (_SerialPort == null)
                 {
-                    // The port object is made only once, so a later call with a different port
-                    // name keeps the first name.
+                    // The port object is made only once and takes the requested port name on
+                    // every call.
                     _SerialPort = new SerialPort(this.SerialPort);
                 }
+                _SerialPort.PortName = this.SerialPort;
                 _SerialPort.BaudRate = this.BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
-                // The handler is added on every call. Reconnecting while the same port object is
-                // kept would attach it again and handle each receive more than once.
+                // The handler is removed before it is added, so a kept port object never has it
+                // attached more than once.
+                _SerialPort.DataReceived -= new SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceive_Method);
 
                 _SerialPort.Open();
