@@ -169,12 +169,14 @@ namespace RalvaTix.Protocals
                 {
                     _SerialPort = new SerialPort(SerialPort);
                 }
+                _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
-                // The handler is attached on every Connect call, so a reused port object gets one
-                // more subscription each time it reconnects.
+                // The handler is removed before it is added, so a reused port object keeps one
+                // subscription.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
                 _SerialPort.Open();
                 this.IsConnect = true;
