@@ -288,16 +288,21 @@ namespace RalvaTix.Protocals
             {
                 base.SerialPort = serialPort;
                 base.BaudRate = baudRate;
-                // An existing port object is reused with its current name. DisConnect sets it to
-                // null, so the next Connect creates a new one on the given port name.
+                // An existing port object that is not open is reused with the given port name.
+                // DisConnect sets it to null, so the next Connect creates a new one on the given port name.
                 if (_SerialPort == null)
                 {
                     _SerialPort = new SerialPort(base.SerialPort);
+                }
+                else if (!_SerialPort.IsOpen)
+                {
+                    _SerialPort.PortName = base.SerialPort;
                 }
                 _SerialPort.BaudRate = base.BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
                 _SerialPort.Open();
                 base.IsConnect = true;
