@@ -25,7 +25,7 @@ namespace RalvaTix.Protocals
             // Encoding.ASCII turns any character outside 0 to 127 into '?', so each character
             // takes exactly one byte.
             byte[] buffer = Encoding.ASCII.GetBytes(SN);
-            Array.Copy(buffer, 0, data, 0, buffer.Length);
+            Array.Copy(buffer, 0, data, 0, Math.Min(buffer.Length, data.Length));
 
             byte[] command = GenCommand(data, Instance.Adr, cmd);
             pack.command = command;
