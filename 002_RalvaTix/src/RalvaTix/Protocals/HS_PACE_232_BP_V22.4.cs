@@ -74,8 +74,8 @@ namespace RalvaTix.Protocals
                 {
                   // When cells already exist, each cell's Alarm and IsBalanced are carried over by
                   // position. Those two fields come from the 0x44-style reply (case 68), not from
-                  // this frame. The carry-over indexes alarms[index] up to BatteryNum, so it
-                  // relies on the old cell count matching the new one.
+                  // this frame. Cells beyond the old cell count start as Normal and not
+                  // balanced.
                   if (BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count > 0)
                   {
                     ObservableCollection<PACKData.AlarmEnum> alarms = new ObservableCollection<PACKData.AlarmEnum>();
@@ -87,7 +87,7 @@ namespace RalvaTix.Protocals
                     }
                     BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                     for (int index = 0; index < (int) packAnalog.packs[0].BatteryNum; ++index)
-                      BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(index + 1, packAnalog.packs[0].SingleBatteryVoltages[index], alarms[index], balancedStates[index]));
+                      BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(index + 1, packAnalog.packs[0].SingleBatteryVoltages[index], index < alarms.Count ? alarms[index] : PACKData.AlarmEnum.Normal, index < balancedStates.Count && balancedStates[index]));
                   }
                   else
                   {
