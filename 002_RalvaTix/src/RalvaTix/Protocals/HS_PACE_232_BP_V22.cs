@@ -205,19 +205,21 @@ namespace RalvaTix.Protocals
             {
                 this.SerialPort = serialPort;
                 this.BaudRate = baudRate;
-                // The port object is reused across calls. Only its settings are changed before it
-                // is opened.
+                // The port object is reused across calls. Its name and settings are set again
+                // before it is opened.
                 if (_SerialPort == null)
                 {
                     _SerialPort = new SerialPort(SerialPort);
                 }
+                _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None; //NONE
                 _SerialPort.StopBits = StopBits.One; //1
                 _SerialPort.DataBits = 8; //8
-                // A second Connect on the same port adds the handler again, and each read would
-                // then be handled twice. DisConnect sets the port to null, so a fresh port object
+                // The handler is removed before it is added, so a second Connect on the same port
+                // keeps a single handler. DisConnect sets the port to null, so a fresh port object
                 // is created after it.
+                _SerialPort.DataReceived -= new SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.Open();
                 this.IsConnect = true;
