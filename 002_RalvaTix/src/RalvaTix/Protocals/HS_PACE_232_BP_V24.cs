@@ -289,19 +289,21 @@ namespace RalvaTix.Protocals
             {
                 SerialPort = serialPort;
                 BaudRate = baudRate;
-                // A port object left from an earlier Connect is reused. DisConnect sets it to
-                // null, so the next Connect creates a fresh one.
+                // A port object left from an earlier Connect is reused with the given name.
+                // DisConnect sets it to null, so the next Connect creates a fresh one.
                 if (_SerialPort == null)
                 {
                     _SerialPort = new SerialPort(SerialPort);
                 }
+                _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
 
-                // The handler is attached on every Connect call, including when an existing port
+                // The handler is attached once per port object, including when an existing port
                 // object is reused.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
                 _SerialPort.Open();
                 IsConnect = true;
