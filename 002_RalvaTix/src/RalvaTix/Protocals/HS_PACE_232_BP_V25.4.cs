@@ -113,8 +113,7 @@ namespace RalvaTix.Protocals
 
                                     // The existing alarm and balance flags are captured before
                                     // Clear so the rebuilt rows keep the values set by 0x44.
-                                    // Indexing them by i assumes the cell count has not grown
-                                    // since the last reply.
+                                    // A cell beyond the old count starts as Normal and unbalanced.
                                     if (BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count >
                                         0)
                                     {
@@ -135,7 +134,10 @@ namespace RalvaTix.Protocals
                                             BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries
                                                 .Add(new SingleBatteryVoltage(i + 1,
                                                     packAnalog.packs[0].SingleBatteryVoltages[i],
-                                                    singlebatteryAlarms[i], singlebatteryBalanced[i]));
+                                                    i < singlebatteryAlarms.Count
+                                                        ? singlebatteryAlarms[i]
+                                                        : PACKData.AlarmEnum.Normal,
+                                                    i < singlebatteryBalanced.Count && singlebatteryBalanced[i]));
                                         }
                                     }
                                     else
