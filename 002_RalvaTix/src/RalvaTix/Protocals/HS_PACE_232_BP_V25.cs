@@ -314,6 +314,12 @@ namespace RalvaTix.Protocals
                 this.SerialPort = serialPort;
                 this.BaudRate = baudRate;
 
+                if (this._SerialPort != null && !this._SerialPort.IsOpen)
+                {
+                    this._SerialPort.DataReceived -= DataReceive_Method;
+                    this._SerialPort.Dispose();
+                    this._SerialPort = null;
+                }
                 if (this._SerialPort == null)
                 {
                     this._SerialPort = new System.IO.Ports.SerialPort(this.SerialPort);
@@ -384,7 +390,7 @@ namespace RalvaTix.Protocals
                 // Recomputes the 4-bit length checksum from the three low nibbles of the length
                 // field: sum them mod 16, negate, add one, keep four bits. Example: length 0x012
                 // gives nibble sum 3, ~3+1 is 0xD, so the field must read "D012".
-                byte lchk1 = (byte)(((~((((_lcid & 0xf) + ((_lcid & 0xf0) >> 4) + ((_lcid & 0xf00) >> 8)) % 16) + 1)) & 0xf));
+                byte lchk1 = (byte)(((~(((_lcid & 0xf) + ((_lcid & 0xf0) >> 4) + ((_lcid & 0xf00) >> 8)) % 16)) + 1) & 0xf);
                 // A frame whose length checksum does not match is dropped silently. The buffered
                 // bytes are kept, so a later read can still complete the frame.
                 if (lchk != lchk1) return;
