@@ -106,10 +106,9 @@ namespace RalvaTix.Protocals
                                             BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                             for (int i = 0; i < analogs.packs[0].BatteryNum; i++)
                                             {
-                                                // tem[i] and ba[i] assume the old list had at least
-                                                // BatteryNum entries. A reply with more cells than
-                                                // the previous one goes past the saved flags.
-                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, analogs.packs[0].SingleBatteryVoltages[i], tem[i], ba[i]));
+                                                // Cells beyond the old list's length get default
+                                                // flags until the next alarm reply arrives.
+                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, analogs.packs[0].SingleBatteryVoltages[i], i < tem.Count ? tem[i] : default(PACKData.AlarmEnum), i < ba.Count ? ba[i] : false));
                                             }
                                         }
                                         else
