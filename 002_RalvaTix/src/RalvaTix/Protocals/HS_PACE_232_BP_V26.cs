@@ -236,17 +236,19 @@ namespace RalvaTix.Protocals
             {
                 base.SerialPort = serialPort;
                 base.BaudRate = baudRate;
-                // An existing port object is reused, and only its settings are set again.
+                // An existing port object is reused, and its name and settings are set again.
                 if (base._SerialPort == null)
                 {
                     base._SerialPort = new System.IO.Ports.SerialPort(base.SerialPort); //串口
                 }
+                base._SerialPort.PortName = base.SerialPort;
                 // The line settings are fixed at 8 data bits, no parity and one stop bit. Only the
                 // baud rate comes from the caller.
                 base._SerialPort.BaudRate = base.BaudRate; //波特率
                 base._SerialPort.Parity = System.IO.Ports.Parity.None; //校验位
                 base._SerialPort.StopBits = System.IO.Ports.StopBits.One; // 停止位
                 base._SerialPort.DataBits = 8; // 数据位
+                base._SerialPort.DataReceived -= new System.IO.Ports.SerialDataReceivedEventHandler(DataReceive_Method);
                 base._SerialPort.DataReceived += new System.IO.Ports.SerialDataReceivedEventHandler(DataReceive_Method); //注册串口接收事件
                 base._SerialPort.Open();
                 base.IsConnect = true;
