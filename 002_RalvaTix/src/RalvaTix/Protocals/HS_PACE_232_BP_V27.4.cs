@@ -116,12 +116,12 @@ namespace RalvaTix.Protocals
 											}
 											BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
 
-											// oldAlarm[i] and oldBalanced[i] assume the cell count
-											// has not grown since the last frame. A larger
-											// BatteryNum would index past the saved lists.
+											// oldAlarm[i] and oldBalanced[i] are reused where the
+											// saved lists have an entry. Cells beyond them start
+											// with no alarm and no balancing.
 											for (int i = 0; i < analog.packs[0].BatteryNum; i++)
 											{
-												BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, analog.packs[0].SingleBatteryVoltages[i], oldAlarm[i], oldBalanced[i]));
+												BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, analog.packs[0].SingleBatteryVoltages[i], oldAlarm.Count() > i ? oldAlarm[i] : 0, oldBalanced.Count() > i && oldBalanced[i]));
 											}
 										}
 										else
