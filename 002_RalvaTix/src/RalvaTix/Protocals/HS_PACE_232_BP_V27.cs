@@ -417,13 +417,14 @@ private byte PACKCOMMAND = 0x01;
                 {
                     _SerialPort = new System.IO.Ports.SerialPort(SerialPort);
                 }
+                _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None; //无校验
                 _SerialPort.StopBits = StopBits.One; //1个停止位
                 _SerialPort.DataBits = 8; //8位数据位
-                // The handler is added on every Connect. Reconnecting with the same port object
-                // before DisConnect has set it to null would fire DataReceive_Method more than
-                // once per event.
+                // The handler is removed before it is added, so reconnecting with the same port
+                // object keeps a single DataReceive_Method subscription.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method; //读取数据
                 _SerialPort.Open(); //打开
 
