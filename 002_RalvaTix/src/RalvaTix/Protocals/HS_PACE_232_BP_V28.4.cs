@@ -102,8 +102,8 @@ namespace RalvaTix.Protocals
                                     // The alarm and balance flags come from the 0x44 reply, not
                                     // from this one. They are copied out before Clear() and given
                                     // back to the new entries by position, so cell i keeps its
-                                    // last known flags until the next 0x44 arrives. The lookup by
-                                    // i assumes the earlier list had at least BatteryNum entries.
+                                    // last known flags until the next 0x44 arrives. Cells beyond
+                                    // the earlier list get enum value 0 and no balancing.
                                     if (BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count > 0)
                                     {
                                         var SingleAlarms = new ObservableCollection<PACKData.AlarmEnum>();//存储之前单体报警
@@ -117,7 +117,7 @@ namespace RalvaTix.Protocals
                                         BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                         for (int i = 0; i < packAnalog.packs[0].BatteryNum; i++)
                                         {
-                                            BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, packAnalog.packs[0].SingleBatteryVoltages[i], SingleAlarms[i], SingleBalanceds[i]));
+                                            BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, packAnalog.packs[0].SingleBatteryVoltages[i], (PACKData.AlarmEnum)(i < SingleAlarms.Count ? (int)SingleAlarms[i] : 0), i < SingleBalanceds.Count && SingleBalanceds[i]));
                                         }
                                     }
                                     else
