@@ -25,9 +25,8 @@ namespace RalvaTix.Protocals
             // throw.
             byte[] array2 = Encoding.ASCII.GetBytes(product);
             // The field is fixed at 20 bytes. Shorter text is padded with trailing zeros. Text
-            // longer than 20 bytes makes Array.Copy throw ArgumentException instead of being
-            // truncated.
-            Array.Copy(array2, 0, ASCToBytes, 0, array2.Length);
+            // longer than 20 bytes is truncated to the first 20 bytes.
+            Array.Copy(array2, 0, ASCToBytes, 0, Math.Min(array2.Length, ASCToBytes.Length));
             byte[] clientHexString = GenCommand(ASCToBytes, Instance.Adr, cmd);
             pack.command = clientHexString;
             pack.cmd = cmd;
@@ -45,7 +44,7 @@ namespace RalvaTix.Protocals
             string product = Instance.SystemCfgs[7].Configs[1].SetStrValue;
             byte[] ASCToBytes = new byte[20];
             byte[] array2 = Encoding.ASCII.GetBytes(product);
-            Array.Copy(array2, 0, ASCToBytes, 0, array2.Length);
+            Array.Copy(array2, 0, ASCToBytes, 0, Math.Min(array2.Length, ASCToBytes.Length));
             byte[] clientHexString = GenCommand(ASCToBytes, Instance.Adr, cmd);
             pack.command = clientHexString;
             pack.cmd = cmd;
