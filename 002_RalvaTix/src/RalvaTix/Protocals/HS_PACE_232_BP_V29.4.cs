@@ -97,10 +97,9 @@ namespace RalvaTix.Protocals
                                     DispatcherHelper.CheckBeginInvokeOnUI(() =>
                                     {
                                         // Alarm and balance flags come from the 0x44 frame, so
-                                        // they are kept across a rebuild by index. tmps[j] assumes
-                                        // the old list holds at least BatteryNum entries. If the
-                                        // cell count grows, the indexer throws inside the UI
-                                        // action.
+                                        // they are kept across a rebuild by index. Cells past the
+                                        // old count fall back to alarm value 0 and no balance
+                                        // flag.
                                         if (BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count > 0)
                                         {
                                             ObservableCollection<PACKData.AlarmEnum> tmps = new ObservableCollection<PACKData.AlarmEnum>();
@@ -113,7 +112,7 @@ namespace RalvaTix.Protocals
                                             BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                             for (int j = 0; j < packAnalog.packs[0].BatteryNum; j++)
                                             {
-                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage((j + 1), packAnalog.packs[0].SingleBatteryVoltages[j],tmps[j], tmps1[j]));
+                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage((j + 1), packAnalog.packs[0].SingleBatteryVoltages[j], (PACKData.AlarmEnum)(j < tmps.Count ? tmps[j] : 0), j < tmps1.Count && tmps1[j]));
                                             }
                                         }
                                         else
