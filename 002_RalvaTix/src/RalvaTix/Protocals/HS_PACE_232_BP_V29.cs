@@ -302,13 +302,16 @@ namespace RalvaTix.Protocals
                 // An existing port object is reused, so only the settings are applied again.
                 if (_SerialPort == null) _SerialPort = new SerialPort(SerialPort);
 
+                _SerialPort.PortName = SerialPort;
+
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
 
                 // The handler is attached before Open, so data arriving right after opening is not
-                // missed.
+                // missed. It is removed first, so a reused port object holds it once.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
 
                 _SerialPort.Open();
