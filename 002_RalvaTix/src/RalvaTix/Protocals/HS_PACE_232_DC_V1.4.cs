@@ -96,9 +96,8 @@ namespace RalvaTix.Protocals
 							DispatcherHelper.CheckBeginInvokeOnUI(delegate
 							{
 								// The alarm and balance flags from the previous list are carried
-								// into the new cells by position. alarms[j] assumes the old list
-								// has at least BatteryNum entries. A larger cell count than before
-								// would index past the saved flags.
+								// into the new cells by position. Cells beyond the old list's
+								// length get default flags.
 								if (BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count > 0)
 								{
 									ObservableCollection<PACKData.AlarmEnum> alarms = new ObservableCollection<PACKData.AlarmEnum>();
@@ -111,7 +110,7 @@ namespace RalvaTix.Protocals
 									BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
 									for (int j = 0; j < analog.packs[packIndex].BatteryNum; j++)
 									{
-										BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(j + 1, analog.packs[packIndex].SingleBatteryVoltages[j], alarms[j], balanced[j]));
+										BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(j + 1, analog.packs[packIndex].SingleBatteryVoltages[j], (j < alarms.Count) ? alarms[j] : default(PACKData.AlarmEnum), (j < balanced.Count) ? balanced[j] : false));
 									}
 								}
 								else
