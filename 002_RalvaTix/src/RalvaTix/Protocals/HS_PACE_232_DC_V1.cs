@@ -178,13 +178,18 @@ namespace RalvaTix.Protocals
                 {
                     _SerialPort = new SerialPort(SerialPort);
                 }
+                else if (!_SerialPort.IsOpen)
+                {
+                    _SerialPort.PortName = SerialPort;
+                }
 
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
                 // The receive handler is attached before Open, so no incoming bytes are missed.
-                // Each Connect call adds the handler again.
+                // The handler is removed first so that it is attached only once.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
                 _SerialPort.Open();
                 IsConnect = true;
@@ -915,11 +920,11 @@ namespace RalvaTix.Protocals
             SendPack pack = new SendPack();
             byte VER_CID2 = 0xC3;
             // The text is ASCII-encoded into a 20-byte field padded with zeros. A longer string
-            // makes Array.Copy throw, and non-ASCII characters become '?'.
+            // is cut to its first 20 bytes, and non-ASCII characters become '?'.
             string str = Instance.SystemCfgs[7].Configs[0].SetStrValue;
             byte[] data = new byte[20];
             byte[] temp = Encoding.ASCII.GetBytes(str);
-            Array.Copy(temp, 0, data, 0, temp.Length);
+            Array.Copy(temp, 0, data, 0, Math.Min(temp.Length, data.Length));
             byte[] buffer = GenCommand(data, Instance.Adr, VER_CID2);
             pack.command = buffer;
             pack.cmd = VER_CID2;
@@ -938,7 +943,7 @@ namespace RalvaTix.Protocals
             string str = Instance.SystemCfgs[7].Configs[1].SetStrValue;
             byte[] data = new byte[20];
             byte[] temp = Encoding.ASCII.GetBytes(str);
-            Array.Copy(temp, 0, data, 0, temp.Length);
+            Array.Copy(temp, 0, data, 0, Math.Min(temp.Length, data.Length));
             byte[] buffer = GenCommand(data, Instance.Adr, VER_CID2);
             pack.command = buffer;
             pack.cmd = VER_CID2;
