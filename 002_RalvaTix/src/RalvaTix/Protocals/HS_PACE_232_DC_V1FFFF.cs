@@ -195,9 +195,13 @@ namespace RalvaTix.Protocals
                 BaudRate = baudRate;
                 if (_SerialPort == null)
                 {
-                    // The port name is fixed when the object is created. A new name only takes
-                    // effect after DisConnect has set _SerialPort to null.
+                    // The port name is set when the object is created, and again on a later
+                    // call while the port is still closed.
                     _SerialPort = new System.IO.Ports.SerialPort(SerialPort);
+                }
+                else if (!_SerialPort.IsOpen)
+                {
+                    _SerialPort.PortName = SerialPort;
                 }
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = System.IO.Ports.Parity.None;
@@ -205,6 +209,7 @@ namespace RalvaTix.Protocals
                 _SerialPort.DataBits = 8;
                 // The receive handler is attached before Open so the first incoming bytes are
                 // already handled.
+                _SerialPort.DataReceived -= new System.IO.Ports.SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.DataReceived += new System.IO.Ports.SerialDataReceivedEventHandler(DataReceive_Method);
 
                 _SerialPort.Open();
@@ -1018,11 +1023,11 @@ namespace RalvaTix.Protocals
             //供应商+电池类型+BMS型号+电池系统序列号
             string data = Instance.SystemCfgs[7].Configs[0].SetStrValue;
             // The info is always 20 bytes. Shorter text is padded with zero bytes, and text longer
-            // than 20 ASCII bytes makes Array.Copy throw.
+            // than 20 ASCII bytes is cut to its first 20 bytes.
             byte[] datas = new byte[20];
             // Characters outside ASCII are encoded as '?'.
             var databytes = System.Text.Encoding.ASCII.GetBytes(data);
-            Array.Copy(databytes, 0, datas, 0, databytes.Length);
+            Array.Copy(databytes, 0, datas, 0, Math.Min(databytes.Length, datas.Length));
             byte[] sendMessage = GenCommand(datas, Instance.Adr, cmd);
 
             pack.command = sendMessage;
@@ -1042,7 +1047,7 @@ namespace RalvaTix.Protocals
             // The same 20-byte zero-padded layout as the BMS product information.
             byte[] datas = new byte[20];
             var databytes = System.Text.Encoding.ASCII.GetBytes(data);
-            Array.Copy(databytes, 0, datas, 0, databytes.Length);
+            Array.Copy(databytes, 0, datas, 0, Math.Min(databytes.Length, datas.Length));
             byte[] sendMessage = GenCommand(datas, Instance.Adr, cmd);
             pack.command = sendMessage;
             pack.cmd = cmd;
