@@ -32,12 +32,12 @@ namespace RalvaTix.Protocals
             // check.
             string info = Instance.SystemCfgs[7].Configs[1].SetStrValue;
             // The payload is always 20 bytes. Shorter text is padded with zero bytes, and text
-            // longer than 20 bytes makes Array.Copy throw before any frame is built.
+            // longer than 20 bytes is cut to its first 20 bytes.
             byte[] buffer = new byte[20];
             // Encoding.ASCII turns each character outside ASCII into '?', so each character costs
             // exactly one byte.
             byte[] buffer2 = Encoding.ASCII.GetBytes(info);
-            Array.Copy(buffer2, 0, buffer, 0, buffer2.Length);
+            Array.Copy(buffer2, 0, buffer, 0, Math.Min(buffer2.Length, buffer.Length));
             byte[] completedCmd = GenCommand(buffer, Instance.Adr, cmdCode);
             pack.command = completedCmd;
             pack.cmd = cmdCode;
