@@ -110,7 +110,7 @@ namespace RalvaTix.Protocals
                                         for (int i = 0; i < packanalog.packs[0].BatteryNum; i++)
                                         {
                                             BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1,
-                                            packanalog.packs[0].SingleBatteryVoltages[i], alarms[i], balanceds[i]));
+                                            packanalog.packs[0].SingleBatteryVoltages[i], (i < alarms.Count() ? alarms[i] : default(PACKData.AlarmEnum)), (i < balanceds.Count() ? balanceds[i] : false)));
                                         }
                                     }
                                     else
