@@ -307,12 +307,17 @@ namespace RalvaTix.Protocals
                 {
                     _SerialPort = new SerialPort(SerialPort);
                 }
+                else
+                {
+                    _SerialPort.PortName = SerialPort;
+                }
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
-                // The handler is attached on every call to Connect, including when _SerialPort
-                // already exists from an earlier call.
+                // The handler is detached first and then attached, so it stays attached once even
+                // when _SerialPort already exists from an earlier call.
+                _SerialPort.DataReceived -= new SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.Open();
                 this.IsConnect = true;
