@@ -106,11 +106,11 @@ namespace RalvaTix.Protocals
                                         }
                                         BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                         // The saved flags are indexed by the new cell position.
-                                        // This assumes the cell count has not grown since the
-                                        // previous rebuild.
+                                        // Cells beyond the previously saved count get default
+                                        // flags.
                                         for (int i = 0; i < pack.packs[0].BatteryNum; i++)
                                         {
-                                            BMSInstance.MonitoringData[BMSInstance.SelectPack-1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, pack.packs[0].SingleBatteryVoltages[i], svAlarm[i],svAlaram[i]));
+                                            BMSInstance.MonitoringData[BMSInstance.SelectPack-1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, pack.packs[0].SingleBatteryVoltages[i], (PACKData.AlarmEnum)(i < svAlarm.Count ? (int)svAlarm[i] : 0), i < svAlaram.Count && svAlaram[i]));
                                         }
                                     }
                                     else
