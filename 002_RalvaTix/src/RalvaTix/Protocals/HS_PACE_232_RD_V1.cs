@@ -296,13 +296,15 @@ namespace RalvaTix.Protocals
                 // The existing port object is reused when present. DisConnect sets it to null, so
                 // a reconnect after DisConnect makes a new one.
                 if (_SerialPort == null) _SerialPort = new SerialPort(SerialPort);
+                _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None; //无奇偶校验位
                 _SerialPort.StopBits = StopBits.One; //一个停止位
                 _SerialPort.DataBits = 8; //数据位
 
-                // The handler is added on every Connect. If the same port object is connected
-                // again it gets a second subscription and each chunk is handled twice.
+                // The handler is removed before it is added, so a reused port object keeps a
+                // single subscription.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method; //当串口数据可用时的串口事件的委托
                 _SerialPort.Open();
                 IsConnect = true;
