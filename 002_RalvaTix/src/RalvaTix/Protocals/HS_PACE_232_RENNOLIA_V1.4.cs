@@ -113,7 +113,7 @@ namespace RalvaTix.Protocals
                                             BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                             for (int j = 0; j < analog.packs[0].BatteryNum; j++)
                                             {
-                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(j + 1, analog.packs[0].SingleBatteryVoltages[j], alarms[j], equalizations[j]));
+                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(j + 1, analog.packs[0].SingleBatteryVoltages[j], (j < alarms.Count) ? alarms[j] : (PACKData.AlarmEnum) 0, (j < equalizations.Count) && equalizations[j]));
                                             }
                                         }
                                         else
