@@ -21,9 +21,8 @@ namespace RalvaTix.Protocals
             string productionInfo = Instance.SystemCfgs[7].Configs[1].SetStrValue;
             byte[] info = new byte[20];
             byte[] buffer = Encoding.ASCII.GetBytes(productionInfo);
-            // Text longer than 20 ASCII bytes makes Array.Copy throw an ArgumentException, so no
-            // frame is built for it.
-            Array.Copy(buffer, 0, info, 0, buffer.Length);
+            // Text longer than 20 ASCII bytes is cut to its first 20 bytes.
+            Array.Copy(buffer, 0, info, 0, Math.Min(buffer.Length, info.Length));
             // GenCommand receives the payload, the pack address and the command code. Every method
             // in this class hands the result back as a SendPack along with the command code.
             byte[] command = GenCommand(info, Instance.Adr, cmd);
