@@ -104,7 +104,7 @@ namespace RalvaTix.Protocals
                                             BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                             for (int i = 0; i < pack.packs[0].BatteryNum; i++)
                                             {
-                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new Model.Monitoring.SingleBatteryVoltage(i + 1, pack.packs[0].SingleBatteryVoltages[i], _alarm[i],_balance[i]));
+                                                BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new Model.Monitoring.SingleBatteryVoltage(i + 1, pack.packs[0].SingleBatteryVoltages[i], (Interface.PACKData.AlarmEnum)(i < _alarm.Count ? (int)_alarm[i] : 0), i < _balance.Count && _balance[i]));
                                             }
                                         }
                                         else
