@@ -14,7 +14,7 @@ namespace RalvaTix.Protocals
         /// <summary>
         /// Writes the product information string as a fixed 20-byte ASCII field. Shorter text is
         /// padded with zero bytes. Characters outside ASCII become '?', and a string longer than 20
-        /// bytes makes Array.Copy throw instead of being cut short.
+        /// bytes is cut to 20.
         /// </summary>
         public override SendPack SetPACKProductInformation(BMS Instance)
         {
@@ -25,7 +25,7 @@ namespace RalvaTix.Protocals
             // length whatever the string length.
             byte[] b = new byte[20];
             var temp = System.Text.Encoding.ASCII.GetBytes(str);
-            Array.Copy(temp, 0, b, 0, temp.Length);
+            Array.Copy(temp, 0, b, 0, Math.Min(temp.Length, b.Length));
             var command = GenCommand(b, Instance.Adr, cmd);
             sendPack.command = command;
             sendPack.cmd = cmd;
@@ -184,10 +184,10 @@ namespace RalvaTix.Protocals
             byte cmd = 0x70;
             byte[] b = new byte[15];
             b[0] = (byte)(int)double.Parse(Instance.BmsCfgs[0].Configs[0].NewValue);
-            // The value is cast to int before the multiply, so the fraction is lost before
-            // scaling. For example, 12.5 becomes 12 and then 120, sent as 0x00, 0x78.
-            b[1] = (byte)(((int)double.Parse(Instance.BmsCfgs[0].Configs[1].NewValue) * 10) >> 8);
-            b[2] = (byte)(((int)double.Parse(Instance.BmsCfgs[0].Configs[1].NewValue) * 10));
+            // The value is scaled before it is cast to int, so one decimal place is kept. For
+            // example, 12.5 becomes 125, sent as 0x00, 0x7D.
+            b[1] = (byte)(((int)(double.Parse(Instance.BmsCfgs[0].Configs[1].NewValue) * 10)) >> 8);
+            b[2] = (byte)((int)(double.Parse(Instance.BmsCfgs[0].Configs[1].NewValue) * 10));
             b[3] = (byte)(((int)double.Parse(Instance.BmsCfgs[0].Configs[2].NewValue)) >> 8);
             b[4] = (byte)((int)double.Parse(Instance.BmsCfgs[0].Configs[2].NewValue));
             // Single-byte entries keep only the low 8 bits, so 300 would go out as 44. The 255
