@@ -77,8 +77,8 @@ namespace RalvaTix.Protocals
                                 {
                                     // Alarm and balance flags from the last 0x44 reply are carried
                                     // over by position. If BatteryNum has grown since the last
-                                    // frame, alarms[i] and balances[i] run past the saved count
-                                    // and throw.
+                                    // frame, cells past the saved count start with no alarm and
+                                    // no balancing.
                                     if (BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count > 0)
                                     {
                                         //先保存报警信息
@@ -95,8 +95,8 @@ namespace RalvaTix.Protocals
                                             BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(
                                             new Model.Monitoring.SingleBatteryVoltage(i + 1,
                                             analog.packs[0].SingleBatteryVoltages[i],
-                                            alarms[i],
-                                            balances[i]
+                                            (PACKData.AlarmEnum)(i <= alarms.Count() - 1 ? (int)alarms[i] : 0),
+                                            i <= balances.Count() - 1 && balances[i]
                                             ));
                                         }
                                     }
