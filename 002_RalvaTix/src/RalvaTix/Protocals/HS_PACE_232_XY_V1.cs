@@ -209,14 +209,17 @@ namespace RalvaTix.Protocals
             {
                 SerialPort = serialPort;
                 BaudRate = baudRate;
-                // An existing port object is reused, so a second call keeps the port name it was
-                // first created with. The baud rate is set again on each call.
+                // An existing port object is reused; while it is closed it takes the new port
+                // name. The baud rate is set again on each call.
                 if (_SerialPort == null)
                     _SerialPort = new SerialPort(SerialPort);
+                else if (!_SerialPort.IsOpen)
+                    _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
+                _SerialPort.DataReceived -= new SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.Open();
                 IsConnect = true;
