@@ -301,13 +301,15 @@ namespace RalvaTix.Protocals
                 {
                     this._SerialPort = new SerialPort(SerialPort);
                 }
+                this._SerialPort.PortName = SerialPort;
                 this._SerialPort.BaudRate = this.BaudRate;
                 this._SerialPort.Parity = Parity.None;
                 this._SerialPort.StopBits = StopBits.One;
                 this._SerialPort.DataBits = 8;
-                // The receive handler is attached each time this runs. DisConnect discards the
-                // port object, so the next Connect builds a new SerialPort with a single
-                // subscription.
+                // The receive handler is detached and attached again each time this runs, so a
+                // reused port object holds it once. DisConnect discards the port object, so the
+                // next Connect builds a new SerialPort with a single subscription.
+                this._SerialPort.DataReceived -= DataReceive_Method;
                 this._SerialPort.DataReceived += DataReceive_Method;
                 this._SerialPort.Open();
                 this.IsConnect = true;
