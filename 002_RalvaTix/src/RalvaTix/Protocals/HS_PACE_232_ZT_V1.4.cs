@@ -87,8 +87,8 @@ namespace RalvaTix.Protocals
                                     // When a previous cell list exists, its Alarm and IsBalanced
                                     // flags are copied out before the list is rebuilt. This
                                     // carries over the values set by the last 44 reply, matched by
-                                    // position. The copy is indexed directly by i, so the old list
-                                    // must hold at least BatteryNum entries.
+                                    // position. Cells past the end of the old list are added with
+                                    // default flags.
                                     if (BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count > 0)
                                     {
                                         ObservableCollection<RalvaTix.Interface.PACKData.AlarmEnum> _batteryalarm = new ObservableCollection<Interface.PACKData.AlarmEnum>();
@@ -101,7 +101,7 @@ namespace RalvaTix.Protocals
                                         BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                         for (int i = 0; i < _packAnalog.packs[0].BatteryNum; i++)
                                         {
-                                            BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, _packAnalog.packs[0].SingleBatteryVoltages[i], _batteryalarm[i], _batteryIsBalanced[i]));
+                                            BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(i < _batteryalarm.Count ? new SingleBatteryVoltage(i + 1, _packAnalog.packs[0].SingleBatteryVoltages[i], _batteryalarm[i], _batteryIsBalanced[i]) : new SingleBatteryVoltage(i + 1, _packAnalog.packs[0].SingleBatteryVoltages[i]));
                                         }
 
                                     }
