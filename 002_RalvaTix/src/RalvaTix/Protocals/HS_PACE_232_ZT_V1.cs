@@ -303,6 +303,7 @@ namespace RalvaTix.Protocals
                 this.BaudRate = baudRate;
                 if(_SerialPort == null)
                     _SerialPort = new System.IO.Ports.SerialPort(SerialPort);
+                _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = this.BaudRate;
                 _SerialPort.Parity = System.IO.Ports.Parity.None;// 此处default值,可不设定
                 _SerialPort.StopBits = System.IO.Ports.StopBits.One;// 此处default值,可不设定
@@ -310,6 +311,7 @@ namespace RalvaTix.Protocals
                 // The handler is attached on every call to Connect. DisConnect sets _SerialPort to
                 // null, so the next Connect builds a new port and attaches the handler to that new
                 // port only.
+                _SerialPort.DataReceived -= new System.IO.Ports.SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.DataReceived += new System.IO.Ports.SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.Open();
                 this.IsConnect = true;
