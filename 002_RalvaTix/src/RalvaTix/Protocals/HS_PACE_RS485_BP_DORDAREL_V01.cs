@@ -156,10 +156,12 @@ namespace RalvaTix.Protocals
                 SerialPort = serialPort;
                 BaudRate = baudRate;
 
-                // The port object is reused if it already exists, so a repeated Connect adds the
-                // DataReceived handler again and the same data would be handled twice. DisConnect
-                // sets it to null, so the next Connect builds a new port.
+                // The port object is reused if it already exists and takes the current port name;
+                // the DataReceived handler is removed before it is added, so a repeated Connect
+                // attaches it only once. DisConnect sets it to null, so the next Connect builds a
+                // new port.
                 if (_SerialPort == null) { _SerialPort = new SerialPort(SerialPort); }
+                _SerialPort.PortName = SerialPort;
 
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None;
@@ -167,6 +169,7 @@ namespace RalvaTix.Protocals
                 _SerialPort.DataBits = 8;
                 // The handler runs on a SerialPort worker thread, not the UI thread; receivers of
                 // the RegisterCMD message get it on that thread.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
                 _SerialPort.Open();
                 IsConnect = true;
@@ -974,11 +977,10 @@ namespace RalvaTix.Protocals
             byte cmd = 0xC3;
             string valueStr = Instance.SystemCfgs[7].Configs[0].SetStrValue;
             // The serial number is padded with zero bytes to a fixed 20 bytes. A string longer
-            // than 20 ASCII bytes makes Array.Copy throw, and non-ASCII characters are encoded as
-            // '?'.
+            // than 20 ASCII bytes is cut to 20, and non-ASCII characters are encoded as '?'.
             byte[] sendBytes = new byte[20];
             byte[] tempBytes = Encoding.ASCII.GetBytes(valueStr);
-            Array.Copy(tempBytes, 0, sendBytes, 0, tempBytes.Length);
+            Array.Copy(tempBytes, 0, sendBytes, 0, Math.Min(tempBytes.Length, sendBytes.Length));
             byte[] sendCMD = GenCommand(sendBytes, Instance.Adr, cmd);
             sendPack.command = sendCMD;
             sendPack.cmd = cmd;
@@ -997,7 +999,7 @@ namespace RalvaTix.Protocals
             string valueStr = Instance.SystemCfgs[7].Configs[1].SetStrValue;
             byte[] sendBytes = new byte[20];
             byte[] tempBytes = Encoding.ASCII.GetBytes(valueStr);
-            Array.Copy(tempBytes, 0, sendBytes, 0, tempBytes.Length);
+            Array.Copy(tempBytes, 0, sendBytes, 0, Math.Min(tempBytes.Length, sendBytes.Length));
 
             byte[] sendCMD = GenCommand(sendBytes, Instance.Adr, cmd);
             sendPack.command = sendCMD;
