@@ -269,7 +269,7 @@ namespace RalvaTix.Protocals
 
                 // The port object is reused across reconnects. DisConnect sets it to null, so the
                 // next Connect creates a new one for the current port name.
-                if (this._SerialPort == null)
+                if (this._SerialPort == null || this._SerialPort.PortName != SerialPort)
                 {
                     this._SerialPort = new System.IO.Ports.SerialPort(SerialPort);
 
@@ -281,8 +281,9 @@ namespace RalvaTix.Protocals
                 this._SerialPort.DataBits = 8;
 
 
-                // Each call to Connect attaches another handler. If Connect is called again on the
-                // same port without DisConnect, every reply is handled more than once.
+                // The handler is detached first, so repeated calls to Connect on the same port
+                // keep a single handler attached.
+                this._SerialPort.DataReceived -= DataReceive_Method;
                 this._SerialPort.DataReceived += DataReceive_Method;
 
                 this._SerialPort.Open();
