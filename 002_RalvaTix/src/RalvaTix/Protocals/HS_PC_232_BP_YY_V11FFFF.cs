@@ -820,19 +820,22 @@ namespace RalvaTix.Protocals
                 this.SerialPort = serialPort;
                 this.BaudRate = baudRate;
 
-                // A port that already exists is reused as it is, so on that path the new port name
-                // is not applied.
+                // A port that already exists is reused, with the new port name applied to it.
                 if (_SerialPort == null)
                 {
                     _SerialPort = new SerialPort(SerialPort);//串口名称设置
+                }
+                else if (!_SerialPort.IsOpen)
+                {
+                    _SerialPort.PortName = SerialPort;
                 }
                 _SerialPort.BaudRate = this.BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
-                // The handler is added on every Connect. If Connect is called again on the same
-                // port without DisConnect, which sets the port to null, the handler runs more than
-                // once per event.
+                // The handler is removed before it is added, so it runs once per event even when
+                // Connect is called again on the same port.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
                 _SerialPort.Open();
                 IsConnect = true;
