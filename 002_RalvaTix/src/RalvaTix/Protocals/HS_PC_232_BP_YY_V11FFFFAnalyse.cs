@@ -104,7 +104,7 @@ namespace RalvaTix.Protocals
                                         BMSInstance.MonitoringData[BMSInstance.SelectPack-1].SingleBatteries.Clear();
                                         for (int i = 0; i < packAnalog.packs[index].BatteryNum; i++)
                                         {
-                                            BMSInstance.MonitoringData[BMSInstance.SelectPack-1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, packAnalog.packs[index].SingleBatteryVoltages[i], alarms[i], banlances[i]));
+                                            BMSInstance.MonitoringData[BMSInstance.SelectPack-1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, packAnalog.packs[index].SingleBatteryVoltages[i], i < alarms.Count ? alarms[i] : PACKData.AlarmEnum.Normal, i < banlances.Count ? banlances[i] : false));
                                         }
                                     }
                                     else
