@@ -214,13 +214,13 @@ namespace RalvaTix.Protocals.ModbusProtocal
             ss[28] = (ushort)(double.Parse(BMSInstance.FormCfg2[2].ProtectValue) * 10);
             ss[29] = (ushort)(double.Parse(BMSInstance.FormCfg2[2].ProtectionRecoveryValue) * 10);
 
-            ss[30] = (ushort)(double.Parse(BMSInstance.FormCfg2[1].WarnningValue) * 10);//放电高温告警
-            ss[31] = (ushort)(double.Parse(BMSInstance.FormCfg2[1].ProtectValue) * 10);//放电高温保护
-            ss[32] = (ushort)(double.Parse(BMSInstance.FormCfg2[1].ProtectionRecoveryValue) * 10);//放电高温恢复
+            ss[30] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[1].WarnningValue) * 10);//放电高温告警
+            ss[31] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[1].ProtectValue) * 10);//放电高温保护
+            ss[32] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[1].ProtectionRecoveryValue) * 10);//放电高温恢复
 
-            ss[33] = (ushort)(double.Parse(BMSInstance.FormCfg2[3].WarnningValue) * 10);
-            ss[34] = (ushort)(double.Parse(BMSInstance.FormCfg2[3].ProtectValue) * 10);
-            ss[35] = (ushort)(double.Parse(BMSInstance.FormCfg2[3].ProtectionRecoveryValue) * 10);
+            ss[33] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[3].WarnningValue) * 10);
+            ss[34] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[3].ProtectValue) * 10);
+            ss[35] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[3].ProtectionRecoveryValue) * 10);
 
             ss[36] = (ushort)(double.Parse(BMSInstance.FormCfg2[4].WarnningValue) * 10);//MOS高温告警
             ss[37] = (ushort)(double.Parse(BMSInstance.FormCfg2[4].ProtectValue) * 10);//MOS高温保护
@@ -230,9 +230,9 @@ namespace RalvaTix.Protocals.ModbusProtocal
             ss[40] = (ushort)(double.Parse(BMSInstance.FormCfg2[5].ProtectValue) * 10);
             ss[41] = (ushort)(double.Parse(BMSInstance.FormCfg2[5].ProtectionRecoveryValue) * 10);
 
-            ss[42] = (ushort)(double.Parse(BMSInstance.FormCfg2[6].WarnningValue) * 10);//环境高温告警
-            ss[43] = (ushort)(double.Parse(BMSInstance.FormCfg2[6].ProtectValue) * 10);//环境高温保护
-            ss[44] = (ushort)(double.Parse(BMSInstance.FormCfg2[6].ProtectionRecoveryValue) * 10);//环境高温恢复
+            ss[42] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[6].WarnningValue) * 10);//环境高温告警
+            ss[43] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[6].ProtectValue) * 10);//环境高温保护
+            ss[44] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[6].ProtectionRecoveryValue) * 10);//环境高温恢复
 
             ss[45] = (ushort)(double.Parse(BMSInstance.BmsCfgs[3].Configs[0].NewValue) * 1000);//平衡启动电压
             ss[46] = (ushort)double.Parse(BMSInstance.BmsCfgs[3].Configs[1].NewValue);//平衡启动压差
@@ -443,8 +443,8 @@ namespace RalvaTix.Protocals.ModbusProtocal
                               singleVoltages.Add(buffer[15 + cellNumber]);
                           }
                       }
-                      BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].MaxSingleBatteryVoltage = singleVoltages.Max();
-                      BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].MinSingleBatteryVoltage = singleVoltages.Min();
+                      BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].MaxSingleBatteryVoltage = singleVoltages.DefaultIfEmpty().Max();
+                      BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].MinSingleBatteryVoltage = singleVoltages.DefaultIfEmpty().Min();
                       // The voltage difference uses raw register units, with no scaling applied.
                       BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].VoltageDifference = BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].MaxSingleBatteryVoltage -
                       BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].MinSingleBatteryVoltage;
@@ -468,8 +468,8 @@ namespace RalvaTix.Protocals.ModbusProtocal
                 // 0x1E is 30 registers (150–179), or 60 bytes: software info at 150–159, BMS info
                 // at 160–169, PACK info at 170–179. These match the write addresses 160 and 170
                 // and the 0/20/40 byte offsets in GetProdcutMsg.
-                buffer = master.ReadHoldingRegisters(BMSInstance.Adr, 150, 0x1E);
-                byte[] dataByte = UshortToByte(buffer);
+                ushort[] infoRegs = master.ReadHoldingRegisters(BMSInstance.Adr, 150, 0x1E);
+                byte[] dataByte = UshortToByte(infoRegs);
                 string[] recongizeSoftwareInfomation = GetProdcutMsg(dataByte);
                 BMSInstance.SoftWareVersion = recongizeSoftwareInfomation[0] != "" ? recongizeSoftwareInfomation[0] : "";
                 BMSInstance.BMSInfo = recongizeSoftwareInfomation[1] != "" ? recongizeSoftwareInfomation[1] : "";
@@ -491,14 +491,15 @@ namespace RalvaTix.Protocals.ModbusProtocal
             int res = -1;
             try
             {
-                // The port name is applied only when a port object is created. DisConnect nulls
-                // the port, so a new name takes effect after a disconnect.
+                // An existing port object is reused and takes the current port name. DisConnect
+                // nulls the port, so the next Connect creates a new one.
                 SerialPort = serialPort;
                 BaudRate = baudRate;
                 if (_SerialPort == null)
                 {
                     _SerialPort = new SerialPort(SerialPort);
                 }
+                _SerialPort.PortName = SerialPort;
                 // The line is 8 data bits, no parity, one stop bit, with 3 s read and write
                 // timeouts.
                 _SerialPort.BaudRate = BaudRate;
