@@ -240,13 +240,13 @@ namespace RalvaTix.Protocals.ModbusProtocal
             buffer[28] = (ushort)(double.Parse(BMSInstance.FormCfg2[2].ProtectValue) * 10);
             buffer[29] = (ushort)(double.Parse(BMSInstance.FormCfg2[2].ProtectionRecoveryValue) * 10);
 
-            buffer[30] = (ushort)(double.Parse(BMSInstance.FormCfg2[1].WarnningValue) * 10);
-            buffer[31] = (ushort)(double.Parse(BMSInstance.FormCfg2[1].ProtectValue) * 10);
-            buffer[32] = (ushort)(double.Parse(BMSInstance.FormCfg2[1].ProtectionRecoveryValue) * 10);
+            buffer[30] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[1].WarnningValue) * 10);
+            buffer[31] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[1].ProtectValue) * 10);
+            buffer[32] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[1].ProtectionRecoveryValue) * 10);
 
-            buffer[33] = (ushort)(double.Parse(BMSInstance.FormCfg2[3].WarnningValue) * 10);
-            buffer[34] = (ushort)(double.Parse(BMSInstance.FormCfg2[3].ProtectValue) * 10);
-            buffer[35] = (ushort)(double.Parse(BMSInstance.FormCfg2[3].ProtectionRecoveryValue) * 10);
+            buffer[33] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[3].WarnningValue) * 10);
+            buffer[34] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[3].ProtectValue) * 10);
+            buffer[35] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[3].ProtectionRecoveryValue) * 10);
 
             buffer[36] = (ushort)(double.Parse(BMSInstance.FormCfg2[4].WarnningValue) * 10);
             buffer[37] = (ushort)(double.Parse(BMSInstance.FormCfg2[4].ProtectValue) * 10);
@@ -256,9 +256,9 @@ namespace RalvaTix.Protocals.ModbusProtocal
             buffer[40] = (ushort)(double.Parse(BMSInstance.FormCfg2[5].ProtectValue) * 10);
             buffer[41] = (ushort)(double.Parse(BMSInstance.FormCfg2[5].ProtectionRecoveryValue) * 10);
 
-            buffer[42] = (ushort)(double.Parse(BMSInstance.FormCfg2[6].WarnningValue) * 10);
-            buffer[43] = (ushort)(double.Parse(BMSInstance.FormCfg2[6].ProtectValue) * 10);
-            buffer[44] = (ushort)(double.Parse(BMSInstance.FormCfg2[6].ProtectionRecoveryValue) * 10);
+            buffer[42] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[6].WarnningValue) * 10);
+            buffer[43] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[6].ProtectValue) * 10);
+            buffer[44] = (ushort)(short)(double.Parse(BMSInstance.FormCfg2[6].ProtectionRecoveryValue) * 10);
 
             // Registers 45, 47 and 49 carry voltages in thousandths, like the cell thresholds.
             // Registers 46, 48, 50 and 52 are sent without scaling.
@@ -496,8 +496,8 @@ namespace RalvaTix.Protocals.ModbusProtocal
                     }
                     // Max and min are taken over the cells that are present only. The difference
                     // is in the same raw units as the cell registers.
-                    BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].MaxSingleBatteryVoltage = single.Max();
-                    BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].MinSingleBatteryVoltage = single.Min();
+                    BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].MaxSingleBatteryVoltage = single.DefaultIfEmpty().Max();
+                    BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].MinSingleBatteryVoltage = single.DefaultIfEmpty().Min();
                     BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].VoltageDifference = BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].MaxSingleBatteryVoltage - BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].MinSingleBatteryVoltage;
                     for (int i = 0; i < 4; i++)
                     {
@@ -519,8 +519,8 @@ namespace RalvaTix.Protocals.ModbusProtocal
                 }
                 // Thirty registers from 150 hold the three 20-byte ASCII fields decoded by
                 // GetProdcutMsg.
-                buffer = master.ReadHoldingRegisters(BMSInstance.Adr, 150, 30);
-                byte[] vers = UshortToByte(buffer);
+                ushort[] info = master.ReadHoldingRegisters(BMSInstance.Adr, 150, 30);
+                byte[] vers = UshortToByte(info);
                 string[] str = GetProdcutMsg(vers);
                 BMSInstance.SoftWareVersion = str[0] != "" ? str[0] : "";
                 BMSInstance.BMSInfo = str[1] != "" ? str[1] : "";
@@ -551,12 +551,14 @@ namespace RalvaTix.Protocals.ModbusProtocal
             {
                 SerialPort = serialPort;
                 BaudRate = baudRate;
-                // The SerialPort object is reused if one exists. DisConnect sets it to null, so
-                // the next Connect builds a new one for the named port.
+                // The SerialPort object is reused if one exists and takes the current port name.
+                // DisConnect sets it to null, so the next Connect builds a new one for the named
+                // port.
                 if (_SerialPort == null)
                 {
                     _SerialPort = new System.IO.Ports.SerialPort(SerialPort);
                 }
+                _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
