@@ -313,6 +313,7 @@ namespace RalvaTix.Protocals
                 _SerialPort.Parity = Parity.None;//无奇偶验校位
                 _SerialPort.StopBits = StopBits.One;//1位停止位
                 _SerialPort.DataBits = 8;//数据位 8 位
+                _SerialPort.DataReceived -= new System.IO.Ports.SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.DataReceived += new System.IO.Ports.SerialDataReceivedEventHandler(DataReceive_Method);//添加数据接收事件处理函数
                  _SerialPort.Open();//打开串口
                 IsConnect = true;
@@ -321,6 +322,10 @@ namespace RalvaTix.Protocals
             catch (Exception)
             {
                 result = -2;
+                if (_SerialPort != null && !_SerialPort.IsOpen)
+                {
+                    _SerialPort = null;
+                }
             }
             return result;
         }
@@ -1098,10 +1103,10 @@ namespace RalvaTix.Protocals
             byte address = 0xC3;
             string BMS = Instance.SystemCfgs[7].Configs[0].SetStrValue;// 序列号1
             // The text is ASCII, zero-padded to a fixed 20 bytes. A value longer than 20 bytes
-            // makes Array.Copy throw, and characters outside ASCII are sent as '?'.
+            // is cut to 20, and characters outside ASCII are sent as '?'.
             byte[] DestinationArray1 = new byte[20];
             byte[] sourceArray1 = Encoding.ASCII.GetBytes(BMS);
-            Array.Copy(sourceArray1, 0, DestinationArray1, 0, sourceArray1.Length);
+            Array.Copy(sourceArray1, 0, DestinationArray1, 0, Math.Min(sourceArray1.Length, DestinationArray1.Length));
             byte[] command1 = GenCommand(DestinationArray1, Instance.Adr, address);
             pack.command = command1;
             pack.cmd = address;
@@ -1122,7 +1127,7 @@ namespace RalvaTix.Protocals
             // from the second product-information entry.
             byte[] DestinationArray1 = new byte[20];
             byte[] sourceArray1 = Encoding.ASCII.GetBytes(BMS);
-            Array.Copy(sourceArray1, 0, DestinationArray1, 0, sourceArray1.Length);
+            Array.Copy(sourceArray1, 0, DestinationArray1, 0, Math.Min(sourceArray1.Length, DestinationArray1.Length));
             byte[] command1 = GenCommand(DestinationArray1, Instance.Adr, address);
             pack.command = command1;
             pack.cmd = address;
