@@ -258,12 +258,14 @@ namespace RalvaTix.Protocals
                 {
                     _SerialPort = new SerialPort(SerialPort);
                 }
+                _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
-                // The handler is attached on every Connect call. It runs on the serial port's
+                // The handler is attached once per port object. It runs on the serial port's
                 // worker thread, not the UI thread.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
 
                 _SerialPort.Open();
@@ -1977,8 +1979,7 @@ namespace RalvaTix.Protocals
                                           {
                                               // Alarm and balance flags from the previous 0x44
                                               // reply are kept by position across the rebuild.
-                                              // This assumes the cell count is not larger than the
-                                              // previous list.
+                                              // Cells beyond the previous list get default flags.
                                               var alarms = new ObservableCollection<PACKData.AlarmEnum>();
                                               var isBalanceds = new ObservableCollection<bool>();
                                               foreach (var item in BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries)
@@ -1989,7 +1990,7 @@ namespace RalvaTix.Protocals
                                               BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Clear();
                                               for (int i = 0; i < packAnalog.packs[0].BatteryNum; i++)
                                               {
-                                                  BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, packAnalog.packs[0].SingleBatteryVoltages[i], alarms[i], isBalanceds[i]));
+                                                  BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Add(new SingleBatteryVoltage(i + 1, packAnalog.packs[0].SingleBatteryVoltages[i], i < alarms.Count ? alarms[i] : 0x00, i < isBalanceds.Count && isBalanceds[i]));
                                               }
                                           }
                                           else
