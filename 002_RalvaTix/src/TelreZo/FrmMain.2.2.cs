@@ -484,7 +484,7 @@ namespace TelreZo
                     // Builds the list from Min up to Max in Interval steps. For example, Min 0,
                     // Max 1 and Interval 0.5 give "0.0", "0.5" and "1.0", always formatted in US
                     // culture so the dot is the separator.
-                    for (double value = param.Min; value <= param.Max; value += param.Interval)
+                    for (double value = param.Min; value <= param.Max + param.Interval / 1000; value += param.Interval)
                     {
                         string item = value.ToString(string.Format("f{0}", decimals), UiMethod.FormatAsUS);
                         items.Add(item);
@@ -652,9 +652,16 @@ namespace TelreZo
                     _encryptKey = Convert.ToBase64String(bytes, 0, bytes.Length);
                     _bootPath = AppDomain.CurrentDomain.BaseDirectory;
                     string bookImgPath = System.IO.Path.Combine(_bootPath, "Config", "Image", "book.jpg");
-                    // Image.FromFile throws if the file is missing. That exception ends this work
-                    // item before LoadParams runs.
-                    UiMethod.SetPcitureBoxImg(picBook, Image.FromFile(bookImgPath));
+                    // Image.FromFile throws if the file is missing. That exception is logged and
+                    // LoadParams still runs.
+                    try
+                    {
+                        UiMethod.SetPcitureBoxImg(picBook, Image.FromFile(bookImgPath));
+                    }
+                    catch (Exception imgEx)
+                    {
+                        _log.WriteErrorLog(imgEx.Message, imgEx);
+                    }
                     UiMethod.LoadMmList();
                     LoadParams();
                 });
