@@ -373,6 +373,7 @@ namespace telreZo
                                 groupAaddr = addr;
                             }
                         }
+                        var hasPtype = HasAlarmPtype(contentBuff, startPointer, groupNum);
                         List<PackInfo> paceStatusModelList = new List<PackInfo>();//UI
                         // The loop counter is a byte, so a count of 255 would wrap around and
                         // never finish.
@@ -431,10 +432,11 @@ namespace telreZo
                                 var status7 = contentBuff[startPointer++];
                                 var status8 = contentBuff[startPointer++];
                                 var status9 = contentBuff[startPointer++];
-                                // A byte left after the nine status bytes marks the newer layout
-                                // and holds Ptype. With several packs, only the last one decides
+                                // The newer layout adds a Ptype byte after the nine status bytes;
+                                // it is assumed when the payload does not end exactly where the
+                                // older layout would. With several packs, only the last one decides
                                 // IsNewSoft.
-                                if (contentBuff.Length > startPointer)
+                                if (hasPtype)
                                 {
                                     IsNewSoft = true;
                                     //海外新增
@@ -722,6 +724,19 @@ namespace telreZo
                 }
                 _log.WriteErrorLog(ex.Message, ex);
             }
+        }
+
+        private static bool HasAlarmPtype(byte[] buff, int start, int groupNum)
+        {
+            var p = start;
+            for (var i = 0; i < groupNum; i++)
+            {
+                if (p >= buff.Length) return true;
+                p += 1 + buff[p];
+                if (p >= buff.Length) return true;
+                p += 1 + buff[p] + 12;
+            }
+            return p != buff.Length;
         }
         #endregion
     }
