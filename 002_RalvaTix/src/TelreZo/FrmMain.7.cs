@@ -64,7 +64,9 @@ namespace TelreZo
                 fontHC.Boldweight = (short)FontBoldWeight.Bold;
                 cellStyleHC.SetFont(fontHC);
 
-                ISheet sheet = workbook.CreateSheet(sheetName);
+                ISheet sheet;
+                try { sheet = workbook.CreateSheet(sheetName); }
+                catch (Exception) { sheet = workbook.CreateSheet("Sheet1"); }
 
                 for (int i = 0; i < mDataView.Columns.Count; i++)
                 {
@@ -602,6 +604,7 @@ namespace TelreZo
                 }
                 catch
                 {
+                    WaitingShow(EnumObj.ImgType.Warning, LanguagePack.GetLanguageText(65, "操作失败"));
                 }
                 finally
                 {
