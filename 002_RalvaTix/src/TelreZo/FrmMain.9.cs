@@ -543,6 +543,15 @@ namespace telreZo
             {
                 // Any exception, including from the waits, is reported as TimeOut and triggers
                 // OpenWhenError. The language check picks Chinese or English text directly.
+                if (null != _serialPortFrmInfo && _serialPortFrmInfo.OperationType == EnumObj.OperationType.Monitor)
+                {
+                    lock (CommonMethod.RecStatusLock)
+                    {
+                        _serialPortFrmInfo.OperationType = EnumObj.OperationType.None;
+                        _serialPortFrmInfo.FirstByteRecStatus = EnumObj.RequestResult.Init;
+                        _serialPortFrmInfo.ReqestStatus = EnumObj.RequestResult.Init;
+                    }
+                }
                 string msg = (LanguagePack.LanguageName ?? "").Contains("中文")
                     ? "执行失败：当前串口没有发挥作用。"
                     : "Failure: serial port doesn't work.";
