@@ -660,8 +660,8 @@ namespace TelreZo
             // shorter workbook would otherwise leave old trailing bytes.
             if (File.Exists(FileName)) File.Delete(FileName);
 
-            // The workbook is built on a worker thread, but it reads gridvwRealData and its cells
-            // directly from that thread.
+            // The save runs on a worker thread, while gridvwRealData and its cells are read on the
+            // UI thread through Invoke.
             Thread myFun = new Thread(new ParameterizedThreadStart(obj =>
             {
                 // The sheet name is the file name without its folder and without ".xls".
@@ -678,7 +678,11 @@ namespace TelreZo
                 NPOI.SS.UserModel.IFont font = workBook.CreateFont();
                 font.Boldweight = 700; //加粗
                 style.SetFont(font);
-                NPOI.SS.UserModel.ISheet sheet = workBook.CreateSheet(sheetName);//表名
+                NPOI.SS.UserModel.ISheet sheet;
+                try { sheet = workBook.CreateSheet(sheetName); }//表名
+                catch (Exception) { sheet = workBook.CreateSheet("Sheet1"); }
+                this.Invoke((MethodInvoker)delegate
+                {
                 //============== 步骤2：写入数据，表头，设置宽度 ======================
                 //1.数据长度 自动开启数据内单元格 长度适配，防止标题未完整显示
                 for (int i = 0; i < gridvwRealData.Columns.Count; i++)
@@ -805,6 +809,7 @@ namespace TelreZo
                         }
                     }
                 }
+                });
 
                 //============== 步骤3：保存 ======================
                 var fs = System.IO.File.OpenWrite(FileName);
