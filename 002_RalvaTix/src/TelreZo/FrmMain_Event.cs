@@ -25,7 +25,7 @@ namespace TelreZo
             if (_isManualRequesting) return;
 
             double dblVal;
-            if (double.TryParse(textBox2.Text, out dblVal))
+            if (double.TryParse(textBox2.Text, out dblVal) && dblVal >= 0 && dblVal * 10000 <= ushort.MaxValue)
             {
                 // The value is scaled by 10000 and cast to ushort before sending, so 1.2345
                 // becomes 12345 (0x3039); four decimal places survive and further digits are
@@ -64,7 +64,7 @@ namespace TelreZo
             if (_isManualRequesting) return;
 
             double dblVal;
-            if (double.TryParse(textBox3.Text, out dblVal))
+            if (double.TryParse(textBox3.Text, out dblVal) && dblVal >= 0 && dblVal * 10000 <= ushort.MaxValue)
             {
                 // Same scaling as the 0xF2 write: multiplied by 10000 and truncated to ushort, so
                 // 0.5 is sent as 5000, bytes 0x13, 0x88.
