@@ -12,7 +12,7 @@ namespace LorroRix
         public bool UpdateParam(ParamSetting ps)
         {
             DbHelper dh = new DbHelper(ZenriRen.EnumObj.DataBaseType.UpperSetting);
-            string updatesql = string.Format("update [ParamSetting] set Min='{1}',Max='{2}',Interval='{3}',DefaultValue='{4}' where [ParamName]='{0}';", (ps.ParamName ?? "").Replace("'", "''"),ps.Min,ps.Max,ps.Interval,ps.DefaultValue);
+            string updatesql = string.Format(System.Globalization.CultureInfo.InvariantCulture, "update [ParamSetting] set Min='{1}',Max='{2}',Interval='{3}',DefaultValue='{4}' where [ParamName]='{0}';", (ps.ParamName ?? "").Replace("'", "''"),ps.Min,ps.Max,ps.Interval,ps.DefaultValue);
             int k = dh.ExecuteNonQuery(updatesql);
             return k>0;
         }
