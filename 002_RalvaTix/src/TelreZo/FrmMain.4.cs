@@ -713,6 +713,7 @@ namespace TelreZo
                             xxpackNum3 = 1;
                             xxkey3 = xxinfo[1];
                         }
+                        bool hasPtype = HasAlarmPtype(xxinfo, offset, xxpackNum3);
                         List<PackInfo> xxuiList = new List<PackInfo>();
                         for (int i = 1; i <= xxpackNum3; i++)
                         {
@@ -807,11 +808,12 @@ namespace TelreZo
                                 byte ptpe = 0;
                                 byte certificationFault = 0;
 
-                                // Bytes after the soft protection byte show newer firmware: first
+                                // Newer firmware adds bytes after the soft protection byte: first
                                 // the pack type, then, for the 1.02-2.0 family only, a
-                                // certification fault byte. Without them the pack type and
-                                // certification fault stay 0.
-                                if (xxinfo.Length > offset)
+                                // certification fault byte. They are assumed when the packs do not
+                                // end exactly where the older layout would. Without them the pack
+                                // type and certification fault stay 0.
+                                if (hasPtype)
                                 {
                                     IsNewSoft = true;
                                     ptpe = xxinfo[offset++];
@@ -1161,6 +1163,25 @@ namespace TelreZo
                 }
                 _log.WriteErrorLog(ex.Message, ex);
             }
+        }
+
+        /// <summary>
+        /// Whether a 0x44 reply has the newer layout: true when its packs, read in the older layout
+        /// (no pack type byte), do not end exactly at the end of the info.
+        /// </summary>
+        private bool HasAlarmPtype(byte[] info, int offset, int packNum)
+        {
+            // Current, total voltage, discharge current, status 1-5, balance 1-2 (and 3 for 2.0),
+            // soft fault and soft protection.
+            int statusBytes = Bms_protocolCode == Potocols.P_SQ_2_0 ? 13 : 12;
+            for (int i = 0; i < packNum; i++)
+            {
+                if (offset >= info.Length) return true;
+                offset += 1 + info[offset];
+                if (offset >= info.Length) return true;
+                offset += 1 + info[offset] + statusBytes;
+            }
+            return offset != info.Length;
         }
     }
 }
