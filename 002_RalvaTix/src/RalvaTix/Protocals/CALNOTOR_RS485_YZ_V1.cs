@@ -296,13 +296,15 @@ namespace RalvaTix.Protocals
                 {
                     _SerialPort = new System.IO.Ports.SerialPort(this.SerialPort);
                 }
+                _SerialPort.PortName = this.SerialPort;
                 _SerialPort.BaudRate = this.BaudRate;
                 _SerialPort.Parity = System.IO.Ports.Parity.None;
                 _SerialPort.StopBits = System.IO.Ports.StopBits.One;
                 _SerialPort.DataBits = 8;
-                // The handler is attached on every Connect. DisConnect nulls the port, so a
-                // reconnect usually builds a fresh SerialPort. Reusing an existing port would
-                // stack duplicate handlers.
+                // The handler is detached before being attached. DisConnect nulls the port, so a
+                // reconnect usually builds a fresh SerialPort, and a port kept after a failed
+                // Open still holds a single handler.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
                 _SerialPort.Open();
                 IsConnect = true;
