@@ -382,13 +382,14 @@ namespace RalvaTix.Protocals
             {
                 this.SerialPort = serialPort;
                 this.BaudRate = baudRate;
-                // An existing port object is reused. SerialPort was created with only a name, so
-                // the line settings below are applied afterwards, and that has to happen before
-                // Open.
+                // An existing port object is reused with the given name. SerialPort was created
+                // with only a name, so the line settings below are applied afterwards, and that
+                // has to happen before Open.
                 if (_SerialPort == null)
                 {
                     _SerialPort = new SerialPort(this.SerialPort);
                 }
+                _SerialPort.PortName = this.SerialPort;
 
                 // 设置串口的波特率
                 _SerialPort.BaudRate = this.BaudRate;
@@ -403,6 +404,7 @@ namespace RalvaTix.Protocals
                 _SerialPort.DataBits = 8;
 
                 // 监听串口收到的数据,DataReceive_Method 方法用于接受数据
+                _SerialPort.DataReceived -= new SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceive_Method);
 
                 // 打开通讯端口
