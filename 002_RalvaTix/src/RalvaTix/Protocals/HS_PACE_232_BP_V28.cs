@@ -293,19 +293,20 @@ namespace RalvaTix.Protocals
                 this.SerialPort = serialPort;
                 this.BaudRate = baudRate;
 
-                // The port object is reused if one exists; DisConnect sets it to null so the next
-                // Connect creates a fresh one.
+                // The port object is reused if one exists, with the port name given now;
+                // DisConnect sets it to null so the next Connect creates a fresh one.
                 if (_SerialPort == null)
                     _SerialPort = new SerialPort(SerialPort);
 
+                _SerialPort.PortName = this.SerialPort;
                 _SerialPort.BaudRate = this.BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
 
-                // A new handler is attached on every call, so connecting again on the same port
-                // object adds another subscription and each reply would be handled once per
-                // attachment.
+                // The handler is removed before it is attached, so connecting again on the same
+                // port object keeps a single subscription.
+                _SerialPort.DataReceived -= new SerialDataReceivedEventHandler(DataReceive_Method);
                 _SerialPort.DataReceived += new SerialDataReceivedEventHandler(DataReceive_Method);
 
                 _SerialPort.Open();
