@@ -196,12 +196,14 @@ namespace RalvaTix.Protocals
                 {
                     _SerialPort = new System.IO.Ports.SerialPort(this.SerialPort);
                 }
+                _SerialPort.PortName = this.SerialPort;
                 _SerialPort.BaudRate = this.BaudRate;//波特率
                 _SerialPort.Parity = System.IO.Ports.Parity.None;
                 _SerialPort.StopBits = System.IO.Ports.StopBits.One;
                 _SerialPort.DataBits = 8;
-                // The handler is attached on every call, so calling Connect again on the same port
-                // object adds a second subscription and each frame is handled twice.
+                // The handler is removed before it is attached, so calling Connect again on the
+                // same port object keeps a single subscription.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
                 _SerialPort.Open();
                 IsConnect = true;
