@@ -286,12 +286,14 @@ namespace RalvaTix.Protocals
                 {
                     _SerialPort = new SerialPort(SerialPort);
                 }
+                _SerialPort.PortName = SerialPort;
                 _SerialPort.BaudRate = BaudRate;
                 _SerialPort.Parity = Parity.None;
                 _SerialPort.StopBits = StopBits.One;
                 _SerialPort.DataBits = 8;
-                // The handler is attached on every call. Calling Connect again on the same port
-                // object adds a second handler.
+                // The handler is removed before it is attached, so calling Connect again on the
+                // same port object keeps a single handler.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
                 _SerialPort.Open();
                 IsConnect = true;
