@@ -27,10 +27,9 @@ namespace RalvaTix.Protocals
             byte[] bytes = new byte[20];
             byte[] send_conntent = System.Text.Encoding.ASCII.GetBytes(info);
             // The text is copied into a fixed 20-byte field, so a shorter string is padded with
-            // zero bytes up to 20. A string longer than 20 bytes makes Array.Copy throw
-            // ArgumentException, and a null string makes GetBytes throw. Characters outside ASCII
-            // are sent as '?'.
-            Array.Copy(send_conntent, 0, bytes, 0, send_conntent.Length);
+            // zero bytes up to 20. A string longer than 20 bytes is cut to its first 20 bytes,
+            // and a null string makes GetBytes throw. Characters outside ASCII are sent as '?'.
+            Array.Copy(send_conntent, 0, bytes, 0, Math.Min(send_conntent.Length, bytes.Length));
             byte[] command = GenCommand(bytes, Instance.Adr, typecode);
             sendPack.command = command;
             sendPack.cmd = typecode;
@@ -50,8 +49,8 @@ namespace RalvaTix.Protocals
             byte[] bytes = new byte[20];
             byte[] send_conntent = System.Text.Encoding.ASCII.GetBytes(info);
             // This uses the same 20-byte zero-padded layout as the BMS product information. Text
-            // over 20 bytes throws instead of being cut short.
-            Array.Copy(send_conntent, 0, bytes, 0, send_conntent.Length);
+            // over 20 bytes is cut short.
+            Array.Copy(send_conntent, 0, bytes, 0, Math.Min(send_conntent.Length, bytes.Length));
             byte[] command = GenCommand(bytes, Instance.Adr, typecode);
             sendPack.command = command;
             sendPack.cmd = typecode;
