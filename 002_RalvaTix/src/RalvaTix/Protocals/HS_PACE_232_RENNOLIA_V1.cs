@@ -849,10 +849,10 @@ namespace RalvaTix.Protocals
             byte cmd = 0xC3;
             var hardWareVersion = Instance.SystemCfgs[7].Configs[0].SetStrValue;
             // Product information is a fixed 20-byte ASCII field padded with zeros; a string
-            // longer than 20 bytes makes Array.Copy throw.
+            // longer than 20 bytes is cut to its first 20 bytes.
             var param = new byte[20];
             var arr = System.Text.Encoding.ASCII.GetBytes(hardWareVersion);
-            Array.Copy(arr, 0, param, 0, arr.Length);
+            Array.Copy(arr, 0, param, 0, Math.Min(arr.Length, param.Length));
             var data = GenCommand(param, Instance.Adr, cmd);
             sp.command = data;
             sp.cmd = cmd;
