@@ -846,10 +846,10 @@ namespace RalvaTix.Protocals
             var cmd = (byte)0xc3;
             string str = Instance.SystemCfgs[7].Configs[0].SetStrValue;
             // The product information field is always 20 bytes and is zero-padded. A string longer
-            // than 20 ASCII bytes makes Array.Copy throw.
+            // than 20 ASCII bytes is cut to its first 20 bytes.
             byte[] infos = new byte[20];
             byte[] bytes = Encoding.ASCII.GetBytes(str);
-            Array.Copy(bytes, 0, infos, 0, bytes.Length);
+            Array.Copy(bytes, 0, infos, 0, Math.Min(bytes.Length, infos.Length));
             var commandInfosmon = GenCommand(infos, Instance.Adr, cmd);
             sendPackage.command = commandInfosmon;
             sendPackage.cmd = cmd;
