@@ -29,9 +29,8 @@ namespace RalvaTix.Protocals
             // cannot arrive at the device as typed.
             byte[] pInformation = System.Text.Encoding.ASCII.GetBytes(productInformation);
 
-            // Array.Copy throws ArgumentException if the string encodes to more than 20 bytes, so
-            // the caller must keep the text within 20 characters.
-            Array.Copy(pInformation, 0, data, 0, pInformation.Length);
+            // Text that encodes to more than 20 bytes is cut to 20.
+            Array.Copy(pInformation, 0, data, 0, Math.Min(pInformation.Length, data.Length));
             byte[] com = GenCommand(data, Instance.Adr, cmd);
 
             pack.command = com;
