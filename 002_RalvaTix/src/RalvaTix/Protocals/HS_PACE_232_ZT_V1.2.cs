@@ -25,7 +25,7 @@ namespace RalvaTix.Protocals
         public override SendPack SetPACKProductInformation(BMS Instance)
         {
             // Payload is a fixed 20-byte field. Shorter text is padded with trailing zero bytes,
-            // and text longer than 20 ASCII bytes makes Array.Copy throw.
+            // and text longer than 20 ASCII bytes is cut to 20.
             SendPack pack = new SendPack();
             byte cmd = 0xC4;
             // This reads the second entry of the eighth system settings group. Both indexes depend
@@ -36,7 +36,7 @@ namespace RalvaTix.Protocals
             // receives 7-bit text.
             byte[] _Buff = Encoding.ASCII.GetBytes(ProductInfomation);
             
-            Array.Copy(_Buff, 0, Buff, 0, _Buff.Length);
+            Array.Copy(_Buff, 0, Buff, 0, Math.Min(_Buff.Length, Buff.Length));
             byte[] Command = GenCommand(Buff, Instance.Adr, cmd);
             pack.command = Command;
             pack.cmd = cmd;
