@@ -1,8 +1,10 @@
 using RalvaTix.Common;
 using System;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using Xunit;
 
 namespace RalvaTix.Tests
@@ -37,6 +39,33 @@ namespace RalvaTix.Tests
 
             SQLiteHelper.ExecuteNonQuery(@"Drop Table ""data20240102030405""");
             Assert.DoesNotContain("data20240102030405", SQLiteHelper.ExecuteQuery(ListTables).AsEnumerable().Select(d => d.Field<string>("_id")));
+        }
+
+        [Fact]
+        public void TaskManagerStoresARecordUnderACommaCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var taskManager = new Model.TaskManager(null, null) { tableName = "20240103040506" };
+                taskManager.CreateTable(1, 1);
+                var data = new Model.SinglePackData { DataTime = "2024/1/3 4:05:06", Current = -1.5, TotalVoltage = 52.8, SOC = 80, PackNo = 1, SingleMaxVoltage = 3.3, SingleMinVoltage = 3.29 };
+                data.SingleBMSVoltages.Add(3.3);
+                data.Temperatures.Add(25.5);
+
+                taskManager.InsertData(data);
+
+                DataTable records = SQLiteHelper.ExecuteQuery(@"SELECT * FROM ""data20240103040506""");
+                Assert.Equal(1, records.Rows.Count);
+                Assert.Equal(-1.5, (double)records.Rows[0]["current"]);
+                Assert.Equal(25.5, (double)records.Rows[0]["Tem_1"]);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                SQLiteHelper.ExecuteNonQuery(@"Drop Table ""data20240103040506""");
+            }
         }
 
         [Fact]
