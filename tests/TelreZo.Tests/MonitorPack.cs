@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace TelreZo.Tests
 {
@@ -21,6 +22,8 @@ namespace TelreZo.Tests
         }
 
         public readonly List<Data> Packs = new List<Data> { new Data() };
+        /// <summary>false: the older 0x44 layout, whose packs end at the soft protection byte (no pack type).</summary>
+        public bool PackType = true;
         private readonly Func<byte[], byte[]> _others = AdminPack.Answers();
 
         public byte[] Answer(byte[] request)
@@ -54,7 +57,7 @@ namespace TelreZo.Tests
                         info.Add((byte)p.Temps.Length);
                         info.AddRange(new byte[p.Temps.Length]);
                         // current, total voltage, discharge current, status 1-5, balance 1-2, soft fault, soft protection, pack type
-                        info.AddRange(new byte[] { 0, 0, 0, p.Status1, 0, p.Status3, 0, p.Status5, p.Balance1, 0, p.SoftFault, 0, 0 });
+                        info.AddRange(new byte[] { 0, 0, 0, p.Status1, 0, p.Status3, 0, p.Status5, p.Balance1, 0, p.SoftFault, 0, 0 }.Take(PackType ? 13 : 12));
                     }
                     break;
                 default:

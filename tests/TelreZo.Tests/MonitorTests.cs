@@ -186,5 +186,36 @@ namespace TelreZo.Tests
                 Assert.False(polling.Checked);
             }
         }
+
+        /// <summary>
+        /// An alarm reply for all packs (FF) in the older layout, with no pack type byte: each pack's block
+        /// starts where the one before it ends, so the second pack shows its own cells and alarms.
+        /// </summary>
+        [Fact]
+        public void AlarmReplyOfSeveralPacksWithoutPackTypeDecodesEachPack()
+        {
+            using (var frm = Ui.Start())
+            using (var pack = new FakePack(frm))
+            {
+                var answers = new MonitorPack { PackType = false };
+                answers.Packs.Add(new MonitorPack.Data { Cells = new ushort[] { 3400, 3410, 3390, 3405 }, CellAlarms = new byte[] { 0, 0, 1, 0 } });
+                pack.Responder = answers.Answer;
+                frm.OpenPort(pack);
+                frm.SetField("_intervalFromChecked", 100);
+                var cell1 = frm.Get<TextBox>("cell_TextBox1");
+                Assert.True(Ui.WaitFor(() => cell1.Text == "3300"));
+
+                frm.Get<ComboBox>("cmbCurrentPackNo").SelectedItem = "FF";
+                Assert.True(Ui.WaitFor(() => pack.Sent(0x44).Count(r => FakePack.Adr(r) == 0xFF) > 1));
+                var count = frm.Get<TextBox>("txt_PackCount");
+                Ui.WaitFor(() => count.Text == "2"); // the UI timer shows the decoded packs
+                Assert.Equal("2", count.Text);
+                Assert.True(frm.Get<RadioButton>("rdo0").Checked);
+                frm.Call("btnPack_Click", frm.Get<Button>("btnPack2"), EventArgs.Empty);
+                Assert.Equal("3400", cell1.Text);
+                Assert.Equal(Color.Yellow, frm.Get<TextBox>("cell_TextBox3").BackColor);
+                Assert.NotEqual(Color.Yellow, frm.Get<TextBox>("cell_TextBox2").BackColor);
+            }
+        }
     }
 }
