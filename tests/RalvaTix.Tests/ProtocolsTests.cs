@@ -203,5 +203,22 @@ namespace RalvaTix.Tests
             Assert.Equal("250146E70000", Body(link.ReadAmbientTemperatureParameters(0x01)));
             Assert.Equal("250146620000", Body(link.ReadInverterProtocal(0x01)));
         }
+
+        /// <summary>
+        /// A Connect whose Open fails (a port of no device) keeps the link: SerialConnectViewModel retries on
+        /// the same one, with the port the user picks next. The port object the link keeps must carry that
+        /// name, or be gone so that the next Connect makes one with it.
+        /// </summary>
+        [Theory]
+        [MemberData(nameof(LinkNames))]
+        public void ConnectAfterAFailedOpen_TakesThePortChosenNext(string name)
+        {
+            CommunicationLink link = Links[name]();
+            Assert.Equal(-2, link.Connect("/nonexistent/ralvatix-port-a", 9600));
+            Assert.Equal(-2, link.Connect("/nonexistent/ralvatix-port-b", 9600));
+            var port = link is RS232Protocal rs232 ? rs232._SerialPort : ((RS485Protocal)link)._SerialPort;
+            Assert.Equal("/nonexistent/ralvatix-port-b", port?.PortName ?? "/nonexistent/ralvatix-port-b");
+            link.DisConnect();
+        }
     }
 }
