@@ -196,12 +196,14 @@ namespace RalvaTix.Protocals
                 {
                     _SerialPort = new System.IO.Ports.SerialPort(this.SerialPort);
                 }
+                _SerialPort.PortName = this.SerialPort;
                 _SerialPort.BaudRate = this.BaudRate;//波特率
                 _SerialPort.Parity = System.IO.Ports.Parity.None;
                 _SerialPort.StopBits = System.IO.Ports.StopBits.One;
                 _SerialPort.DataBits = 8;
-                // The handler is attached on every call, so calling Connect again on the same port
-                // object adds a second subscription and each frame is handled twice.
+                // The handler is removed before it is attached, so calling Connect again on the
+                // same port object keeps a single subscription.
+                _SerialPort.DataReceived -= DataReceive_Method;
                 _SerialPort.DataReceived += DataReceive_Method;
                 _SerialPort.Open();
                 IsConnect = true;
@@ -847,10 +849,10 @@ namespace RalvaTix.Protocals
             byte cmd = 0xC3;
             var hardWareVersion = Instance.SystemCfgs[7].Configs[0].SetStrValue;
             // Product information is a fixed 20-byte ASCII field padded with zeros; a string
-            // longer than 20 bytes makes Array.Copy throw.
+            // longer than 20 bytes is cut to its first 20 bytes.
             var param = new byte[20];
             var arr = System.Text.Encoding.ASCII.GetBytes(hardWareVersion);
-            Array.Copy(arr, 0, param, 0, arr.Length);
+            Array.Copy(arr, 0, param, 0, Math.Min(arr.Length, param.Length));
             var data = GenCommand(param, Instance.Adr, cmd);
             sp.command = data;
             sp.cmd = cmd;
