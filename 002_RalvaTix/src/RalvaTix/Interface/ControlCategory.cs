@@ -99,7 +99,7 @@ namespace RalvaTix.Interface
         关闭压差均衡 = 28,
         开启气溶胶灭火 = 29,
         复位气溶胶 = 30,
-        // Protocols part 1: the limit-gear check box of each protocol (SystemCfgs[3].Configs[1]);
+        // The limit-gear check box of each protocol (SystemCfgs[3].Configs[1]);
         // ticked sends 8, cleared sends 9, as HS_PACE_232_DC_V1 writes the same toggle with literals.
         OpenCurrentLimit = 8, CloseCurrentLimit = 9, // BS_PACE_232_BK_V1, BS_PACE_RS485_LS_V1
         OPEN_CURRENT_LIMITING = 8, CLOSE_CURRENT_LIMITING = 9, // BS_PACE_RS485_LS_V11
@@ -122,7 +122,7 @@ namespace RalvaTix.Interface
         QPCTL = 8, QPCTR = 9, // HS_PACE_232_BP_V28
         EnableCurrentLimit = 8, DisableCurrentLimit = 9, // HS_PACE_232_BP_V29
         Sleep = 8, WakeUp = 9, // BS_PACE_232_JBS_V1
-        // Protocols part 2: the limit-gear toggle (SystemCfgs[3].Configs[1]) under the names each
+        // The limit-gear toggle (SystemCfgs[3].Configs[1]) under the names each
         // RS232/RS485 protocol uses; ticked sends 8 and cleared 9, as HS_PACE_232_DC_V1 writes
         // (ControlCategory)(ticked ? 8 : 9). H_Close and OpenCurLimit (the Modbus pages, which pass one
         // name for both states) follow the same pair.

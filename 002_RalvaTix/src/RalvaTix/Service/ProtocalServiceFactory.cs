@@ -17,7 +17,6 @@ namespace RalvaTix.Service
     {
         public static void Register()
         {
-            // Protocols part 1
             Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V22, bms => new HS_PACE_232_BP_V22(bms));
             Add(_232ProtocalTypeEnum.BS_PACE_232_BK_V1, bms => new BS_PACE_232_BK_V1(bms));
             Add(_232ProtocalTypeEnum.HS_PACE_232_BP_V29, bms => new HS_PACE_232_BP_V29(bms));
@@ -39,7 +38,6 @@ namespace RalvaTix.Service
             Add(_485ProtocalTypeEnum.CALNOTOR_RS485_YZ_V1, bms => new CALNOTOR_RS485_YZ_V1(bms));
             Add(_485ProtocalTypeEnum.BS_PACE_RS485_LS_V1, bms => new BS_PACE_RS485_LS_V1(bms));
             Add(_485ProtocalTypeEnum.BS_PACE_RS485_LS_V11, bms => new BS_PACE_RS485_LS_V11(bms));
-            // Protocols part 2
             Add(_232ProtocalTypeEnum.PACE_RS232_TY16S, bms => new PACE_RS232_TY16S(bms));
             Add(_232ProtocalTypeEnum.HS_PACE_232_RD_V1, bms => new HS_PACE_232_RD_V1(bms));
             Add(_232ProtocalTypeEnum.HS_PACE_232_RENNOLIA_V1, bms => new HS_PACE_232_RENNOLIA_V1(bms));

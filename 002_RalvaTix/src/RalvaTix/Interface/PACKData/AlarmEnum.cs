@@ -22,7 +22,7 @@ namespace RalvaTix.Interface.PACKData
         /// 其他错误
         /// </summary>
         OtherErr = 0xf0,
-        // Protocols part 1: other names the protocol files write for the normal state.
+        // Other names the protocol files write for the normal state.
         Normal = 0, 正常 = 0, None = 0,
     }
 }
