@@ -78,8 +78,7 @@ namespace LorroRix
             try
             {
                 SQLiteCommand comm = new SQLiteCommand(sql, m_dbConnection);
-                int result = comm.ExecuteNonQuery();
-                return result;
+                return comm.ExecuteNonQuery();
             }
             catch
             {
@@ -107,8 +106,7 @@ namespace LorroRix
                 {
                     comm.Parameters.AddRange(parameters);
                 }
-                int result = comm.ExecuteNonQuery();
-                return result;
+                return comm.ExecuteNonQuery();
             }
             catch
             {

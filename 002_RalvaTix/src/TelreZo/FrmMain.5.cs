@@ -66,7 +66,7 @@ namespace TelreZo
                         {
                             // 0x0C and 0x0D toggle the audio alarm, 0x06 and 0x07 the light alarm,
                             // 0x0A and 0x0B the limit function. 0x08 and 0x09 only report success.
-                            if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == (byte)0x0C)
+                            if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == 0x0C)
                             {
                                 // While monitoring runs, the monitor loop owns the button state,
                                 // so manual replies must not repaint it. This guard applies to
@@ -80,7 +80,7 @@ namespace TelreZo
                                 }
                                 msg = LanguagePack.GetLanguageText(59, null, null);
                             }
-                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == (byte)0x0D)
+                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == 0x0D)
                             {
                                 if (!HasMonitorStart)
                                 {
@@ -89,7 +89,7 @@ namespace TelreZo
                                 }
                                 msg = LanguagePack.GetLanguageText(59, null, null);
                             }
-                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == (byte)0x06)
+                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == 0x06)
                             {
                                 if (!HasMonitorStart)
                                 {
@@ -98,21 +98,21 @@ namespace TelreZo
                                 }
                                 msg = LanguagePack.GetLanguageText(59, null, null);
                             }
-                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == (byte)0x07)
+                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == 0x07)
                             {
                                 LanguagePack.GetLanguageText(120, "打开", btnLightAlarm);
                                 UiMethod.SetControlBackColor(btnLightAlarm, Color.Red);
                                 msg = LanguagePack.GetLanguageText(59, null, null);
                             }
-                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == (byte)0x08)
+                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == 0x08)
                             {
                                 msg = LanguagePack.GetLanguageText(178, "充电限流设置成功", null);
                             }
-                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == (byte)0x09)
+                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == 0x09)
                             {
                                 msg = LanguagePack.GetLanguageText(178, "设置成功", null);
                             }
-                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == (byte)0x0A)
+                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == 0x0A)
                             {
                                 if (!HasMonitorStart)
                                 {
@@ -121,7 +121,7 @@ namespace TelreZo
                                 }
                                 msg = LanguagePack.GetLanguageText(59, null, null);
                             }
-                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == (byte)0x0B)
+                            else if (byte.Parse(Encoding.ASCII.GetString(entity.Data, 13, 2), System.Globalization.NumberStyles.HexNumber) == 0x0B)
                             {
                                 if (!HasMonitorStart)
                                 {

@@ -193,8 +193,8 @@ namespace TelreZo
             bool isNumber = ushort.TryParse(txtStoreBegin.Text, out start) && ushort.TryParse(txtStoreEnd.Text, out end);
             // Parsing to ushort already caps the values at 65535, so this check in effect only
             // rules out 0, which would wrap to 65535 after the later subtraction.
-            bool isStartHasValue = start >= 1 && start <= 65535;
-            bool isEndHasValue = end >= 1 && end <= 65535;
+            bool isStartHasValue = start >= 1 && start <= ushort.MaxValue;
+            bool isEndHasValue = end >= 1 && end <= ushort.MaxValue;
             bool hasValue = isNumber && isStartHasValue && isEndHasValue;
             if (!hasValue)
             {

@@ -191,7 +191,6 @@ namespace TelreZo
         private List<telreZo.Common.SystemParams> InitSystemParams()
         {
             List<SystemParams> result = new List<SystemParams>();
-            result.Clear();
             SystemParams controlOne = new SystemParams();
             controlOne.ComboBox = parameterText_1;
             controlOne.Label = label93;

@@ -43,11 +43,9 @@ namespace TelreZo
                     Adr = 0,
                     Cmd = 0xF2,
                 };
-                FrameInfo t = fmInfo;
-                // The frame is copied to a local before the lambda captures it, and the send runs
-                // on its own thread so the UI stays responsive while ManualSendCmd waits for the
-                // unit.
-                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, t, true));
+                // The send runs on its own thread so the UI stays responsive while ManualSendCmd
+                // waits for the unit.
+                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, fmInfo, true));
                 thd.Start();
                 // The short sleep yields the UI thread so the worker thread can start before this
                 // handler returns.
@@ -79,8 +77,7 @@ namespace TelreZo
                     Adr = 0,
                     Cmd = 0xF4,
                 };
-                FrameInfo t = fmInfo;
-                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, t, true));
+                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, fmInfo, true));
                 thd.Start();
                 Thread.Sleep(1);
             }
@@ -102,8 +99,7 @@ namespace TelreZo
                     InfoBytes = null,
                     Cmd = 0xF3,
                 };
-                FrameInfo t = fmInfo;
-                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, t, true));
+                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, fmInfo, true));
                 thd.Start();
                 Thread.Sleep(1);
             }
@@ -119,8 +115,7 @@ namespace TelreZo
                     InfoBytes = null,
                     Cmd = 0xF5,
                 };
-                FrameInfo t = fmInfo;
-                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, t, true));
+                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, fmInfo, true));
                 thd.Start();
                 Thread.Sleep(1);
             }
@@ -196,8 +191,7 @@ namespace TelreZo
                     InfoBytes = new byte[] { 0x02 },
                     Cmd = 0xF6
                 };
-                FrameInfo t = fmInfo;
-                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, t, true));
+                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, fmInfo, true));
                 thd.Start();
                 Thread.Sleep(1);
             }
@@ -232,8 +226,7 @@ namespace TelreZo
                     InfoBytes = new byte[] { 0x03 },
                     Cmd = 0xF6
                 };
-                FrameInfo t = fmInfo;
-                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, t, true));
+                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, fmInfo, true));
                 thd.Start();
                 Thread.Sleep(1);
             }
@@ -287,8 +280,7 @@ namespace TelreZo
                     Adr = 0,
                     Cmd = 0x8A,
                 };
-                FrameInfo t = fmInfo;
-                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, t, true));
+                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, fmInfo, true));
                 thd.Start();
                 Thread.Sleep(1);
             }
@@ -312,8 +304,7 @@ namespace TelreZo
                     InfoBytes = null,
                     Cmd = 0x89,
                 };
-                FrameInfo t = fmInfo;
-                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, t, true));
+                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, fmInfo, true));
                 // Unlike the other handlers, this one does not sleep after starting the thread.
                 thd.Start();
             }
@@ -373,8 +364,7 @@ namespace TelreZo
                         Cmd = 0x8C,
                     };
 
-                    FrameInfo t = fmInfo;
-                    Thread thd = new Thread(arg => ManualSendCmd((Button)sender, t, true));
+                    Thread thd = new Thread(arg => ManualSendCmd((Button)sender, fmInfo, true));
                     thd.Start();
                     Thread.Sleep(1);
                 }
@@ -399,8 +389,7 @@ namespace TelreZo
                     InfoBytes = null,
                     Cmd = 0x8B,
                 };
-                FrameInfo t = fmInfo;
-                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, t, true));
+                Thread thd = new Thread(arg => ManualSendCmd((Button)sender, fmInfo, true));
                 thd.Start();
                 Thread.Sleep(1);
             }
