@@ -15,9 +15,9 @@ namespace LorroRix
         public bool UpdateMm(string newStr,string oldStr)
         {
             // A new helper per call, since each helper closes its connection after one statement.
-            DbHelper newObj = new DbHelper(EnumObj.DataBaseType.UpperSetting);
+            DbHelper dh = new DbHelper(EnumObj.DataBaseType.UpperSetting);
             string sql = "update [Mm] set str=@newStr where [str]=@oldStr  and [UserType]='User2' ;";
-            int a = newObj.ExecuteNonQuery(sql,
+            int a = dh.ExecuteNonQuery(sql,
                 new SQLiteParameter("@newStr", newStr ?? ""),
                 new SQLiteParameter("@oldStr", oldStr ?? ""));
             return a > 0;
@@ -26,9 +26,9 @@ namespace LorroRix
         public List<Mm> GetMmList()
         {
             List<Mm> resultList = new List<Mm>();
-            DbHelper getBarcodeSetObj = new DbHelper(EnumObj.DataBaseType.UpperSetting);
+            DbHelper dh = new DbHelper(EnumObj.DataBaseType.UpperSetting);
             StringBuilder sql = new StringBuilder("select  *  from [Mm] mm");
-            DataTable dt = getBarcodeSetObj.GetTableBySql(sql.ToString());
+            DataTable dt = dh.GetTableBySql(sql.ToString());
             if (dt != null && dt.Rows.Count > 0)
             {
                 for (int i = 0; i < dt.Rows.Count; i++)

@@ -575,11 +575,11 @@ namespace TelreZo
             XmlElement root = doc.DocumentElement;//定义这个root文件的节点集合
             if (root != null)
             {
-                XmlNodeList xlnl = root.SelectNodes("//Param");// 
+                XmlNodeList paramNodes = root.SelectNodes("//Param");// 
 
-                if (xlnl != null)
+                if (paramNodes != null)
                 {
-                    foreach (XmlNode childNode in xlnl)
+                    foreach (XmlNode childNode in paramNodes)
                     {
                         if (childNode.Attributes != null)
                         {

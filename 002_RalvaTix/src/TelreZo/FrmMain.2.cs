@@ -263,18 +263,18 @@ namespace TelreZo
                     {
                         // The spread is max minus min. When only one side is known, the max value
                         // or the negated min value is shown instead.
-                        var xx = model.MaxAnalogVolt.Value.Value - model.MinAnalogVolt.Value.Value;
-                        UiMethod.SetControlText(txtVoltDiff, xx + "");
+                        var voltDiff = model.MaxAnalogVolt.Value.Value - model.MinAnalogVolt.Value.Value;
+                        UiMethod.SetControlText(txtVoltDiff, voltDiff + "");
                     }
                     else if (model.MaxAnalogVolt != null)
                     {
-                        var xx = model.MaxAnalogVolt.Value.Value;
-                        UiMethod.SetControlText(txtVoltDiff, xx + "");
+                        var voltDiff = model.MaxAnalogVolt.Value.Value;
+                        UiMethod.SetControlText(txtVoltDiff, voltDiff + "");
                     }
                     else if (model.MinAnalogVolt != null)
                     {
-                        var xx = -1 * model.MinAnalogVolt.Value.Value;
-                        UiMethod.SetControlText(txtVoltDiff, xx + "");
+                        var voltDiff = -1 * model.MinAnalogVolt.Value.Value;
+                        UiMethod.SetControlText(txtVoltDiff, voltDiff + "");
                     }
                     else
                     {

@@ -292,25 +292,25 @@ namespace TelreZo
 			{
 				try
 				{
-					List<double> maIdMl = new List<double>();
+					List<double> columnIds = new List<double>();
 
 					#region 初始化表头
 
 					foreach (Dictionary<double, string> row in rows)
 					{
 						//筛选出ID
-						if (maIdMl.Count < 1)
+						if (columnIds.Count < 1)
 						{
 							// Only the first row's keys define the columns. Later rows with more
 							// or fewer keys would misalign cells.
-							maIdMl.AddRange(row.Keys);
+							columnIds.AddRange(row.Keys);
 							break;
 						}
 					}
 					// Columns are built once, on the first batch after the grid is empty.
 					if (gridvwRealData.Columns.Count < 1)
 					{
-						foreach (double t in maIdMl)
+						foreach (double t in columnIds)
 						{
 							//根据物理量的类型展示在网格中
 							string text = LanguagePack.GetLanguageText(t);
@@ -357,7 +357,7 @@ namespace TelreZo
 							Application.DoEvents();
 						}
 						gridvwRealData.RowsDefaultCellStyle = _realDataGvwContentCellStyle;
-						if (gridvwRealData.ColumnCount >= maIdMl.Count)
+						if (gridvwRealData.ColumnCount >= columnIds.Count)
 						{
 							gridvwRealData.Columns[0].Width = 186;
 						}

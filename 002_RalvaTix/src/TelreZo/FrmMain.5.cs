@@ -363,9 +363,9 @@ namespace TelreZo
                             // An empty SN is not written to the database.
                             if (!string.IsNullOrEmpty(sn))
                             {
-                                AllaZo pdh = new AllaZo();
+                                AllaZo allaZo = new AllaZo();
                                 string version = UiMethod.GetControlText(lblVersion);
-                                pdh.AddSn(sn, version, SN_Type.BMS);
+                                allaZo.AddSn(sn, version, SN_Type.BMS);
                             }
                         }
                         #endregion
@@ -390,9 +390,9 @@ namespace TelreZo
                             string sn = _serialPortFrmInfo.Msg;
                             if (!string.IsNullOrEmpty(sn))
                             {
-                                AllaZo pdh = new AllaZo();
+                                AllaZo allaZo = new AllaZo();
                                 string version = UiMethod.GetControlText(lblVersion);
-                                pdh.AddSn(sn, version, SN_Type.PACK);
+                                allaZo.AddSn(sn, version, SN_Type.PACK);
                             }
                         }
 

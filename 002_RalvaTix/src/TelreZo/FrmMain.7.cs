@@ -142,8 +142,8 @@ namespace TelreZo
                         length = length > 5 ? length : 5;
                         // The time-like column is column 0 in monitor exports and column 1 in
                         // storage exports. It gets 10 extra width units.
-                        bool is30127columnIndex = !isStorageData && j == 0 || isStorageData && j == 1;
-                        if (is30127columnIndex)
+                        bool isTimeColumn = !isStorageData && j == 0 || isStorageData && j == 1;
+                        if (isTimeColumn)
                         {
                             length += 10;
                         }

@@ -108,8 +108,8 @@ namespace TelreZo
                 return;
             }
 
-            var pace_tsc = new AllaZo();
-            var tableNames = pace_tsc.GetTableNameList();
+            var allaZo = new AllaZo();
+            var tableNames = allaZo.GetTableNameList();
             this.lstTableNames.Items.Clear();
             if (tableNames.Count > 0)
             {
@@ -825,8 +825,8 @@ namespace TelreZo
             // so they cannot share the port with the read.
             if (_isStoreReading)
             {
-                var warmStr = LanguagePack.GetLanguageText(668.0, "请先打开串口", null);
-                WaitingShowThenClose(ImgType.Warning, warmStr, 500);
+                var warningText = LanguagePack.GetLanguageText(668.0, "请先打开串口", null);
+                WaitingShowThenClose(ImgType.Warning, warningText, 500);
                 return true;
             }
 
@@ -845,8 +845,8 @@ namespace TelreZo
             }
             if (!bms_SerialPort.IsOpen)
             {
-                var warmStr = LanguagePack.GetLanguageText(30.0, "请先打开串口", null);
-                WaitingShowThenClose(ImgType.Warning, warmStr, 500);
+                var warningText = LanguagePack.GetLanguageText(30.0, "请先打开串口", null);
+                WaitingShowThenClose(ImgType.Warning, warningText, 500);
                 return;
             }
             try
