@@ -191,275 +191,275 @@ namespace TelreZo
         private List<telreZo.Common.SystemParams> InitSystemParams()
         {
             List<SystemParams> result = new List<SystemParams>();
-            SystemParams controlOne = new SystemParams();
-            controlOne.ComboBox = parameterText_1;
-            controlOne.Label = label93;
-            result.Add(controlOne);
+            SystemParams param1 = new SystemParams();
+            param1.ComboBox = parameterText_1;
+            param1.Label = label93;
+            result.Add(param1);
 
-            SystemParams controlTwo = new SystemParams();
-            controlTwo.ComboBox = parameterText_2;
-            controlTwo.Label = label94;
-            result.Add(controlTwo);
+            SystemParams param2 = new SystemParams();
+            param2.ComboBox = parameterText_2;
+            param2.Label = label94;
+            result.Add(param2);
 
-            SystemParams controlThree = new SystemParams();
-            controlThree.ComboBox = parameterText_3;
-            controlThree.Label = label95;
-            result.Add(controlThree);
+            SystemParams param3 = new SystemParams();
+            param3.ComboBox = parameterText_3;
+            param3.Label = label95;
+            result.Add(param3);
 
-            SystemParams controlFour = new SystemParams();
-            controlFour.ComboBox = parameterText_4;
-            controlFour.Label = label187;
-            result.Add(controlFour);
+            SystemParams param4 = new SystemParams();
+            param4.ComboBox = parameterText_4;
+            param4.Label = label187;
+            result.Add(param4);
 
-            SystemParams controlFive = new SystemParams();
-            controlFive.ComboBox = parameterText_5;
-            controlFive.Label = label189;
-            result.Add(controlFive);
+            SystemParams param5 = new SystemParams();
+            param5.ComboBox = parameterText_5;
+            param5.Label = label189;
+            result.Add(param5);
 
-            SystemParams controlSix = new SystemParams();
-            controlSix.ComboBox = parameterText_6;
-            controlSix.Label = label190;
-            result.Add(controlSix);
+            SystemParams param6 = new SystemParams();
+            param6.ComboBox = parameterText_6;
+            param6.Label = label190;
+            result.Add(param6);
 
-            SystemParams controlSeven = new SystemParams();
-            controlSeven.ComboBox = parameterText_7;
-            controlSeven.Label = label191;
-            result.Add(controlSeven);
+            SystemParams param7 = new SystemParams();
+            param7.ComboBox = parameterText_7;
+            param7.Label = label191;
+            result.Add(param7);
 
-            SystemParams controlEight = new SystemParams();
-            controlEight.ComboBox = parameterText_8;
-            controlEight.Label = label188;
-            result.Add(controlEight);
+            SystemParams param8 = new SystemParams();
+            param8.ComboBox = parameterText_8;
+            param8.Label = label188;
+            result.Add(param8);
 
-            SystemParams controlNine = new SystemParams();
-            controlNine.ComboBox = parameterText_9;
-            controlNine.Label = label193;
-            result.Add(controlNine);
+            SystemParams param9 = new SystemParams();
+            param9.ComboBox = parameterText_9;
+            param9.Label = label193;
+            result.Add(param9);
 
-            SystemParams controlTen = new SystemParams();
-            controlTen.ComboBox = parameterText_10;
-            controlTen.Label = label194;
-            result.Add(controlTen);
+            SystemParams param10 = new SystemParams();
+            param10.ComboBox = parameterText_10;
+            param10.Label = label194;
+            result.Add(param10);
 
-            SystemParams controlEleven = new SystemParams();
-            controlEleven.ComboBox = parameterText_11;
-            controlEleven.Label = label195;
-            result.Add(controlEleven);
+            SystemParams param11 = new SystemParams();
+            param11.ComboBox = parameterText_11;
+            param11.Label = label195;
+            result.Add(param11);
 
-            SystemParams controlTwelve = new SystemParams();
-            controlTwelve.ComboBox = parameterText_12;
-            controlTwelve.Label = label192;
-            result.Add(controlTwelve);
+            SystemParams param12 = new SystemParams();
+            param12.ComboBox = parameterText_12;
+            param12.Label = label192;
+            result.Add(param12);
 
-            SystemParams controlThirteen = new SystemParams();
-            controlThirteen.ComboBox = parameterText_13;
-            controlThirteen.Label = label197;
-            result.Add(controlThirteen);
+            SystemParams param13 = new SystemParams();
+            param13.ComboBox = parameterText_13;
+            param13.Label = label197;
+            result.Add(param13);
 
-            SystemParams controlFourteen = new SystemParams();
-            controlFourteen.ComboBox = parameterText_14;
-            controlFourteen.Label = label198;
-            result.Add(controlFourteen);
+            SystemParams param14 = new SystemParams();
+            param14.ComboBox = parameterText_14;
+            param14.Label = label198;
+            result.Add(param14);
 
-            SystemParams controlFifteen = new SystemParams();
-            controlFifteen.ComboBox = parameterText_15;
-            controlFifteen.Label = label199;
-            result.Add(controlFifteen);
+            SystemParams param15 = new SystemParams();
+            param15.ComboBox = parameterText_15;
+            param15.Label = label199;
+            result.Add(param15);
 
-            SystemParams controlSixteen = new SystemParams();
-            controlSixteen.ComboBox = parameterText_16;
-            controlSixteen.Label = label196;
-            result.Add(controlSixteen);
+            SystemParams param16 = new SystemParams();
+            param16.ComboBox = parameterText_16;
+            param16.Label = label196;
+            result.Add(param16);
 
-            SystemParams controlSeventeen = new SystemParams();
-            controlSeventeen.ComboBox = parameterText_17;
-            controlSeventeen.Label = label109;
-            result.Add(controlSeventeen);
+            SystemParams param17 = new SystemParams();
+            param17.ComboBox = parameterText_17;
+            param17.Label = label109;
+            result.Add(param17);
 
-            SystemParams controlEighteen = new SystemParams();
-            controlEighteen.ComboBox = parameterText_18;
-            controlEighteen.Label = label110;
-            result.Add(controlEighteen);
+            SystemParams param18 = new SystemParams();
+            param18.ComboBox = parameterText_18;
+            param18.Label = label110;
+            result.Add(param18);
 
-            SystemParams controlNineteem = new SystemParams();
-            controlNineteem.ComboBox = parameterText_19;
-            controlNineteem.Label = label111;
-            result.Add(controlNineteem);
+            SystemParams param19 = new SystemParams();
+            param19.ComboBox = parameterText_19;
+            param19.Label = label111;
+            result.Add(param19);
 
-            SystemParams controlTwenty = new SystemParams();
-            controlTwenty.ComboBox = parameterText_20;
-            controlTwenty.Label = label105;
-            result.Add(controlTwenty);
+            SystemParams param20 = new SystemParams();
+            param20.ComboBox = parameterText_20;
+            param20.Label = label105;
+            result.Add(param20);
 
-            SystemParams controlTwentyOne = new SystemParams();
-            controlTwentyOne.ComboBox = parameterText_21;
-            controlTwentyOne.Label = label106;
-            result.Add(controlTwentyOne);
+            SystemParams param21 = new SystemParams();
+            param21.ComboBox = parameterText_21;
+            param21.Label = label106;
+            result.Add(param21);
 
-            SystemParams controlTwentyTwo = new SystemParams();
-            controlTwentyTwo.ComboBox = parameterText_22;
-            controlTwentyTwo.Label = label107;
-            result.Add(controlTwentyTwo);
+            SystemParams param22 = new SystemParams();
+            param22.ComboBox = parameterText_22;
+            param22.Label = label107;
+            result.Add(param22);
 
-            SystemParams controlTwentyThree = new SystemParams();
-            controlTwentyThree.ComboBox = parameterText_23;
-            controlTwentyThree.Label = label104;
-            result.Add(controlTwentyThree);
+            SystemParams param23 = new SystemParams();
+            param23.ComboBox = parameterText_23;
+            param23.Label = label104;
+            result.Add(param23);
 
 
-            SystemParams controlTwentyFour = new SystemParams();
-            controlTwentyFour.ComboBox = parameterText_24;
-            controlTwentyFour.Label = label96;
-            result.Add(controlTwentyFour);
+            SystemParams param24 = new SystemParams();
+            param24.ComboBox = parameterText_24;
+            param24.Label = label96;
+            result.Add(param24);
 
-            SystemParams controlTwentyFive = new SystemParams();
-            controlTwentyFive.ComboBox = parameterText_25;
-            controlTwentyFive.Label = label97;
-            result.Add(controlTwentyFive);
+            SystemParams param25 = new SystemParams();
+            param25.ComboBox = parameterText_25;
+            param25.Label = label97;
+            result.Add(param25);
 
-            SystemParams controlTwentyEight = new SystemParams();
-            controlTwentyEight.ComboBox = parameterText_32;
-            controlTwentyEight.Label = label108;
-            result.Add(controlTwentyEight);
+            SystemParams param32 = new SystemParams();
+            param32.ComboBox = parameterText_32;
+            param32.Label = label108;
+            result.Add(param32);
 
-            SystemParams controlTwentyNine = new SystemParams();
-            controlTwentyNine.ComboBox = parameterText_33;
-            controlTwentyNine.Label = label112;
-            result.Add(controlTwentyNine);
+            SystemParams param33 = new SystemParams();
+            param33.ComboBox = parameterText_33;
+            param33.Label = label112;
+            result.Add(param33);
 
-            SystemParams controlThirty = new SystemParams();
-            controlThirty.ComboBox = parameterText_34;
-            controlThirty.Label = label113;
-            result.Add(controlThirty);
+            SystemParams param34 = new SystemParams();
+            param34.ComboBox = parameterText_34;
+            param34.Label = label113;
+            result.Add(param34);
 
-            SystemParams controlThirtyOne = new SystemParams();
-            controlThirtyOne.ComboBox = parameterText_35;
-            controlThirtyOne.Label = label114;
-            result.Add(controlThirtyOne);
+            SystemParams param35 = new SystemParams();
+            param35.ComboBox = parameterText_35;
+            param35.Label = label114;
+            result.Add(param35);
 
-            SystemParams controlThirtyTwo = new SystemParams();
-            controlThirtyTwo.ComboBox = parameterText_36;
-            controlThirtyTwo.Label = label115;
-            result.Add(controlThirtyTwo);
+            SystemParams param36 = new SystemParams();
+            param36.ComboBox = parameterText_36;
+            param36.Label = label115;
+            result.Add(param36);
 
-            SystemParams controlThirtyThree = new SystemParams();
-            controlThirtyThree.ComboBox = parameterText_37;
-            controlThirtyThree.Label = label116;
-            result.Add(controlThirtyThree);
+            SystemParams param37 = new SystemParams();
+            param37.ComboBox = parameterText_37;
+            param37.Label = label116;
+            result.Add(param37);
 
-            SystemParams controlThirtyFour = new SystemParams();
-            controlThirtyFour.ComboBox = parameterText_26;
-            controlThirtyFour.Label = label99;
-            result.Add(controlThirtyFour);
+            SystemParams param26 = new SystemParams();
+            param26.ComboBox = parameterText_26;
+            param26.Label = label99;
+            result.Add(param26);
 
-            SystemParams controlThirtyFive = new SystemParams();
-            controlThirtyFive.ComboBox = parameterText_27;
-            controlThirtyFive.Label = label98;
-            result.Add(controlThirtyFive);
+            SystemParams param27 = new SystemParams();
+            param27.ComboBox = parameterText_27;
+            param27.Label = label98;
+            result.Add(param27);
 
-            SystemParams controlThirtySix = new SystemParams();
-            controlThirtySix.ComboBox = parameterText_28;
-            controlThirtySix.Label = label101;
-            result.Add(controlThirtySix);
+            SystemParams param28 = new SystemParams();
+            param28.ComboBox = parameterText_28;
+            param28.Label = label101;
+            result.Add(param28);
 
-            SystemParams controlThirtySeven = new SystemParams();
-            controlThirtySeven.ComboBox = parameterText_29;
-            controlThirtySeven.Label = label100;
-            result.Add(controlThirtySeven);
+            SystemParams param29 = new SystemParams();
+            param29.ComboBox = parameterText_29;
+            param29.Label = label100;
+            result.Add(param29);
 
-            SystemParams controlThirtyEight = new SystemParams();
-            controlThirtyEight.ComboBox = parameterText_38;
-            controlThirtyEight.Label = label120;
-            result.Add(controlThirtyEight);
+            SystemParams param38 = new SystemParams();
+            param38.ComboBox = parameterText_38;
+            param38.Label = label120;
+            result.Add(param38);
 
-            SystemParams controlThirtyNine = new SystemParams();
-            controlThirtyNine.ComboBox = parameterText_39;
-            controlThirtyNine.Label = label121;
-            result.Add(controlThirtyNine);
+            SystemParams param39 = new SystemParams();
+            param39.ComboBox = parameterText_39;
+            param39.Label = label121;
+            result.Add(param39);
 
-            SystemParams controlForty = new SystemParams();
-            controlForty.ComboBox = parameterText_40;
-            controlForty.Label = label122;
-            result.Add(controlForty);
+            SystemParams param40 = new SystemParams();
+            param40.ComboBox = parameterText_40;
+            param40.Label = label122;
+            result.Add(param40);
 
-            SystemParams controlFortyOne = new SystemParams();
-            controlFortyOne.ComboBox = parameterText_41;
-            controlFortyOne.Label = label117;
-            result.Add(controlFortyOne);
+            SystemParams param41 = new SystemParams();
+            param41.ComboBox = parameterText_41;
+            param41.Label = label117;
+            result.Add(param41);
 
-            SystemParams controlFortyTwo = new SystemParams();
-            controlFortyTwo.ComboBox = parameterText_42;
-            controlFortyTwo.Label = label118;
-            result.Add(controlFortyTwo);
+            SystemParams param42 = new SystemParams();
+            param42.ComboBox = parameterText_42;
+            param42.Label = label118;
+            result.Add(param42);
 
-            SystemParams controlFortyThree = new SystemParams();
-            controlFortyThree.ComboBox = parameterText_43;
-            controlFortyThree.Label = label119;
-            result.Add(controlFortyThree);
+            SystemParams param43 = new SystemParams();
+            param43.ComboBox = parameterText_43;
+            param43.Label = label119;
+            result.Add(param43);
 
-            SystemParams controlThirtyEleven = new SystemParams();
-            controlThirtyEleven.ComboBox = parameterText_30;
-            controlThirtyEleven.Label = label103;
-            result.Add(controlThirtyEleven);
+            SystemParams param30 = new SystemParams();
+            param30.ComboBox = parameterText_30;
+            param30.Label = label103;
+            result.Add(param30);
 
-            SystemParams controlThirtyTwelve = new SystemParams();
-            controlThirtyTwelve.ComboBox = parameterText_31;
-            controlThirtyTwelve.Label = label102;
-            result.Add(controlThirtyTwelve);
-            SystemParams controlThirtyThirteen = new SystemParams();
-            controlThirtyThirteen.ComboBox = parameterText_53;
-            controlThirtyThirteen.Label = label214;
-            result.Add(controlThirtyThirteen);
+            SystemParams param31 = new SystemParams();
+            param31.ComboBox = parameterText_31;
+            param31.Label = label102;
+            result.Add(param31);
+            SystemParams param53 = new SystemParams();
+            param53.ComboBox = parameterText_53;
+            param53.Label = label214;
+            result.Add(param53);
             if (!_hasMosTemp) return result;
 
-            SystemParams controlFortyFour = new SystemParams();
-            controlFortyFour.ComboBox = parameterText_44;
-            controlFortyFour.Label = label206;
-            result.Add(controlFortyFour);
-            SystemParams controlFortyFive = new SystemParams();
-            controlFortyFive.ComboBox = parameterText_45;
-            controlFortyFive.Label = label207;
-            result.Add(controlFortyFive);
-            SystemParams controlFortySix = new SystemParams();
-            controlFortySix.ComboBox = parameterText_46;
-            controlFortySix.Label = label208;
-            result.Add(controlFortySix);
+            SystemParams param44 = new SystemParams();
+            param44.ComboBox = parameterText_44;
+            param44.Label = label206;
+            result.Add(param44);
+            SystemParams param45 = new SystemParams();
+            param45.ComboBox = parameterText_45;
+            param45.Label = label207;
+            result.Add(param45);
+            SystemParams param46 = new SystemParams();
+            param46.ComboBox = parameterText_46;
+            param46.Label = label208;
+            result.Add(param46);
 
-            SystemParams controlFortySeven = new SystemParams();
-            controlFortySeven.ComboBox = parameterText_47;
-            controlFortySeven.Label = label137;
-            result.Add(controlFortySeven);
+            SystemParams param47 = new SystemParams();
+            param47.ComboBox = parameterText_47;
+            param47.Label = label137;
+            result.Add(param47);
 
-            SystemParams controlFortyEight = new SystemParams();
-            controlFortyEight.ComboBox = parameterText_48;
-            controlFortyEight.Label = label138;
-            result.Add(controlFortyEight);
+            SystemParams param48 = new SystemParams();
+            param48.ComboBox = parameterText_48;
+            param48.Label = label138;
+            result.Add(param48);
 
-            SystemParams controlFortyNine = new SystemParams();
-            controlFortyNine.ComboBox = parameterText_49;
-            controlFortyNine.Label = label139;
-            result.Add(controlFortyNine);
+            SystemParams param49 = new SystemParams();
+            param49.ComboBox = parameterText_49;
+            param49.Label = label139;
+            result.Add(param49);
 
-            SystemParams controlFifty = new SystemParams();
-            controlFifty.ComboBox = parameterText_50;
-            controlFifty.Label = label135;
-            result.Add(controlFifty);
+            SystemParams param50 = new SystemParams();
+            param50.ComboBox = parameterText_50;
+            param50.Label = label135;
+            result.Add(param50);
 
-            SystemParams controlFiftyone = new SystemParams();
-            controlFiftyone.ComboBox = parameterText_51;
-            controlFiftyone.Label = label136;
-            result.Add(controlFiftyone);
+            SystemParams param51 = new SystemParams();
+            param51.ComboBox = parameterText_51;
+            param51.Label = label136;
+            result.Add(param51);
 
-            SystemParams controlFiftytwo = new SystemParams();
-            controlFiftytwo.ComboBox = parameterText_52;
-            controlFiftytwo.Label = label141;
-            result.Add(controlFiftytwo);
+            SystemParams param52 = new SystemParams();
+            param52.ComboBox = parameterText_52;
+            param52.Label = label141;
+            result.Add(param52);
 
-            SystemParams controlFiftyThree = new SystemParams();
-            controlFiftyThree.ComboBox = cmbxStartCurrent;
-            controlFiftyThree.Label = lblStartCurrent;
-            controlFiftyThree.ControlFrom = EnumObj.ParamsType.SystemParams;
-            result.Add(controlFiftyThree);
+            SystemParams startCurrentParam = new SystemParams();
+            startCurrentParam.ComboBox = cmbxStartCurrent;
+            startCurrentParam.Label = lblStartCurrent;
+            startCurrentParam.ControlFrom = EnumObj.ParamsType.SystemParams;
+            result.Add(startCurrentParam);
 
             return result;
         }
