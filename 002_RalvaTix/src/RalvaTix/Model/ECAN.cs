@@ -90,8 +90,7 @@ namespace RalvaTix.Model
             try
             {
                 
-                var result = CANHelper.OpenDevice(1u, 0u, 0u);
-                return result;
+                return CANHelper.OpenDevice(1u, 0u, 0u);
             }
             catch (Exception)
             {

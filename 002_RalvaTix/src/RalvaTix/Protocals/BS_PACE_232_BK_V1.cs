@@ -364,9 +364,8 @@ namespace RalvaTix.Protocals
                                     byte[] array3 = new byte[this._surplusByte.Length];
                                     System.Array.Copy(this._surplusByte, 0, array3, 0, this._surplusByte.Length);
                                     RecivePack value = new RecivePack(0, new byte[1]);
-                                    byte[] array4 = new byte[array3.Length];
-                                    array3.CopyTo(array4, 0);
-                                    byte[] array5 = array4;
+                                    byte[] array5 = new byte[array3.Length];
+                                    array3.CopyTo(array5, 0);
                                     // A frame whose first byte is 0 keeps the placeholder pack
                                     // made above, with empty fields and a one-byte payload.
                                     if (array5.Length != 0 && array5[0] != 0)

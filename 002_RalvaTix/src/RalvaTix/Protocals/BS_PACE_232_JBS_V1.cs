@@ -384,10 +384,9 @@ namespace RalvaTix.Protocals
                 Array.Copy(this._surplusByte, 0, tmpBuf, 0, this._surplusByte.Length);
 
                 RecivePack recivePack = new RecivePack(0x00, new byte[1]);
-                byte[] tmpBuf1 = new byte[tmpBuf.Length];
-                tmpBuf.CopyTo(tmpBuf1, 0);
+                byte[] tmpBuf2 = new byte[tmpBuf.Length];
+                tmpBuf.CopyTo(tmpBuf2, 0);
 
-                byte[] tmpBuf2 = tmpBuf1;
 
                 if (tmpBuf2.Length > 0 && tmpBuf2[0] != 0x00)
                 {

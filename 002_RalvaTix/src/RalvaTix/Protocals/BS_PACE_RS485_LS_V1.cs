@@ -350,9 +350,8 @@ namespace RalvaTix.Protocals
 
                 var rp = new RecivePack(0, new byte[1]);//初始化RecivePack
 
-                var byteArray = new byte[tempBytess.Length];
-                tempBytess.CopyTo(byteArray, 0);
-                var bytes1 = byteArray;
+                var bytes1 = new byte[tempBytess.Length];
+                tempBytess.CopyTo(bytes1, 0);
                 if (bytes1.Length != 0 && bytes1[0] != 0)
                 {
                     // ADR, the two characters at 7 and LEN are ASCII hex text at fixed offsets

@@ -422,9 +422,8 @@ namespace RalvaTix.Protocals
                 System.Array.Copy(this._surplusByte, 0, a1, 0, this._surplusByte.Length);
 
                 RecivePack pack = new RecivePack(0x00, new byte[1]);
-                byte[] source = new byte[a1.Length];
-                a1.CopyTo(source, 0);
-                byte[] Protocal = source;
+                byte[] Protocal = new byte[a1.Length];
+                a1.CopyTo(Protocal, 0);
                 if ((Protocal.Length != 0) && (Protocal[0] != 0x00))
                 {
                     // Address and number are each two ASCII hex characters at offsets 3 and 7. The

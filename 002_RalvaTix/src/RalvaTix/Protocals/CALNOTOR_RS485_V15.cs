@@ -407,9 +407,8 @@ namespace RalvaTix.Protocals
                 var TheBytes = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, TheBytes, 0, _surplusByte.Length);
                 var recivePack = new RecivePack(0x00, new byte[1]);
-                var bytes = new byte[TheBytes.Length];
-                TheBytes.CopyTo(bytes, 0);
-                var buff = bytes;
+                var buff = new byte[TheBytes.Length];
+                TheBytes.CopyTo(buff, 0);
                 if (buff.Length != 0 && buff[0] != 0)
                 {
                     // ADR is at ASCII offset 3 and CID2 at offset 7, each as two hex characters.

@@ -384,14 +384,12 @@ namespace RalvaTix.Protocals
                     return;
                 }
                 ChkResponseData(this._surplusByte);
-                byte[] datall = new byte[this._surplusByte.Length];
-                Array.Copy(this._surplusByte, 0, datall, 0, this._surplusByte.Length);
+                byte[] str = new byte[this._surplusByte.Length];
+                Array.Copy(this._surplusByte, 0, str, 0, this._surplusByte.Length);
                 RecivePack pack = new RecivePack(0, new byte[1]);
 
-                var str = datall;
-                byte[] buffer = new byte[str.Length];
-                str.CopyTo(buffer, 0);
-                var tstr = buffer;
+                byte[] tstr = new byte[str.Length];
+                str.CopyTo(tstr, 0);
                 if (tstr.Length > 0 && tstr[0] != 0x00)
                 {
                     // The address sits at ASCII offset 3 and num at offset 7, each as two hex
@@ -834,14 +832,13 @@ namespace RalvaTix.Protocals
         {
             SendPack pack = new SendPack();
             byte CMD = 0xB2;
-            var date = dateTime;
             byte[] data = new byte[6];
-            data[0] = (byte)(date.Year - 2000);
-            data[1] = (byte)(date.Month);
-            data[2] = (byte)(date.Day);
-            data[3] = (byte)(date.Hour);
-            data[4] = (byte)(date.Minute);
-            data[5] = (byte)(date.Second);
+            data[0] = (byte)(dateTime.Year - 2000);
+            data[1] = (byte)(dateTime.Month);
+            data[2] = (byte)(dateTime.Day);
+            data[3] = (byte)(dateTime.Hour);
+            data[4] = (byte)(dateTime.Minute);
+            data[5] = (byte)(dateTime.Second);
             byte[] command1 = GenCommand(data, adr, CMD);
             pack.command = command1;
             pack.cmd = CMD;

@@ -342,10 +342,9 @@ namespace RalvaTix.Protocals
 
                 RecivePack recivePack = new RecivePack(0, new byte[1]);
 
-                byte[] actualData = new byte[receiveData.Length];
-                receiveData.CopyTo(actualData, 0);
+                byte[] fullData = new byte[receiveData.Length];
+                receiveData.CopyTo(fullData, 0);
 
-                byte[] fullData = actualData;
                 if ((fullData.Length > 0) && fullData[0] != 0x00)
                 {
                     // ADR and the field at offset 7 are each two ASCII hex characters, parsed to

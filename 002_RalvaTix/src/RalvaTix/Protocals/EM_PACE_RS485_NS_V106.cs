@@ -343,9 +343,8 @@ namespace RalvaTix.Protocals
                 var _buff = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, _buff, 0, _surplusByte.Length);
                 RecivePack reciveArg = new RecivePack(0, new byte[1]);
-                byte[] array = new byte[_buff.Length];
-                _buff.CopyTo(array, 0);
-                var array2 = array;
+                byte[] array2 = new byte[_buff.Length];
+                _buff.CopyTo(array2, 0);
                 // A frame that passed the checks above starts with 0x7E, so this branch fills in
                 // the address, header and payload. Otherwise subscribers would receive the
                 // placeholder pack with a one-byte body.

@@ -274,10 +274,9 @@ namespace RalvaTix.Protocals
                 byte[] _surplusByteTmp = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, _surplusByteTmp, 0, _surplusByte.Length);
                 RecivePack pack = new RecivePack(0, new byte[] { 0 });
-                byte[] packValue = new byte[_surplusByteTmp.Length];
-                _surplusByteTmp.CopyTo(packValue, 0);
+                byte[] result = new byte[_surplusByteTmp.Length];
+                _surplusByteTmp.CopyTo(result, 0);
 
-                byte[] result = packValue;
 
 
                 if (result.Length > 0 && result[0] != 0x00)

@@ -404,9 +404,8 @@ namespace RalvaTix.Protocals
                 RecivePack recivePack = new RecivePack(0, new byte[1]);
 
                 #region select mathPack
-                byte[] resByteArray = new byte[mathPack.Length];
-                mathPack.CopyTo(resByteArray, 0);
-                byte[] shortPack = resByteArray;
+                byte[] shortPack = new byte[mathPack.Length];
+                mathPack.CopyTo(shortPack, 0);
 
                 if (shortPack.Length != 0 && shortPack[0] != 0x00)
                 {

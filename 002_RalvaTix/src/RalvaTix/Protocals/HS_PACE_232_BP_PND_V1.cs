@@ -342,9 +342,8 @@ namespace RalvaTix.Protocals
                 byte[] rawData = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, rawData, _surplusByte.Length);
                 RecivePack packet = new RecivePack(0, new byte[1]);
-                var rawDataClone = new byte[rawData.Length];
-                rawData.CopyTo(rawDataClone, 0);
-                var detail = rawDataClone;
+                var detail = new byte[rawData.Length];
+                rawData.CopyTo(detail, 0);
                 if (detail.Length != 0x00 && detail[0] != 0x00)
                 {
                     // ADR sits at characters 3 to 4 and RTN at 7 to 8, each as two ASCII hex

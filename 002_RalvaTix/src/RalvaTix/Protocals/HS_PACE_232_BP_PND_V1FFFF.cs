@@ -455,9 +455,8 @@ namespace RalvaTix.Protocals
                 Array.Copy(_surplusByte, 0, bytes, 0, _surplusByte.Length);
 
                 RecivePack pack = new RecivePack(0x00, new byte[1]);
-                Byte[] bytes2 = new Byte[bytes.Length];
-                bytes.CopyTo(bytes2, 0);
-                byte[] values = bytes2;
+                Byte[] values = new Byte[bytes.Length];
+                bytes.CopyTo(values, 0);
                 // A leading zero byte is refused, even though the start byte was already checked
                 // above.
                 if ((values.Length == 0) || (values[0] == 0)) return;

@@ -262,7 +262,7 @@ namespace RalvaTix.Protocals
 
                 Array.Copy(_surplusByte, 0, newbyte, 0, _surplusByte.Length);
                 RecivePack pack = new RecivePack(0x00, new byte[1]);
-                byte[] bddd = new byte[newbyte.Length]; newbyte.CopyTo(bddd, 0); byte[] cssd = bddd;
+                byte[] cssd = new byte[newbyte.Length]; newbyte.CopyTo(cssd, 0);
                 // A zeroed first byte means the buffer holds no frame data, and then the pack
                 // keeps its placeholder address, command and one-byte payload.
                 if (cssd.Length != 0 && cssd[0] != 0)

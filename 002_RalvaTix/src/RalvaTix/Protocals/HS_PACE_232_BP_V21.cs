@@ -364,9 +364,8 @@ namespace RalvaTix.Protocals
                             byte[] responseBytes = new byte[_surplusByte.Length];
                             Array.Copy(_surplusByte, 0, responseBytes, 0, _surplusByte.Length);
                             RecivePack recivePack = new RecivePack(0, new byte[1]);
-                            byte[] bytes = new byte[responseBytes.Length];
-                            responseBytes.CopyTo(bytes, 0);
-                            byte[] convertBytes = bytes;
+                            byte[] convertBytes = new byte[responseBytes.Length];
+                            responseBytes.CopyTo(convertBytes, 0);
                             if (convertBytes.Length != 0 && convertBytes[0] != 0)
                             {
                                 // Characters 3..4 hold the address and 7..8 the field stored as

@@ -419,9 +419,8 @@ namespace RalvaTix.Protocals
 
                 RecivePack message = new RecivePack(0, new byte[1]);
 
-                byte[] _Temp2 = new byte[Temp.Length];
-                Temp.CopyTo(_Temp2, 0);
-                byte[] data = _Temp2;
+                byte[] data = new byte[Temp.Length];
+                Temp.CopyTo(data, 0);
                 if (data.Length >= 1 && data[0] != 0)
                 {
                     // The address sits at ASCII characters 3-4 and the field copied into num sits

@@ -326,10 +326,9 @@ namespace RalvaTix.Protocals
                 byte[] tempBuff = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, tempBuff, 0, _surplusByte.Length);
                 RecivePack recivePack = new RecivePack(0x00, new byte[1]);
-                byte[] dataArr = new byte[tempBuff.Length];
-                tempBuff.CopyTo(dataArr, 0);
+                byte[] buff = new byte[tempBuff.Length];
+                tempBuff.CopyTo(buff, 0);
 
-                byte[] buff = dataArr;
                 // Only a buffer whose first byte is non-zero is decoded. Here that byte has
                 // already been checked to be 0x7E.
                 if (buff.Length > 0 && buff[0] != 0) {

@@ -266,9 +266,8 @@ namespace RalvaTix.Protocals
                 byte[] recivedArry = new byte[this._surplusByte.Length];
                 Array.Copy(_surplusByte, 0, recivedArry, 0, this._surplusByte.Length);
                 RecivePack pack = new RecivePack(0x00, new byte[1]);
-                byte[] res = new byte[recivedArry.Length];
-                recivedArry.CopyTo(res, 0);
-                var returnArry = res;
+                byte[] returnArry = new byte[recivedArry.Length];
+                recivedArry.CopyTo(returnArry, 0);
 
                 //如果收到的是个包含数据信息的包解析数据位
                 if(returnArry.Length != 0)

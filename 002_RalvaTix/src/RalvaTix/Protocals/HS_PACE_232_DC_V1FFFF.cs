@@ -293,10 +293,9 @@ namespace RalvaTix.Protocals
                 //解析数据
                 var recivePack = new RecivePack(0x00, new byte[] { 0x00 });
 
-                byte[] tmpMsgBytes = new byte[newData.Length];
-                newData.CopyTo(tmpMsgBytes, 0);
+                byte[] msgBytes = new byte[newData.Length];
+                newData.CopyTo(msgBytes, 0);
 
-                byte[] msgBytes = tmpMsgBytes;
 
                 // A buffer that still starts with a zero byte is not decoded. The pack is sent
                 // with its default address, number and bytes.

@@ -383,9 +383,8 @@ namespace RalvaTix.Protocals
                 // This placeholder keeps adr, num and Bytes at their defaults if the frame fields
                 // below are not filled in.
                 RecivePack recivePack = new RecivePack(0, new byte[1]);
-                byte[] copy_bt = new byte[sp_bt.Length];
-                sp_bt.CopyTo(copy_bt, 0);
-                byte[] bytes = copy_bt;
+                byte[] bytes = new byte[sp_bt.Length];
+                sp_bt.CopyTo(bytes, 0);
                 if (bytes.Length != 0)
                 {
                     if (bytes[0] != 0x00)

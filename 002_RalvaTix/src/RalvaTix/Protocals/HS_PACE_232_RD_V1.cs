@@ -369,9 +369,8 @@ namespace RalvaTix.Protocals
                 byte[] receive_buff = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, receive_buff, 0, _surplusByte.Length);
                 RecivePack recivePack = new RecivePack(0x00, new byte[1]);
-                byte[] destinationArray = new byte[receive_buff.Length];
-                receive_buff.CopyTo(destinationArray, 0);
-                byte[] buffer = destinationArray;
+                byte[] buffer = new byte[receive_buff.Length];
+                receive_buff.CopyTo(buffer, 0);
                 if ((buffer.Length != 0) && (buffer[0] != 0))
                 {
                     // Address is at characters 3..4 and the reply code at 7..8, both two-digit

@@ -430,12 +430,11 @@ namespace RalvaTix.Protocals
                                 };
                                 int num5 = 0;
                                 string str6 = string.Empty;
-                                string str7 = str6;
                                 // The record timestamp is the year byte plus 2000, followed by
                                 // month, day, hour, minute and second without zero padding. Bytes
                                 // 24,3,5,9,7,0 give "2024-3-5 9:7:0". The 0xB1 reply pads its
                                 // fields with D2.
-                                str6 = str7 + (bytes[num5++] + 0x7d0).ToString();
+                                str6 = str6 + (bytes[num5++] + 0x7d0).ToString();
                                 str6 = str6 + "-";
                                 str6 = str6 + bytes[num5++];
                                 str6 = str6 + "-";
@@ -533,8 +532,7 @@ namespace RalvaTix.Protocals
                         SimpleIoc.Default.GetInstance<TaskManager>().Analysed = true;
                         byte[] buffer3 = _rpack.Bytes;
                         string str8 = string.Empty;
-                        string str9 = str8;
-                        str8 = str9 + (buffer3[0] + 0x7d0).ToString();
+                        str8 = str8 + (buffer3[0] + 0x7d0).ToString();
                         str8 = str8 + "-";
                         str8 = str8 + buffer3[1].ToString("D2");
                         str8 = str8 + "-";

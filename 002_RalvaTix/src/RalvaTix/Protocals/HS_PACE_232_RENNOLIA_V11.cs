@@ -372,9 +372,8 @@ namespace RalvaTix.Protocals
                 Array.Copy(_surplusByte, 0, subByte, 0, _surplusByte.Length);
 
                 RecivePack recivePack = new RecivePack(0, new byte[] { 0x00 });
-                byte[] buf = new byte[subByte.Length];
-                subByte.CopyTo(buf, 0);
-                byte[] readBytes1 = buf;
+                byte[] readBytes1 = new byte[subByte.Length];
+                subByte.CopyTo(readBytes1, 0);
 
                 if (readBytes1.Length != 0 && readBytes1[0] != 0)
                 {

@@ -387,9 +387,8 @@ namespace RalvaTix.Protocals
                 byte[] _temp = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, _temp, 0, _surplusByte.Length);
                 RecivePack recivePack = new RecivePack((byte)0, new byte[1]);
-                byte[] array2 = new byte[_temp.Length];
-                _temp.CopyTo(array2, 0);
-                byte[] buffer = array2;
+                byte[] buffer = new byte[_temp.Length];
+                _temp.CopyTo(buffer, 0);
                 if (buffer.Length != 0 && buffer[0] != 0)
                 {
                     // ADR sits at offset 3 and CID2 at offset 7, both as two hex characters. CID2

@@ -263,9 +263,8 @@ namespace RalvaTix.Protocals
                 byte[] _DataBytes = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, _DataBytes, 0, _surplusByte.Length);
                 RecivePack recivePack = new RecivePack(0x00, new byte[1]);
-                var workingBufs = new byte[_DataBytes.Length];
-                _DataBytes.CopyTo(workingBufs, 0);
-                var workingBuf = workingBufs;
+                var workingBuf = new byte[_DataBytes.Length];
+                _DataBytes.CopyTo(workingBuf, 0);
                 // A leading 0x00 leaves recivePack with its placeholder values; it is still sent
                 // below because InfoLen stays 0.
                 if (workingBuf.Length != 0 && workingBuf[0] != 0x00)

@@ -379,11 +379,9 @@ namespace RalvaTix.Protocals
                 Array.Copy(_surplusByte, 0, temp1, 0, _surplusByte.Length);
 
                 RecivePack recivePack = new RecivePack(0x00, new byte[1]);
-                byte[] data = new byte[temp1.Length];
-                temp1.CopyTo(data, 0);
+                byte[] _retArray = new byte[temp1.Length];
+                temp1.CopyTo(_retArray, 0);
 
-                byte[] retArray = data;
-                byte[] _retArray = retArray;
                 if (_retArray.Length != 0)
                 {
                     // Starts with 0x7E on every frame that gets this far, so this branch always

@@ -909,9 +909,8 @@ namespace RalvaTix.Protocals
                 Array.Copy(_surplusByte, 0, cmd, 0, _surplusByte.Length);
                 var recivePack = new RecivePack((byte)0x00, new byte[1]);
                 #region 处理收到指令
-                var tempCMD = new byte[cmd.Length];
-                cmd.CopyTo(tempCMD, 0);
-                byte[] temp = tempCMD;
+                var temp = new byte[cmd.Length];
+                cmd.CopyTo(temp, 0);
                 // The frame was already checked to start with 0x7E, so this branch runs for every
                 // accepted frame.
                 if (temp.Length != 0 && temp[0] != 0x00)
