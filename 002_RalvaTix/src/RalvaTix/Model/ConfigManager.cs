@@ -184,7 +184,7 @@ namespace RalvaTix.Model
         /// All background saves lock on this object so that concurrent writes to the same JSON file
         /// run one after another.
         /// </summary>
-        private object operatLocer = new object();
+        private object saveLock = new object();
 
         public ConfigManager(BMS bms)
         {
@@ -236,7 +236,7 @@ namespace RalvaTix.Model
             Task.Factory.StartNew(new Action(() =>
             {
                 // 加锁排队执行
-                lock (operatLocer)
+                lock (saveLock)
                 {
                     // SystemConfig.json
                     JsonHelper.ToJsonFile(SysConfig, sysConfigJsonPath);

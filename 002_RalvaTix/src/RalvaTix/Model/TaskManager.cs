@@ -42,7 +42,7 @@ namespace RalvaTix.Model
         /// </summary>
         private RecivePack Sended = new RecivePack();
 
-        object _lovk = new object();
+        object _lock = new object();
 
         public TaskManager(ConfigManager config, BMS bms)
         {
@@ -400,7 +400,7 @@ namespace RalvaTix.Model
         {
             lock (TransmitFuncQueue) TransmitFuncQueue.Enqueue(new TransmitFunc(() =>
             {
-                lock (_lovk)
+                lock (_lock)
                 {
                     int j = 0;
                     if (!configManager.SysConfig.IsTestMode)

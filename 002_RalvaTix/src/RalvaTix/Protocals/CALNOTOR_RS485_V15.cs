@@ -369,7 +369,7 @@ namespace RalvaTix.Protocals
                 var lenInt = ushort.Parse(lenstr, System.Globalization.NumberStyles.HexNumber);
                 // The high nibble of the length field carries the checksum and is compared with
                 // the value computed from the low three nibbles.
-                var trueSun = (byte)(lenInt >> 12);
+                var lengthChecksum = (byte)(lenInt >> 12);
                 // Sums the three low nibbles of the length. The sum fits in a byte because the
                 // maximum is 3*15=45.
                 var buf = (byte)((lenInt & 0xF) + ((lenInt & 0xF0) >> 4) + ((lenInt & 0xF00) >> 8));
@@ -379,7 +379,7 @@ namespace RalvaTix.Protocals
                 var chk = (byte)(per & 0x0F);
                 // A frame with a bad length checksum is dropped silently. The buffer is kept, so
                 // the next read appends to the same bytes.
-                if (trueSun != chk)
+                if (lengthChecksum != chk)
                 {
                     return;
                 }

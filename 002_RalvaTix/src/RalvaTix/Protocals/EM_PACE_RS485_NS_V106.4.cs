@@ -219,10 +219,10 @@ namespace RalvaTix.Protocals
                     {
                         try
                         {
-                            PACKAlarms panl = new PACKAlarms(_rpack.Bytes, _rpack.PACKCOMMAND[0] == 0xFF, _rpack.adr, _rpack.InfoLen, isDM: true);
-                            if (panl != null && panl.packs[0] != null)
+                            PACKAlarms packAlarms = new PACKAlarms(_rpack.Bytes, _rpack.PACKCOMMAND[0] == 0xFF, _rpack.adr, _rpack.InfoLen, isDM: true);
+                            if (packAlarms != null && packAlarms.packs[0] != null)
                             {
-                                    BMSInstance.VAlarm = panl.packs[0].PACKAllVoltage;
+                                    BMSInstance.VAlarm = packAlarms.packs[0].PACKAllVoltage;
 
                                     // Packs with up to 16 cells carry their balancing flags in the
                                     // two equalisation bytes. Larger packs use BalanceStatus_20S
@@ -230,32 +230,32 @@ namespace RalvaTix.Protocals
                                     // last 0x42 reply.
                                     if (BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count <= 16)
                                     {
-                                        bool[] status = BalancedStatus2Array(new byte[] { panl.packs[0].EqualisationStates1, panl.packs[0].EqualisationStates2 });
+                                        bool[] status = BalancedStatus2Array(new byte[] { packAlarms.packs[0].EqualisationStates1, packAlarms.packs[0].EqualisationStates2 });
                                         // Cell alarms are applied only when the alarm count equals
                                         // the number of cells already listed. A 0x44 reply that
                                         // arrives before any 0x42 reply, or one with a different
                                         // cell count, therefore leaves the cells untouched.
-                                        if (panl.packs[0].SingleBatteryAlarms != null && BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count ==
-                                        panl.packs[0].SingleBatteryAlarms.Length)
+                                        if (packAlarms.packs[0].SingleBatteryAlarms != null && BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count ==
+                                        packAlarms.packs[0].SingleBatteryAlarms.Length)
                                         {
-                                            for (int i = 0; i < panl.packs[0].SingleBatteryAlarms.Length; i++)
+                                            for (int i = 0; i < packAlarms.packs[0].SingleBatteryAlarms.Length; i++)
                                             {
                                                 BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries[i].Alarm =
-                                                    panl.packs[0].SingleBatteryAlarms[i];
+                                                    packAlarms.packs[0].SingleBatteryAlarms[i];
                                                 BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries[i].IsBalanced = status[i];
                                             }
                                         }
                                     }
                                     else
                                     {
-                                        var tmp = panl.packs[0].BalanceStatus_20S.ToArray();
-                                        if (panl.packs[0].SingleBatteryAlarms != null && BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count ==
-                                            panl.packs[0].SingleBatteryAlarms.Length)
+                                        var tmp = packAlarms.packs[0].BalanceStatus_20S.ToArray();
+                                        if (packAlarms.packs[0].SingleBatteryAlarms != null && BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count ==
+                                            packAlarms.packs[0].SingleBatteryAlarms.Length)
                                         {
-                                            for (int i = 0; i < panl.packs[0].SingleBatteryAlarms.Length; i++)
+                                            for (int i = 0; i < packAlarms.packs[0].SingleBatteryAlarms.Length; i++)
                                             {
                                                 BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries[i].Alarm =
-                                                    panl.packs[0].SingleBatteryAlarms[i];
+                                                    packAlarms.packs[0].SingleBatteryAlarms[i];
                                                 BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries[i].IsBalanced = tmp[i].Value;
                                             }
                                         }
@@ -265,13 +265,13 @@ namespace RalvaTix.Protocals
                                     // The same count match is required for temperatures. The alarm
                                     // array follows the same order as the list, so the MOS and
                                     // ambient sensors are the last two entries.
-                                    if (panl.packs[0].TemperatureAlarms != null && BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Temperatures.Count ==
-                                        panl.packs[0].TemperatureAlarms.Length)
+                                    if (packAlarms.packs[0].TemperatureAlarms != null && BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Temperatures.Count ==
+                                        packAlarms.packs[0].TemperatureAlarms.Length)
                                     {
-                                        for (int i = 0; i < panl.packs[0].TemperatureAlarms.Length; i++)
+                                        for (int i = 0; i < packAlarms.packs[0].TemperatureAlarms.Length; i++)
                                         {
                                             BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Temperatures[i].Alarm =
-                                                panl.packs[0].TemperatureAlarms[i];
+                                                packAlarms.packs[0].TemperatureAlarms[i];
                                         }
                                     }
 
@@ -279,12 +279,12 @@ namespace RalvaTix.Protocals
                                     // charged. InstructionsStates bit 0 is limit, bit 1 the charge
                                     // MOS, bit 2 the discharge MOS, bit 5 the AC input and bit 7
                                     // the heater.
-                                    BMSInstance.PackStates.FullyCharge = (panl.packs[0].ProtectStates2 & 128) == 128;
-                                    BMSInstance.PackStates.UpdateChargeMOSState((panl.packs[0].InstructionsStates & 0x02) == 0x02);
-                                    BMSInstance.PackStates.UpdateDisChargeMOSState((panl.packs[0].InstructionsStates & 0x04) == 0x04);
-                                    BMSInstance.PackStates.Heater = (panl.packs[0].InstructionsStates & 0x80) == 0x80;
-                                    BMSInstance.PackStates.ACin = (panl.packs[0].InstructionsStates & 32) == 32;
-                                    BMSInstance.PackStates.Limit = (panl.packs[0].InstructionsStates & 1) == 1;
+                                    BMSInstance.PackStates.FullyCharge = (packAlarms.packs[0].ProtectStates2 & 128) == 128;
+                                    BMSInstance.PackStates.UpdateChargeMOSState((packAlarms.packs[0].InstructionsStates & 0x02) == 0x02);
+                                    BMSInstance.PackStates.UpdateDisChargeMOSState((packAlarms.packs[0].InstructionsStates & 0x04) == 0x04);
+                                    BMSInstance.PackStates.Heater = (packAlarms.packs[0].InstructionsStates & 0x80) == 0x80;
+                                    BMSInstance.PackStates.ACin = (packAlarms.packs[0].InstructionsStates & 32) == 32;
+                                    BMSInstance.PackStates.Limit = (packAlarms.packs[0].InstructionsStates & 1) == 1;
                                     // The charge and discharge flags come from the sign of the
                                     // current read by the last 0x42 reply, not from this frame. A
                                     // current of zero clears both.
@@ -294,14 +294,14 @@ namespace RalvaTix.Protocals
                                     // In ControlStates, a set bit 5 or bit 4 means the LED alarm
                                     // or the current limit is disabled, hence the negation. Bit 0
                                     // is used directly, as set meaning enabled.
-                                    BMSInstance.PackStates.UpdateLEDAlarmEnable(!((panl.packs[0].ControlStates & (1 << 5)) == 1 << 5));
-                                    BMSInstance.PackStates.UpdateLimitEnable(!((panl.packs[0].ControlStates & (1 << 4)) == 1 << 4));
-                                    BMSInstance.PackStates.UpdateBeepAlarmEnable((panl.packs[0].ControlStates & 1) == 1);
+                                    BMSInstance.PackStates.UpdateLEDAlarmEnable(!((packAlarms.packs[0].ControlStates & (1 << 5)) == 1 << 5));
+                                    BMSInstance.PackStates.UpdateLimitEnable(!((packAlarms.packs[0].ControlStates & (1 << 4)) == 1 << 4));
+                                    BMSInstance.PackStates.UpdateBeepAlarmEnable((packAlarms.packs[0].ControlStates & 1) == 1);
                                     // The fault, protection and warning texts are stored per pack
                                     // and then copied into the Current* properties the view shows.
-                                    BMSInstance.MalfunctionState[BMSInstance.SelectPack - 1] = GetFaultStr(panl.packs[0].ErrStates);
-                                    BMSInstance.ProtectionState[BMSInstance.SelectPack - 1] = GetProtectStr(panl.packs[0].ProtectStates1, panl.packs[0].ProtectStates2, panl.packs[0].InstructionsStates);
-                                    BMSInstance.WarnningState[BMSInstance.SelectPack - 1] = GetAlarmStr(panl.packs[0].AlarmStates1, panl.packs[0].AlarmStates2);
+                                    BMSInstance.MalfunctionState[BMSInstance.SelectPack - 1] = GetFaultStr(packAlarms.packs[0].ErrStates);
+                                    BMSInstance.ProtectionState[BMSInstance.SelectPack - 1] = GetProtectStr(packAlarms.packs[0].ProtectStates1, packAlarms.packs[0].ProtectStates2, packAlarms.packs[0].InstructionsStates);
+                                    BMSInstance.WarnningState[BMSInstance.SelectPack - 1] = GetAlarmStr(packAlarms.packs[0].AlarmStates1, packAlarms.packs[0].AlarmStates2);
                                     BMSInstance.CurrentMalfunctionState = BMSInstance.MalfunctionState[BMSInstance.SelectPack - 1];
                                     BMSInstance.CurrentProtectionState = BMSInstance.ProtectionState[BMSInstance.SelectPack - 1];
                                     BMSInstance.CurrentWarnningState = BMSInstance.WarnningState[BMSInstance.SelectPack - 1];
@@ -314,11 +314,11 @@ namespace RalvaTix.Protocals
                                     if (BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SingleBatteries.Count > 16)
                                     {
                                         BMSInstance.PackStates.ShowFireEx = true;
-                                        BMSInstance.PackStates.UpdateFireExEnable(!((panl.packs[0].ControlStates & (1 << 6)) == (1 << 6)));
+                                        BMSInstance.PackStates.UpdateFireExEnable(!((packAlarms.packs[0].ControlStates & (1 << 6)) == (1 << 6)));
                                         BMSInstance.PackStates.ShowVolDiffCHG = true;
-                                        BMSInstance.PackStates.UpdateVolDiffCHGEnable((panl.packs[0].EqualisationStates1 & (1 << 1)) == (1 << 1));
+                                        BMSInstance.PackStates.UpdateVolDiffCHGEnable((packAlarms.packs[0].EqualisationStates1 & (1 << 1)) == (1 << 1));
                                         BMSInstance.PackStates.ShowCommCHG = true;
-                                        BMSInstance.PackStates.UpdateCommCHGEnable((panl.packs[0].EqualisationStates1 & 1) == 1);
+                                        BMSInstance.PackStates.UpdateCommCHGEnable((packAlarms.packs[0].EqualisationStates1 & 1) == 1);
                                     }
                                     else
                                     {
@@ -327,32 +327,32 @@ namespace RalvaTix.Protocals
                                         BMSInstance.PackStates.ShowCommCHG = false;
                                     }
 
-                                    BMSInstance.DMParameter.GPSSignal = panl.packs[0].DMPara.HasGps_bit0 == true ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Valid") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
-                                    BMSInstance.DMParameter.SIMCard = panl.packs[0].DMPara.HasSim_bit1 == true ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Valid") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
-                                    BMSInstance.DMParameter.NetworkReg = panl.packs[0].DMPara.IsNetActived_bit2 == true ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Successful") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
-                                    BMSInstance.DMParameter.TCP = panl.packs[0].DMPara.IsTCPconnected_bit3 == true ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Successful") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
-                                    BMSInstance.DMParameter.ServerTimeOut = panl.packs[0].DMPara.IsResponseTimeOut_bit4 == true ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Yes") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
+                                    BMSInstance.DMParameter.GPSSignal = packAlarms.packs[0].DMPara.HasGps_bit0 == true ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Valid") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
+                                    BMSInstance.DMParameter.SIMCard = packAlarms.packs[0].DMPara.HasSim_bit1 == true ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Valid") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
+                                    BMSInstance.DMParameter.NetworkReg = packAlarms.packs[0].DMPara.IsNetActived_bit2 == true ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Successful") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
+                                    BMSInstance.DMParameter.TCP = packAlarms.packs[0].DMPara.IsTCPconnected_bit3 == true ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Successful") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
+                                    BMSInstance.DMParameter.ServerTimeOut = packAlarms.packs[0].DMPara.IsResponseTimeOut_bit4 == true ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Yes") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
                                     // The network type is shown only when a SIM is reported
                                     // present. Otherwise the "none" text is shown.
-                                    BMSInstance.DMParameter.NetWork = panl.packs[0].DMPara.HasSim_bit1 == true ? panl.packs[0].DMPara.NetFlag_bit6 : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
-                                    BMSInstance.DMParameter.ModuleStatus = panl.packs[0].DMPara.IsModelRestart_bit7 == true ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Restarting") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Normal");
-                                    BMSInstance.DMParameter.Signal = panl.packs[0].DMPara.Signal.ToString();
+                                    BMSInstance.DMParameter.NetWork = packAlarms.packs[0].DMPara.HasSim_bit1 == true ? packAlarms.packs[0].DMPara.NetFlag_bit6 : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
+                                    BMSInstance.DMParameter.ModuleStatus = packAlarms.packs[0].DMPara.IsModelRestart_bit7 == true ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Restarting") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Normal");
+                                    BMSInstance.DMParameter.Signal = packAlarms.packs[0].DMPara.Signal.ToString();
 
-                                    BMSInstance.DMParameter.TypeStr = (panl.packs[0].DMPara.GPS_Status2 & (1 << 2)) == (1 << 2) ? "Debug" : "Normal";
-                                    BMSInstance.DMParameter.GPSStatus = (panl.packs[0].DMPara.GPS_Status1 & 1) == 1 ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Yes") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_No");
-                                    BMSInstance.DMParameter.SIMStatus = (panl.packs[0].DMPara.GPS_Status1 & (1 << 1)) == (1 << 1) ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Yes") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_No");
-                                    BMSInstance.DMParameter.ModuleSwitch = (panl.packs[0].DMPara.GPS_Status1 & (1 << 2)) == (1 << 2) ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Yes") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_No");
+                                    BMSInstance.DMParameter.TypeStr = (packAlarms.packs[0].DMPara.GPS_Status2 & (1 << 2)) == (1 << 2) ? "Debug" : "Normal";
+                                    BMSInstance.DMParameter.GPSStatus = (packAlarms.packs[0].DMPara.GPS_Status1 & 1) == 1 ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Yes") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_No");
+                                    BMSInstance.DMParameter.SIMStatus = (packAlarms.packs[0].DMPara.GPS_Status1 & (1 << 1)) == (1 << 1) ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Yes") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_No");
+                                    BMSInstance.DMParameter.ModuleSwitch = (packAlarms.packs[0].DMPara.GPS_Status1 & (1 << 2)) == (1 << 2) ? RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Yes") : RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_No");
                                     // The upgrade-failed bit (bit 1) is checked before the success
                                     // bit (bit 0), so failure wins if both are set.
-                                    if ((panl.packs[0].DMPara.GPS_Status2 & (1 << 1)) == (1 << 1)) BMSInstance.DMParameter.ModuleUpgrade = RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Fail");
+                                    if ((packAlarms.packs[0].DMPara.GPS_Status2 & (1 << 1)) == (1 << 1)) BMSInstance.DMParameter.ModuleUpgrade = RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Fail");
                                     else
                                     {
-                                        if ((panl.packs[0].DMPara.GPS_Status2 & (1 << 0)) == (1 << 0)) BMSInstance.DMParameter.ModuleUpgrade = RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Successful");
+                                        if ((packAlarms.packs[0].DMPara.GPS_Status2 & (1 << 0)) == (1 << 0)) BMSInstance.DMParameter.ModuleUpgrade = RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_Successful");
                                         else BMSInstance.DMParameter.ModuleUpgrade = RalvaTix.Model.ResourceManager.Current.GetStringResourceByKey("DM_None");
                                     }
                                     // The module passes when its signal value is at least the
                                     // configured PASSCondition. Equal counts as PASS.
-                                    bool Result1 = panl.packs[0].DMPara.Signal >= BMSInstance.DMParameter.PASSCondition;
+                                    bool Result1 = packAlarms.packs[0].DMPara.Signal >= BMSInstance.DMParameter.PASSCondition;
                                     BMSInstance.DMParameter.Result = Result1 ? "PASS" : "NG";
 
                                     // A row is logged when polling is off, when the address

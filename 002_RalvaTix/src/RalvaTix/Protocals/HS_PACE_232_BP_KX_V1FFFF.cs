@@ -399,13 +399,13 @@ namespace RalvaTix.Protocals
                 //Check and calculate remaining data
                 ChkResponseData(_surplusByte);
 
-                byte[] mathPack = new byte[_surplusByte.Length];
-                Array.Copy(_surplusByte, 0, mathPack, 0, _surplusByte.Length);
+                byte[] oldSurplusByte = new byte[_surplusByte.Length];
+                Array.Copy(_surplusByte, 0, oldSurplusByte, 0, _surplusByte.Length);
                 RecivePack recivePack = new RecivePack(0, new byte[1]);
 
-                #region select mathPack
-                byte[] shortPack = new byte[mathPack.Length];
-                mathPack.CopyTo(shortPack, 0);
+                #region select oldSurplusByte
+                byte[] shortPack = new byte[oldSurplusByte.Length];
+                oldSurplusByte.CopyTo(shortPack, 0);
 
                 if (shortPack.Length != 0 && shortPack[0] != 0x00)
                 {

@@ -700,8 +700,8 @@ namespace RalvaTix.Protocals
                         try
                         {
                             var Bytes = _rpack.Bytes;
-                            var people = new SinglePackData();
-                            people.PackNo = BMSInstance.SelectPack;
+                            var packData = new SinglePackData();
+                            packData.PackNo = BMSInstance.SelectPack;
                             var tmp = 0;
                             var time = string.Empty;
                             // The record starts with six bytes: year offset from 2000, month, day,
@@ -718,9 +718,9 @@ namespace RalvaTix.Protocals
                             time += System.Convert.ToString(Bytes[tmp++]);
                             time += ":";
                             time += System.Convert.ToString(Bytes[tmp++]);
-                            people.DataTime = time;
+                            packData.DataTime = time;
 
-                            people.Index = BMSInstance.BoardData.Count() + 1;
+                            packData.Index = BMSInstance.BoardData.Count() + 1;
                             // A count byte comes first, then that many big-endian 16-bit cell
                             // voltages.
                             var varSingleNum = Bytes[tmp++];
@@ -729,7 +729,7 @@ namespace RalvaTix.Protocals
                             {
                                 // C# evaluates operands left to right, so the first byte read is
                                 // the high byte.
-                                people.SingleBMSVoltages.Add(
+                                packData.SingleBMSVoltages.Add(
                                     System.Convert.ToUInt16((Bytes[tmp++] << 8) + Bytes[tmp++]));
                             }
 
@@ -742,25 +742,25 @@ namespace RalvaTix.Protocals
                                 var var = System.Convert.ToUInt16((Bytes[tmp++] << 8) + Bytes[tmp++]);
                                 var varConvertTemperature = System.Convert.ToDouble(var);
                                 varConvertTemperature = (varConvertTemperature - 2730) / 10;
-                                people.Temperatures.Add(varConvertTemperature);
+                                packData.Temperatures.Add(varConvertTemperature);
                             }
 
                             // Current is signed 16-bit in hundredths. Example: 0xFF38 is -200,
                             // which gives -2.0.
-                            people.Current =
+                            packData.Current =
                                 (short) ((Bytes[tmp++] << 8) + Bytes[tmp++]) / 100.0;
-                            people.TotalVoltage =
+                            packData.TotalVoltage =
                                 System.Convert.ToUInt16((Bytes[tmp++] << 8) + Bytes[tmp++]) / 1000.0;
                             // Capacities are stored in units of 10. Example: 0x0064 (100) gives
                             // 1000.
-                            people.RemainingCapacity =
+                            packData.RemainingCapacity =
                                 System.Convert.ToUInt16((Bytes[tmp++] << 8) + Bytes[tmp++]) * 10;
-                            people.FullCapacity = System.Convert.ToUInt16((Bytes[tmp++] << 8) + Bytes[tmp++]) *
+                            packData.FullCapacity = System.Convert.ToUInt16((Bytes[tmp++] << 8) + Bytes[tmp++]) *
                                                   10;
                             // SOC is derived from the two capacities, rounded and clamped to
                             // 0..100. Example: 450/1000 gives 45. A zero full capacity with
                             // positive remaining gives infinity, which is clamped to 100.
-                            var soc = Math.Round((double) people.RemainingCapacity / (double) people.FullCapacity * 100,
+                            var soc = Math.Round((double) packData.RemainingCapacity / (double) packData.FullCapacity * 100,
                                 0);
                             if (soc > 100)
                             {
@@ -772,7 +772,7 @@ namespace RalvaTix.Protocals
                                 soc = 0;
                             }
 
-                            people.SOC = soc;
+                            packData.SOC = soc;
 
                             // The status bytes come in this order: protect 1, protect 2, fault,
                             // alarm 1, alarm 2, instruction. They feed the same text builders as
@@ -783,22 +783,22 @@ namespace RalvaTix.Protocals
                             var warn1 =
                                 Bytes[tmp++];
                             var warn2 = Bytes[tmp++];
-                            var ins_karm = Bytes[tmp++];
+                            var alarm3 = Bytes[tmp++];
                             // Max and Min require at least one cell voltage. Otherwise they throw,
                             // and the catch ends the readback.
-                            people.SingleMaxVoltage = people.SingleBMSVoltages.Max();
-                            people.SingleMinVoltage = people.SingleBMSVoltages.Min();
-                            people.SingleVoltageDiff = people.SingleMaxVoltage - people.SingleMinVoltage;
+                            packData.SingleMaxVoltage = packData.SingleBMSVoltages.Max();
+                            packData.SingleMinVoltage = packData.SingleBMSVoltages.Min();
+                            packData.SingleVoltageDiff = packData.SingleMaxVoltage - packData.SingleMinVoltage;
 
-                            people.ErrMsg = GetFaultStr(Malfunction);
-                            people.ProtectMsg = GetProtectStr(alarm1, alarm2, ins_karm);
-                            people.WarnningMsg = GetAlarmStr(warn1, warn2);
+                            packData.ErrMsg = GetFaultStr(Malfunction);
+                            packData.ProtectMsg = GetProtectStr(alarm1, alarm2, alarm3);
+                            packData.WarnningMsg = GetAlarmStr(warn1, warn2);
                             // This only tests the flag; it is not set in this method.
                             if (!BMSInstance.isGenedSaveRecordsCloumn)
                             {
                                 Messenger.Default.Send(
-                                    new DynamicBMSTEM(people.SingleBMSVoltages.Count(),
-                                        people.Temperatures.Count()),
+                                    new DynamicBMSTEM(packData.SingleBMSVoltages.Count(),
+                                        packData.Temperatures.Count()),
                                     "GenBoardColumn");
                             }
 
@@ -806,7 +806,7 @@ namespace RalvaTix.Protocals
                             // scrolled to the new row.
                             DispatcherHelper.CheckBeginInvokeOnUI(() =>
                             {
-                                BMSInstance.BoardData.Add(people);
+                                BMSInstance.BoardData.Add(packData);
                                 Messenger.Default.Send(new object(), "ScrollLast1");
                             });
                         }

@@ -525,8 +525,8 @@ namespace RalvaTix.Protocals
                                     UInt16 tep = (UInt16)((data[index++] << 8) + data[index++]);
                                     // Tenths of a kelvin offset by 2730. For example, 2980 → 25.0
                                     // °C. Unlike in 0x42 the value is not rounded.
-                                    var famttep = (tep - 2730) / 10.0;
-                                    singlePackData.Temperatures.Add(famttep);
+                                    var temperature = (tep - 2730) / 10.0;
+                                    singlePackData.Temperatures.Add(temperature);
                                 }
                                 // Current is a signed 16-bit value in hundredths: 0xFF9C → -100 →
                                 // -1.00. Negative values mean discharge, as in the monitoring

@@ -349,15 +349,15 @@ namespace RalvaTix.Protocals
                 //上次剩余数据
                 Byte[] receviedByte = new Byte[n];
                 Array.Copy(data, 0, receviedByte, 0, n);
-                Byte[] luciByte = new Byte[_surplusByte.Length];  //存储余数
+                Byte[] oldSurplusByte = new Byte[_surplusByte.Length];  //存储余数
 
                 // New bytes are appended after whatever is still buffered. A frame split across
                 // several DataReceived events is therefore reassembled here.
-                Array.Copy(_surplusByte, 0, luciByte, 0, _surplusByte.Length);
+                Array.Copy(_surplusByte, 0, oldSurplusByte, 0, _surplusByte.Length);
                 _surplusByte = new Byte[n + _surplusByte.Length];
 
-                Array.Copy(luciByte, 0, _surplusByte, 0, luciByte.Length);
-                Array.Copy(receviedByte, 0, _surplusByte, luciByte.Length, receviedByte.Length);
+                Array.Copy(oldSurplusByte, 0, _surplusByte, 0, oldSurplusByte.Length);
+                Array.Copy(receviedByte, 0, _surplusByte, oldSurplusByte.Length, receviedByte.Length);
                 // 18 characters is the smallest possible frame, with an empty info part. Below
                 // that the length field at offset 9 cannot be read yet, so the method waits for
                 // the next read.
