@@ -399,14 +399,13 @@ namespace RalvaTix.Protocals
                 //Check and calculate remaining data
                 ChkResponseData(_surplusByte);
 
-                byte[] mathPack = new byte[_surplusByte.Length];
-                Array.Copy(_surplusByte, 0, mathPack, 0, _surplusByte.Length);
+                byte[] oldSurplusByte = new byte[_surplusByte.Length];
+                Array.Copy(_surplusByte, 0, oldSurplusByte, 0, _surplusByte.Length);
                 RecivePack recivePack = new RecivePack(0, new byte[1]);
 
-                #region select mathPack
-                byte[] resByteArray = new byte[mathPack.Length];
-                mathPack.CopyTo(resByteArray, 0);
-                byte[] shortPack = resByteArray;
+                #region select oldSurplusByte
+                byte[] shortPack = new byte[oldSurplusByte.Length];
+                oldSurplusByte.CopyTo(shortPack, 0);
 
                 if (shortPack.Length != 0 && shortPack[0] != 0x00)
                 {
