@@ -387,7 +387,6 @@ namespace RalvaTix.Protocals
                 byte[] tmpBuf2 = new byte[tmpBuf.Length];
                 tmpBuf.CopyTo(tmpBuf2, 0);
 
-
                 if (tmpBuf2.Length > 0 && tmpBuf2[0] != 0x00)
                 {
                     byte m_adr = byte.Parse(Encoding.ASCII.GetString(tmpBuf2, 3, 2), NumberStyles.HexNumber);

@@ -278,7 +278,6 @@ namespace RalvaTix.Protocals
                 _surplusByteTmp.CopyTo(result, 0);
 
 
-
                 if (result.Length > 0 && result[0] != 0x00)
                 {
                     // Address and return code are 2 hex characters each, at offsets 3 and 7. The
