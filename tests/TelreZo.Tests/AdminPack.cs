@@ -6,7 +6,7 @@ namespace TelreZo.Tests
 {
     /// <summary>
     /// Test support: answers of a pack to the monitoring cycle (0xC1 version, 0xC2 barcode and pack SN,
-    /// 0x42/0x44 with no data block) and RTN 0 to every other command, in the layouts FrmMain.4.cs parses.
+    /// 0x42/0x44 with no data block) and RTN 0 to every other command, in the layouts FrmMain.AnalysisMonitor.cs parses.
     /// </summary>
     internal static class AdminPack
     {
