@@ -1,6 +1,12 @@
+using GalaSoft.MvvmLight.Messaging;
 using RalvaTix.Abstract;
+using RalvaTix.Interface;
 using System;
+using System.IO;
+using System.IO.Ports;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Serialization;
 using System.Text;
 using Xunit;
 
@@ -81,6 +87,63 @@ namespace RalvaTix.Tests
             Assert.False(RS232Protocal.ChkResponseData(changed));
             Assert.False(RS485Protocal.ChkResponseData(changed));
             Assert.Throws<FormatException>(() => RS232Protocal.ChkResponseData(notHex));
+        }
+
+        /// <summary>
+        /// A reply read by the link's receive handler: a good frame goes out to the "RegisterCMD"
+        /// listeners, one whose checksum fails (head, tail and length still right) does not.
+        /// </summary>
+        [Theory]
+        [InlineData(nameof(Protocals.HS_PACE_RS485_BP_DORDAREL_V01))]
+        [InlineData(nameof(Protocals.HS_PACE_232_BP_V22))]
+        [InlineData(nameof(Protocals.HS_PACE_232_OLT_V1))]
+        public void AReplyWithABadChecksumIsNotPublished(string name)
+        {
+            byte[] good = GenCommand(typeof(RS232Protocal))(new byte[] { 0x01, 0x02 }, 1, 0x00);
+            byte[] bad = (byte[])good.Clone();
+            bad[13] = (byte)'3';
+
+            Assert.Equal(1, Published(name, good));
+            Assert.Equal(0, Published(name, bad));
+        }
+
+        /// <summary>
+        /// Runs the link's DataReceived handler once on a port whose bytes come from a file: Mono's
+        /// serial stream reads any file descriptor it is given. Returns the packs published.
+        /// </summary>
+        private static int Published(string name, byte[] reply)
+        {
+            const BindingFlags Private = BindingFlags.NonPublic | BindingFlags.Instance;
+            CommunicationLink link = ProtocolsTests.Links[name]();
+            string path = Path.GetTempFileName();
+            File.WriteAllBytes(path, reply);
+            IMessenger messenger = Messenger.Default;
+            Messenger.OverrideDefault(new Messenger());
+            int published = 0;
+            Messenger.Default.Register<RecivePack>(link, "RegisterCMD", p => published++);
+            try
+            {
+                using (var file = new FileStream(path, FileMode.Open, FileAccess.Read))
+                {
+                    var port = new SerialPort(path);
+                    object stream = FormatterServices.GetUninitializedObject(typeof(SerialPort).Assembly.GetType("System.IO.Ports.SerialPortStream"));
+                    GC.SuppressFinalize(port);
+                    GC.SuppressFinalize(stream);
+                    stream.GetType().GetField("fd", Private).SetValue(stream, (int)file.SafeFileHandle.DangerousGetHandle());
+                    stream.GetType().GetField("read_timeout", Private).SetValue(stream, 1000);
+                    typeof(SerialPort).GetField("stream", Private).SetValue(port, stream);
+                    typeof(SerialPort).GetField("is_open", Private).SetValue(port, true);
+                    link.GetType().GetField("_SerialPort").SetValue(link, port);
+                    link.GetType().GetField("_surplusByte").SetValue(link, new byte[0]);
+                    link.GetType().GetMethod("DataReceive_Method", Private | BindingFlags.DeclaredOnly).Invoke(link, new object[] { port, null });
+                }
+            }
+            finally
+            {
+                Messenger.OverrideDefault(messenger);
+                File.Delete(path);
+            }
+            return published;
         }
     }
 }

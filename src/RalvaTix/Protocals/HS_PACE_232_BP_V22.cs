@@ -286,9 +286,10 @@ namespace RalvaTix.Protocals
                 if (_surplusByte.Length < 18 + recDataLen)
                     return;
 
-                // The result of ChkResponseData is not used, so a frame is passed on whatever this
-                // check finds.
-                ChkResponseData(_surplusByte);
+                // A frame whose checksum fails is not decoded; the buffer is kept until the next
+                // send clears it.
+                if (!ChkResponseData(_surplusByte))
+                    return;
                 byte[] responseData = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, responseData, 0, _surplusByte.Length);
                 RecivePack mbRecivePack = new RecivePack(0x00, new byte[1]);

@@ -375,9 +375,10 @@ namespace RalvaTix.Protocals
                 // means INFO has not fully arrived yet.
                 if (_surplusByte.Length < 18 + len) return;
 
-                // The result of this check is not used below; the pack is published whatever it
-                // returns.
+                // A frame whose checksum fails is not decoded; the buffer is kept until the next
+                // send clears it.
                 var resultValue = RS232Protocal.ChkResponseData(_surplusByte);
+                if (!resultValue) return;
                 byte[] sp_bt = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, sp_bt, 0, _surplusByte.Length);
                 // This placeholder keeps adr, num and Bytes at their defaults if the frame fields

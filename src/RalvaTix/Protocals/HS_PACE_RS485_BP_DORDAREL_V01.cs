@@ -257,9 +257,12 @@ namespace RalvaTix.Protocals
                     return;
                 }
 
-                // The return value is not used; frame processing goes on whatever this check
-                // reports.
-                Protocals.HS_PACE_RS485_BP_DORDAREL_V01.ChkResponseData(_surplusByte);
+                // A frame whose checksum fails is not decoded; like the checks above, this returns
+                // with the buffer kept until the next send clears it.
+                if (!Protocals.HS_PACE_RS485_BP_DORDAREL_V01.ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 byte[] _DataBytes = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, _DataBytes, 0, _surplusByte.Length);
                 RecivePack recivePack = new RecivePack(0x00, new byte[1]);
