@@ -2,6 +2,7 @@ using GalaSoft.MvvmLight.Messaging;
 using RalvaTix.Abstract;
 using RalvaTix.Interface;
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Ports;
 using System.Linq;
@@ -89,14 +90,15 @@ namespace RalvaTix.Tests
             Assert.Throws<FormatException>(() => RS232Protocal.ChkResponseData(notHex));
         }
 
+        /// <summary>The serial links but those whose handler reads the log switch from a ConfigManager (it needs a BMS).</summary>
+        public static IEnumerable<object[]> ReceivingLinks => ProtocolsTests.LinkNames.Where(n => !new[] { nameof(Protocals.HS_PACE_232_BP_V16), nameof(Protocals.HS_PACE_232_DC_V1), nameof(Protocals.HS_PACE_232_DC_V1FFFF) }.Contains((string)n[0]));
+
         /// <summary>
         /// A reply read by the link's receive handler: a good frame goes out to the "RegisterCMD"
         /// listeners, one whose checksum fails (head, tail and length still right) does not.
         /// </summary>
         [Theory]
-        [InlineData(nameof(Protocals.HS_PACE_RS485_BP_DORDAREL_V01))]
-        [InlineData(nameof(Protocals.HS_PACE_232_BP_V22))]
-        [InlineData(nameof(Protocals.HS_PACE_232_OLT_V1))]
+        [MemberData(nameof(ReceivingLinks))]
         public void AReplyWithABadChecksumIsNotPublished(string name)
         {
             byte[] good = GenCommand(typeof(RS232Protocal))(new byte[] { 0x01, 0x02 }, 1, 0x00);

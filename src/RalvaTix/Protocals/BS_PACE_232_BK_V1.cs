@@ -360,7 +360,10 @@ namespace RalvaTix.Protocals
                                 // bytes stop the frame from being passed on.
                                 if (this._surplusByte[0] == 126 && this._surplusByte[this._surplusByte.Length - 1] == 13)
                                 {
-                                    RS232Protocal.ChkResponseData(this._surplusByte);
+                                    if (!RS232Protocal.ChkResponseData(this._surplusByte))
+                                    {
+                                        return;
+                                    }
                                     byte[] array3 = new byte[this._surplusByte.Length];
                                     System.Array.Copy(this._surplusByte, 0, array3, 0, this._surplusByte.Length);
                                     RecivePack value = new RecivePack(0, new byte[1]);

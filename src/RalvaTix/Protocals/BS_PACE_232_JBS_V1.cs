@@ -378,7 +378,10 @@ namespace RalvaTix.Protocals
                     return;
                 }
 
-                ChkResponseData(this._surplusByte);
+                if (!ChkResponseData(this._surplusByte))
+                {
+                    return;
+                }
 
                 byte[] tmpBuf = new byte[this._surplusByte.Length];
                 Array.Copy(this._surplusByte, 0, tmpBuf, 0, this._surplusByte.Length);

@@ -341,7 +341,10 @@ namespace RalvaTix.Protocals
                 {
                     return;
                 }
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
 
                 //复制当前接收到的Bytes用来解析，不然由于异步接收会删除指针
                 byte[] tempBytess = new byte[_surplusByte.Length];

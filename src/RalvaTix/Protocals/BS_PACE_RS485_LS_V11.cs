@@ -415,7 +415,10 @@ namespace RalvaTix.Protocals
                     return;
                 }
                 //先判断是否正确
-                Abstract.RS485Protocal.ChkResponseData(_surplusByte);
+                if (!Abstract.RS485Protocal.ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
 
                 var a1 = new byte[this._surplusByte.Length];
 

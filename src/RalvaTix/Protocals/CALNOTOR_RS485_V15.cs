@@ -403,7 +403,10 @@ namespace RalvaTix.Protocals
 
                 // The buffer is checked and then handed on as a copy, so later appends to
                 // _surplusByte do not change the packet being dispatched.
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 var TheBytes = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, TheBytes, 0, _surplusByte.Length);
                 var recivePack = new RecivePack(0x00, new byte[1]);

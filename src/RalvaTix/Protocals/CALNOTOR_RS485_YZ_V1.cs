@@ -383,7 +383,10 @@ namespace RalvaTix.Protocals
                 {
                     return;
                 }
-                ChkResponseData(this._surplusByte);
+                if (!ChkResponseData(this._surplusByte))
+                {
+                    return;
+                }
                 byte[] str = new byte[this._surplusByte.Length];
                 Array.Copy(this._surplusByte, 0, str, 0, this._surplusByte.Length);
                 RecivePack pack = new RecivePack(0, new byte[1]);

@@ -335,7 +335,8 @@ namespace RalvaTix.Protocals
                 if (_surplusByte[_surplusByte.Length - 1] != 0x0D)
                     return;//不以0X0D结束
 
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                    return;
 
                 byte[] receiveData = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, receiveData, 0, _surplusByte.Length);

@@ -339,7 +339,10 @@ namespace RalvaTix.Protocals
                 //校验完成提取数据
                 byte num, DLEN;
                 UInt16 Numberinfo;
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 var _buff = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, _buff, 0, _surplusByte.Length);
                 RecivePack reciveArg = new RecivePack(0, new byte[1]);

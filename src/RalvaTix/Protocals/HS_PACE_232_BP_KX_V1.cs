@@ -270,7 +270,10 @@ namespace RalvaTix.Protocals
                 {
                     return;
                 }
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 byte[] _surplusByteTmp = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, _surplusByteTmp, 0, _surplusByte.Length);
                 RecivePack pack = new RecivePack(0, new byte[] { 0 });

@@ -397,7 +397,10 @@ namespace RalvaTix.Protocals
                 }
 
                 //Check and calculate remaining data
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
 
                 byte[] oldSurplusByte = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, oldSurplusByte, 0, _surplusByte.Length);

@@ -338,7 +338,10 @@ namespace RalvaTix.Protocals
                     return;
                 }
                 //校验响应数据
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 byte[] rawData = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, rawData, _surplusByte.Length);
                 RecivePack packet = new RecivePack(0, new byte[1]);

@@ -448,9 +448,12 @@ namespace RalvaTix.Protocals
                     return;
                 }
 
-                // The result of this check is not used, so the frame is parsed whether or not it
-                // passes.
-                Abstract.RS232Protocal.ChkResponseData(_surplusByte);
+                // A frame whose checksum fails is not parsed; the buffer is kept until the next
+                // send clears it.
+                if (!Abstract.RS232Protocal.ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 Byte[] bytes = new Byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, bytes, 0, _surplusByte.Length);
 

@@ -488,9 +488,12 @@ namespace RalvaTix.Protocals
                     return;
                 }
 
-                // Base-class validation of the whole frame. Its result is not used here, so it
-                // does not stop dispatch.
-                RS232Protocal.ChkResponseData(_surplusByte);
+                // Base-class validation of the whole frame. A frame that fails it is not
+                // dispatched.
+                if (!RS232Protocal.ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 byte[] OldByteData = new byte[_surplusByte.Length];
 
                 // 将剩余的数据拷贝到另一个数组

@@ -258,7 +258,7 @@ namespace RalvaTix.Protocals
 
               
                 //校验响应帧数据
-                ChkResponseData(_surplusByte); byte[] newbyte = new byte[_surplusByte.Length];
+                if (!ChkResponseData(_surplusByte)) return; byte[] newbyte = new byte[_surplusByte.Length];
 
                 Array.Copy(_surplusByte, 0, newbyte, 0, _surplusByte.Length);
                 RecivePack pack = new RecivePack(0x00, new byte[1]);

@@ -360,7 +360,10 @@ namespace RalvaTix.Protocals
                         // frame is 18 characters plus the info.
                         if (_surplusByte.Length >= 18 + infoLen)
                         {
-                            RS232Protocal.ChkResponseData(_surplusByte);
+                            if (!RS232Protocal.ChkResponseData(_surplusByte))
+                            {
+                                return;
+                            }
                             byte[] responseBytes = new byte[_surplusByte.Length];
                             Array.Copy(_surplusByte, 0, responseBytes, 0, _surplusByte.Length);
                             RecivePack recivePack = new RecivePack(0, new byte[1]);

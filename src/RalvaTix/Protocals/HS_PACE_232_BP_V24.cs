@@ -380,7 +380,10 @@ namespace RalvaTix.Protocals
                 }
 
 
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
 
                 byte[] ResponseDatas = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, ResponseDatas, 0, _surplusByte.Length);

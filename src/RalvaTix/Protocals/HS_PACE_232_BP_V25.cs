@@ -411,7 +411,7 @@ namespace RalvaTix.Protocals
                 // the buffer.
                 if (this._surplusByte[this._surplusByte.Length - 1] != 0x0D) return;
 
-                ChkResponseData(this._surplusByte);
+                if (!ChkResponseData(this._surplusByte)) return;
 
                 //包校验正确解析本包数据
                 byte[] Temp = new byte[this._surplusByte.Length];

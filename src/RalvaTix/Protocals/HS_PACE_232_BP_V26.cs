@@ -321,7 +321,9 @@ namespace RalvaTix.Protocals
                 }
 
                 // The full buffered frame is passed on before it is decoded into a RecivePack.
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte)) {
+                    return;
+                }
 
                 byte[] tempBuff = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, tempBuff, 0, _surplusByte.Length);

@@ -520,7 +520,10 @@ private byte PACKCOMMAND = 0x01;
 
 
                 //1.进行校验
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
 
                 // 缓存起始处理的数据
                 byte[] result = new byte[_surplusByte.Length];

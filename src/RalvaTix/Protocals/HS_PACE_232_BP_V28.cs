@@ -387,7 +387,10 @@ namespace RalvaTix.Protocals
                     return;
                 }
 
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 byte[] buffer = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, buffer, 0, _surplusByte.Length);
 

@@ -391,7 +391,10 @@ namespace RalvaTix.Protocals
                     return;
                 }
 
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
 
                 // 缓存的数据
                 byte[] cacheBytes = new byte[_surplusByte.Length];

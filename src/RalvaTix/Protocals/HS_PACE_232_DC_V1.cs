@@ -262,7 +262,10 @@ namespace RalvaTix.Protocals
                 }
                 #endregion
                 //检查通讯校验
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 byte[] recivedArry = new byte[this._surplusByte.Length];
                 Array.Copy(_surplusByte, 0, recivedArry, 0, this._surplusByte.Length);
                 RecivePack pack = new RecivePack(0x00, new byte[1]);

@@ -285,7 +285,10 @@ namespace RalvaTix.Protocals
                 }
 
                 //校验校验和是否正确
-                RS232Protocal.ChkResponseData(_surplusByte);
+                if (!RS232Protocal.ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
 
                 byte[] newData = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, newData, 0, _surplusByte.Length);

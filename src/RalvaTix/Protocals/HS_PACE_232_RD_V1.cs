@@ -365,7 +365,7 @@ namespace RalvaTix.Protocals
                 // last byte 0x0D, so a chunk that ends mid-frame or runs past the end is not
                 // decoded.
                 if (_surplusByte[0] != 0x7E || _surplusByte[_surplusByte.Length - 1] != 0x0D) return;
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte)) return;
                 byte[] receive_buff = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, receive_buff, 0, _surplusByte.Length);
                 RecivePack recivePack = new RecivePack(0x00, new byte[1]);

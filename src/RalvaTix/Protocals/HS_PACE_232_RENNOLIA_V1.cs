@@ -283,7 +283,10 @@ namespace RalvaTix.Protocals
                     return;
                 }
 
-                RS232Protocal.ChkResponseData(_surplusByte);
+                if (!RS232Protocal.ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 byte[] _currentBytes = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, _currentBytes, 0, _surplusByte.Length);
 

@@ -366,7 +366,10 @@ namespace RalvaTix.Protocals
                 {
                     return;
                 }
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
 
                 byte[] subByte = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, subByte, 0, _surplusByte.Length);

@@ -294,7 +294,8 @@ namespace RalvaTix.Protocals
                 // method returns and waits for the next read.
                 if (_surplusByte[_surplusByte.Length - 1] != 0x0D)
                     return;
-                RS232Protocal.ChkResponseData(_surplusByte);
+                if (!RS232Protocal.ChkResponseData(_surplusByte))
+                    return;
                 byte[] realData = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, realData, 0, _surplusByte.Length);
 

@@ -383,7 +383,10 @@ namespace RalvaTix.Protocals
                 {
                     return;
                 }
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 byte[] _temp = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, _temp, 0, _surplusByte.Length);
                 RecivePack recivePack = new RecivePack((byte)0, new byte[1]);

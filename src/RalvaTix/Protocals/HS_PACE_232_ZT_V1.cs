@@ -393,7 +393,10 @@ namespace RalvaTix.Protocals
 
                 // The raw frame is handed to ChkResponseData first, and only after that is it
                 // decoded and sent on to the view.
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
 
                 byte[] tempBuffer = new byte[_surplusByte.Length];
 

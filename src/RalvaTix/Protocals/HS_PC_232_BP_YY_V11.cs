@@ -374,6 +374,10 @@ namespace RalvaTix.Protocals
                 
                 byte cs = 0;
                 cs = Convert.ToByte(RS232Protocal.ChkResponseData(_surplusByte));
+                if (cs == 0)
+                {
+                    return;
+                }
 
                 byte[] temp1 = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, temp1, 0, _surplusByte.Length);

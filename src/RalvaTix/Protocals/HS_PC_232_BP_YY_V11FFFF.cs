@@ -903,7 +903,10 @@ namespace RalvaTix.Protocals
                 }
                 // This is called before the frame is parsed and published. Any exception it throws
                 // is swallowed by the outer catch, and the frame is then dropped.
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 //获取上发命令
                 var cmd = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, cmd, 0, _surplusByte.Length);

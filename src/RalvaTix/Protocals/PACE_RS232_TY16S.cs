@@ -392,7 +392,10 @@ namespace RalvaTix.Protocals
                     return;
                 }
                 //处理接收到的数据
-                ChkResponseData(_surplusByte);
+                if (!ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
                 //拿出数据
                 byte[] dbyte = new byte[_surplusByte.Length];
                 Array.Copy(_surplusByte, 0, dbyte, 0, _surplusByte.Length);

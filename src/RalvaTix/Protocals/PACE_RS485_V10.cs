@@ -354,7 +354,10 @@ namespace RalvaTix.Protocals
                     return;
                 }
 
-                RS485Protocal.ChkResponseData(_surplusByte);
+                if (!RS485Protocal.ChkResponseData(_surplusByte))
+                {
+                    return;
+                }
 
                 byte[] datas = new byte[_surplusByte.Length];
 
