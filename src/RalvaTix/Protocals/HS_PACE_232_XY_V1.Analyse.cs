@@ -963,9 +963,9 @@ namespace RalvaTix.Protocals
                         byte[] databytes = _rpack.Bytes;
                         int DataIndex = 0;
                         byte MonomerSOCAllowChangeRequest = databytes[DataIndex++];
-                        // The byte is scaled by 100 before display. This reply fills slot 1 of
-                        // group 2, the same slot that 0xe5 also writes.
-                        BMSInstance.BmsCfgs[2].Configs[1].SetValue(MonomerSOCAllowChangeRequest * 100);
+                        // The byte is scaled by 100 before display. This reply fills slot 0 of
+                        // group 2, the entry that 0x72 sends.
+                        BMSInstance.BmsCfgs[2].Configs[0].SetValue(MonomerSOCAllowChangeRequest * 100);
 
                     }
                     break;
@@ -1174,7 +1174,7 @@ namespace RalvaTix.Protocals
                         byte[] databytes = _rpack.Bytes;
                         int DataIndex = 0;
                         // Only the first byte is read. It is scaled by 25 into slot 1 of group 2,
-                        // overwriting whatever 0x73 put there.
+                        // the entry that 0xe4 sends.
                         byte TemperatureDiffRecDsg = databytes[DataIndex];
                         BMSInstance.BmsCfgs[2].Configs[1].SetValue(TemperatureDiffRecDsg * 25);
 

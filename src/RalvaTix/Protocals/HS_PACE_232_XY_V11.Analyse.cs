@@ -888,9 +888,9 @@ namespace RalvaTix.Protocals
 							break;
 						}
 						byte value = bytes[index++];
-						// One byte × 100 goes into BmsCfgs[2].Configs[1]. Command 229 writes the
-						// same entry with a × 25 scale.
-						BMSInstance.BmsCfgs[2].Configs[1].SetValue(value * 100);
+						// One byte × 100 goes into BmsCfgs[2].Configs[0], the entry that command
+						// 114 sends.
+						BMSInstance.BmsCfgs[2].Configs[0].SetValue(value * 100);
 					}
 					break;
 				case 220:
