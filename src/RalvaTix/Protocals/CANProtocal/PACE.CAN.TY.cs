@@ -403,13 +403,13 @@ namespace RalvaTix.Protocals.CANProtocal
                         BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].AllVoltage = Math.Round(((rPack.data[a++] << 8) + (rPack.data[a++])) / 100.0, 3);
                         // Current is a signed 16-bit value scaled by 100, so negative raw values,
                         // which 0x45 treats as discharge, stay negative.
-                        BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SelectCurrent = ((short)((rPack.data[a++] << 8) + (rPack.data[a++]))) * 100.0;
+                        BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].SelectCurrent = ((short)((rPack.data[a++] << 8) + (rPack.data[a++]))) / 100.0;
                         BMSInstance.MonitoringData[BMSInstance.SelectPack - 1].Cycles = ((rPack.data[a++] << 8) + (rPack.data[a++]));
                         // The index is rewound to the total-voltage word, so CurrentMonitoringData
                         // reads the same bytes 2..7 as the values above.
                         a = 2;
                         BMSInstance.CurrentMonitoringData.AllVoltage = Math.Round(((rPack.data[a++] << 8) + (rPack.data[a++])) / 100.0, 3);
-                        BMSInstance.CurrentMonitoringData.SelectCurrent = ((short)((rPack.data[a++] << 8) + (rPack.data[a++]))) * 100.0;
+                        BMSInstance.CurrentMonitoringData.SelectCurrent = ((short)((rPack.data[a++] << 8) + (rPack.data[a++]))) / 100.0;
                         BMSInstance.CurrentMonitoringData.Cycles = ((rPack.data[a++] << 8) + (rPack.data[a++]));
                         SimpleIoc.Default.GetInstance<TaskManager>().communication = 0;
                         SimpleIoc.Default.GetInstance<TaskManager>().Analysed = true;
