@@ -124,8 +124,8 @@ namespace RalvaTix.Interface
         Sleep = 8, WakeUp = 9, // BS_PACE_232_JBS_V1
         // The limit-gear toggle (SystemCfgs[3].Configs[1]) under the names each
         // RS232/RS485 protocol uses; ticked sends 8 and cleared 9, as HS_PACE_232_DC_V1 writes
-        // (ControlCategory)(ticked ? 8 : 9). H_Close and OpenCurLimit (the Modbus pages, which pass one
-        // name for both states) follow the same pair.
+        // (ControlCategory)(ticked ? 8 : 9). H_Close and OpenCurLimit (the Modbus pages) follow the same
+        // pair.
         Unlock = 8,
         Lock = 9,
         LIMIT_ON = 8,

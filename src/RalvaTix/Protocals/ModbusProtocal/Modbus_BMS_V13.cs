@@ -1043,7 +1043,7 @@ namespace RalvaTix.Protocals.ModbusProtocal
                     Task.Factory.StartNew(() =>
                     {
                         manager.StopPolling(true);
-                       var msg = link.ControlCommand(bms.SystemCfgs[3].Configs[1].BValue ? ControlCategory.H_Close : ControlCategory.H_Close, bms.Adr);
+                       var msg = link.ControlCommand(bms.SystemCfgs[3].Configs[1].BValue ? ControlCategory.OpenCurLimit : ControlCategory.H_Close, bms.Adr);
                        manager.Transfer_Enqueue(msg);
                        manager.ContinuePolling(true);
                     });

@@ -1312,7 +1312,7 @@ namespace RalvaTix.Protocals.ModbusProtocal
                         }
                         else
                         {
-                            ctl = (uint)ControlCategory.OpenCurLimit;
+                            ctl = (uint)ControlCategory.H_Close;
                         }
                         var ret = link.ControlCommand((ControlCategory)ctl, bms.Adr);
                         taskManager.Transfer_Enqueue(ret);
