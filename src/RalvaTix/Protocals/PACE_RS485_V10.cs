@@ -1496,7 +1496,7 @@ namespace RalvaTix.Protocals
             return sendPack;
         }
         /// <summary>
-        /// The ambient high limits (FormCfg2[6]) go first and the low limits (FormCfg2[5]) second.
+        /// The ambient low limits (FormCfg2[6]) go first, with their enable flag, and the high limits (FormCfg2[5]) second.
         /// The 0xE7 reply reads them back in the same order.
         /// </summary>
         public override SendPack SetAmbientTemperatureParameters(BMS Instance)
@@ -3564,7 +3564,7 @@ namespace RalvaTix.Protocals
                             var recoveryValue = (UInt16)((datas[index++] << 8) + datas[index++]);
                             BMSInstance.FormCfg2[6].SetProtectionRecoveryValue(((Math.Round(recoveryValue / 10.0, 2)) - 273).ToString());
 
-                            // The ambient low entry shares the high entry's enable flag.
+                            // The ambient high entry shares the low entry's enable flag.
                             BMSInstance.FormCfg2[5].IsEnable = BMSInstance.FormCfg2[6].IsEnable;
 
                             var warnValue1 = (UInt16)((datas[index++] << 8) + datas[index++]);
