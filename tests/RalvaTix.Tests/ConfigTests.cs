@@ -1,6 +1,7 @@
 using GalaSoft.MvvmLight.Messaging;
 using RalvaTix.Common;
 using RalvaTix.Model;
+using RalvaTix.Model.Monitoring;
 using System;
 using System.IO;
 using Xunit;
@@ -72,5 +73,16 @@ namespace RalvaTix.Tests
                 Messenger.Default.Unregister(recipient);
             }
         }
+
+        [Fact]
+        public void AConstructedSettingHoldsTheGivenValue()
+        {
+            Assert.Equal(5.0.ToString("f2"), new BMSConfig("t", 5, 1, 300).NewValue);
+            Assert.Equal("200", new BMSConfig("t", 200, 100, 500, true).NewValue);
+            // The protocols pass 0 for a value not read yet, often below the range; it shows as before.
+            Assert.Equal(0.0.ToString("f2"), new BMSConfig("t", 0, 20, 65).NewValue);
+            Assert.Equal("0", new BMSConfig("t", 0, 1, 300, true).NewValue);
+        }
+
     }
 }

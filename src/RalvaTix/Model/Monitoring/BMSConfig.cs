@@ -39,13 +39,13 @@ namespace RalvaTix.Model.Monitoring
         }
 
         /// <summary>
-        /// NewValue is assigned before the bounds, so it is checked while minValue and maxValue are
-        /// still 0.
+        /// The given value is taken through SetValue, without the range check: the protocols pass 0
+        /// for a value not read yet, which is often below minValue.
         /// </summary>
         public BMSConfig(string title, double writeValue, double minValue, double maxValue)
         {
             Title = title;
-            this.NewValue = writeValue.ToString();
+            SetValue(writeValue);
             this.minValue = minValue;
             this.maxValue = maxValue;
         }
@@ -71,16 +71,15 @@ namespace RalvaTix.Model.Monitoring
         }
 
         /// <summary>
-        /// IsInt is assigned last, so whenever _isInt is true, the value ends as "0" rather than
-        /// writeValue.
+        /// The value is taken after IsInt, whose reset to "0" would replace it, and in its format.
         /// </summary>
         public BMSConfig(string title, double writeValue, double minValue, double maxValue, bool _isInt)
         {
             Title = title;
-            this.NewValue = writeValue.ToString();
             this.minValue = minValue;
             this.maxValue = maxValue;
             this.IsInt = _isInt;
+            SetValue(writeValue);
         }
 
         /// <summary>
