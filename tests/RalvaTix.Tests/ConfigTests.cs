@@ -84,5 +84,18 @@ namespace RalvaTix.Tests
             Assert.Equal("0", new BMSConfig("t", 0, 1, 300, true).NewValue);
         }
 
+        /// <summary>
+        /// The CAN adapter's SJA1000 runs at 16 MHz: a bit is (BRP + 1) * (3 + TSEG1 + TSEG2) ticks of 8 MHz.
+        /// The indexes are those of the connect panel's list (20Kbps, 50Kbps, ...).
+        /// </summary>
+        [Theory]
+        [InlineData(0, 20)]
+        [InlineData(1, 50)]
+        public void CANTimingGivesTheListedBitRate(int index, int kbps)
+        {
+            var config = new ECAN { Can_BaudrateIndex = index }.GetInitConfig();
+            int ticks = ((config.Timing0 & 0x3F) + 1) * (3 + (config.Timing1 & 0x0F) + ((config.Timing1 >> 4) & 0x07));
+            Assert.Equal(kbps, 8000 / ticks);
+        }
     }
 }

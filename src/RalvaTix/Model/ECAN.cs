@@ -65,11 +65,11 @@ namespace RalvaTix.Model
                     initConfig.Timing1 = 0x1c;
                     break;
                 case 1: //50kbps,ConfigManager.SysConfig.Can_BaudrateIndex=1
-                    initConfig.Timing0 = 0x83;
-                    initConfig.Timing1 = 0xff;
+                    initConfig.Timing0 = 0x09;
+                    initConfig.Timing1 = 0x1c;
                     break;
                 case 0: //20kbps,ConfigManager.SysConfig.Can_BaudrateIndex=0
-                    initConfig.Timing0 = 0x09;
+                    initConfig.Timing0 = 0x18;
                     initConfig.Timing1 = 0x1c;
                     break;
                 // An index outside 0 to 10 leaves Timing0 and Timing1 unset, and the config is
